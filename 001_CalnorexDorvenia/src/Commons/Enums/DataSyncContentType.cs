@@ -1,0 +1,11 @@
+namespace Calnorex.Dorvenia.Commons.Enums
+{
+    /// <summary>
+    /// Payload type of a queued sync request.
+    /// </summary>
+    public enum DataSyncContentType
+    {
+        Json,
+        Image
+    }
+}

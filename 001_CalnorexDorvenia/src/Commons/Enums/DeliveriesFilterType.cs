@@ -1,0 +1,11 @@
+namespace Calnorex.Dorvenia.Commons.Enums
+{
+    /// <summary>
+    /// Criterion for filtering deliveries.
+    /// </summary>
+    public enum DeliveriesFilterType
+    {
+        Date,
+        Cereal
+    }
+}

@@ -1,0 +1,21 @@
+using Calnorex.Dorvenia.Model.Entities;
+using Calnorex.Dorvenia.Repositories.Interfaces;
+using PageUpX.DataAccess.DataAccessor;
+using PageUpX.DataAccess.Repository;
+
+namespace Calnorex.Dorvenia.Repositories
+{
+    /// <summary>
+    /// Reference quotations use the library base directly, without the user and company scoping of
+    /// the app base.
+    /// </summary>
+    public class ReferenceQuotationRepository : PuxSimpleRepositoryBase<ReferenceQuotationEntity, string>, IReferenceQuotationRepository
+    {
+        /// <summary>
+        /// Both the accessor and the base take string as their second type argument.
+        /// </summary>
+        public ReferenceQuotationRepository(IPuxSimpleDataAccessor<ReferenceQuotationEntity, string> puxDataAccess) : base(puxDataAccess)
+        {
+        }
+    }
+}

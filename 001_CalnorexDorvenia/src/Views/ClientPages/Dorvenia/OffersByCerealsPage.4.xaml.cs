@@ -1,0 +1,26 @@
+using System.Reactive;
+using System.Reactive.Threading.Tasks;
+using Calnorex.Dorvenia.Enums.DialogEnums;
+using Calnorex.Dorvenia.Enums.LoadingEnums;
+using Calnorex.Dorvenia.ViewModels.ClientPages.Dorvenia.Offers;
+using Calnorex.Dorvenia.Views.CustomPopups;
+using PageUpX.Core.BusinessLogic;
+using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Pages;
+using Xamarin.Forms;
+
+namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
+{
+    public partial class OffersByCerealsPage : ContentPage
+    {
+        public OffersByCerealsPage()
+        {
+            // Builds the XAML tree before the binding context is set.
+            InitializeComponent();
+
+            // Header taps bind to BindingContext.OnExpandCommand through the page reference, so
+            // this view model must be the page's binding context.
+            BindingContext = new OffersByCerealsPageViewModel();
+        }
+    }
+}

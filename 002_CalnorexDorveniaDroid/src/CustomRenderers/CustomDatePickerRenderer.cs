@@ -1,0 +1,32 @@
+using Android.Content;
+using Android.Graphics;
+using Calnorex.Dorvenia.Droid.CustomRenderers;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+
+using Color = Android.Graphics.Color;
+
+[assembly: ExportRenderer(typeof(DatePicker), typeof(CustomDatePickerRenderer))]
+namespace Calnorex.Dorvenia.Droid.CustomRenderers
+{
+    public class CustomDatePickerRenderer : DatePickerRenderer
+    {
+        public CustomDatePickerRenderer(Context context) : base(context)
+        {
+
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<DatePicker> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Control == null || e.NewElement == null)
+                return;
+
+            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+                Control.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Color.White);
+            else
+                Control.Background.SetColorFilter(new BlendModeColorFilter(Color.White, BlendMode.SrcIn));
+        }
+    }
+}
