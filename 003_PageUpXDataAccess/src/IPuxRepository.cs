@@ -37,3 +37,14 @@ namespace PageUpX.DataAccess
         System.Threading.Tasks.Task<bool> DeleteItemsAsync(Expression<Func<TCommonInterface, bool>> filter);
     }
 }
+
+namespace PageUpX.DataAccess
+{
+    /// <summary>
+    /// Long-keyed repository contract.
+    /// </summary>
+    public interface IPuxRepository<TEntity, TCommonInterface> : IPuxRepository<TEntity, TCommonInterface, long>
+        where TEntity : IPuxEntity, TCommonInterface
+    {
+    }
+}

@@ -50,3 +50,15 @@ namespace PageUpX.DataAccess.Accessor
         Task<bool> DeleteItemsAsync(Expression<Func<TCommonInterface, bool>> filter);
     }
 }
+
+namespace PageUpX.DataAccess.Accessor
+{
+    /// <summary>
+    /// Long-keyed accessor contract.
+    /// </summary>
+    public interface IPuxDataAccessor<TEntity, TCommonInterface> : IPuxDataAccessor<TEntity, TCommonInterface, long>
+        where TEntity : IPuxEntity, TCommonInterface
+        where TCommonInterface : IPuxEntity
+    {
+    }
+}

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using PageUpX.Core.Entities;
-using PageUpX.Core.Extensions;
 using PageUpX.Core.Log;
 
 namespace PageUpX.DataAccess.DataAccessor

@@ -34,7 +34,7 @@ namespace PageUpX.DataAccess.Repository
         /// Returns a success flag together with a save-point name; callers should keep that name to
         /// roll back to it later.
         /// </summary>
-        public Task<(bool success, string savePointName)> BeginTransactionAsync()
+        public Task<(bool success, string transactionSavePoint)> BeginTransactionAsync()
         {
             return _puxDataAccess.BeginTransactionAsync();
         }
@@ -43,7 +43,7 @@ namespace PageUpX.DataAccess.Repository
         /// Creates an intermediate point inside the current transaction whose name can later be
         /// passed to RollBackTransactionAsync.
         /// </summary>
-        public Task<(bool success, string savePointName)> SaveTransactionPointAsync()
+        public Task<(bool success, string transactionSavePoint)> SaveTransactionPointAsync()
         {
             return _puxDataAccess.SaveTransactionPointAsync();
         }
