@@ -4,7 +4,6 @@ namespace Calnorex.Dorvenia
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
-    using Calnorex.Dorvenia.ApiUrl;
     using Calnorex.Dorvenia.CustomControls;
     using Calnorex.Dorvenia.ValueConverters;
     using Calnorex.Dorvenia.ViewModels;

@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.DataAccess.DataAccessor;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using PageUpX.DataAccess.DataAccessor;

@@ -2,24 +2,14 @@ using System;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Constants;
-using Calnorex.Dorvenia.Controls;
 using Calnorex.Dorvenia.Helpers;
-using Calnorex.Dorvenia.Memory;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Services.Helpers;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Essential.Interfaces;
 using PageUpX.DataAccess;
-using PageUpX.DataAccess.Helpers;
-using PageUpX.DataAccess.Sqlite;
-using Prism.Events;
 using SQLite;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
-using PageUpX.Core.Logger;
 using System.Reactive.Linq;
-using Calnorex.Dorvenia.Services.Bases;
 
 namespace Calnorex.Dorvenia.Services
 {

@@ -5,7 +5,6 @@ using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Calnorex.Dorvenia.Services.Interfaces.Api;
 using PageUpX.Core.Log;
 using SQLite;
 using System;

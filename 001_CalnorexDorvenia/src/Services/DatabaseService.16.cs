@@ -1,23 +1,16 @@
-using Calnorex.Dorvenia.Commons.Constants;
 using Calnorex.Dorvenia.Commons.Enums;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Model.Dtos.Request;
-using Calnorex.Dorvenia.Model.Dtos.Response;
 using Calnorex.Dorvenia.Model.DTOs.Down;
-using Calnorex.Dorvenia.Model.DTOs.Down.Bases;
 using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
-using PageUpX.Core.System.Messaging;
 using System;
-using Calnorex.Dorvenia.Commons.Convertors;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
-using Calnorex.Dorvenia.Model.EntityWrappers.Base;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 
 namespace Calnorex.Dorvenia.Services

@@ -1,15 +1,10 @@
-using Calnorex.Dorvenia.Exceptions;
-using Calnorex.Dorvenia.Model.Constants;
-using Calnorex.Dorvenia.Model.Core;
 using Calnorex.Dorvenia.Model.DTOs.Down;
-using Calnorex.Dorvenia.Model.DTOs.Down.Interfaces;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
-using PageUpX.DataAccess.SQLite.Interfaces;
 using ReactiveUI;
 using System;
 using System.Linq;
@@ -18,7 +13,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
-using ZXing.Client.Result;
 #nullable enable
 namespace Calnorex.Dorvenia.Services
 {

@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using PageUpX.Core.Log;
 using SQLite;
 using Xamarin.Forms;
-using Sharpnado.TaskMonitor;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using PageUpX.DataAccess;
 using System.Linq.Expressions;

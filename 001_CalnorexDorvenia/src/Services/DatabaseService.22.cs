@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.ViewModels.Parameters.Down;
 using Newtonsoft.Json;
 using PageUpX.DataAccess;
 using System;
@@ -6,15 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Model.DTOs.Down;
-using Calnorex.Dorvenia.Model.DTOs.UpDown;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Model.Entities.Views;
-using Calnorex.Dorvenia.Resources;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Calnorex.Dorvenia.Utils;
-using Calnorex.Dorvenia.ViewModels.Parameters;
-using PercentCalculationMode = Calnorex.Dorvenia.Model.Entities.PercentCalculationMode;
-using PriceType = Calnorex.Dorvenia.Model.Entities.PriceType;
 
 namespace Calnorex.Dorvenia.Services
 {
@@ -178,27 +170,6 @@ namespace Calnorex.Dorvenia.Services
 			{
 				_puxLogger.Error(null, e);
 				return false;
-			}
-		}
-
-		public async Task SetNotifications(Dictionary<string, string> data)
-		{
-			// Si pas d'id utilisateur, on ne traite pas.
-			var userId = _preferencesHelper.UserId;
-			// A user id of 0 means no user is known, so the notification would belong to nobody.
-			if (userId == 0)
-				return;
-			try
-			{
-				// Parsing of the push payload happens inside the try, so a malformed payload is
-				// logged and dropped instead of surfacing to the caller.
-				var dataTool = new NotificationsDataTool(data);
-				var entity = new NotificationEntity(dataTool, userId);
-				await _notificationRepository.InsertOrReplaceItemAsync(entity);
-			}
-			catch (Exception e)
-			{
-				_puxLogger.Error(null, e);
 			}
 		}
 

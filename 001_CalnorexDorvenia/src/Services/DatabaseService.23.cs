@@ -1,20 +1,13 @@
 #pragma warning disable IDE1006 // Naming Styles
 
 using Calnorex.Dorvenia.Model.DTOs.Down;
-using Calnorex.Dorvenia.Model.DTOs.Others;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Calnorex.Dorvenia.Model.EntityWrappers;
-using Calnorex.Dorvenia.Model.Factories.Interfaces;
-using Calnorex.Dorvenia.Model.Utils;
 using Calnorex.Dorvenia.ViewModels;
-using Calnorex.Dorvenia.ViewModels.Elements;
 using PageUpX.DataAccess;
-using PageUpX.DataAccess.Constants;
-using PageUpX.DataAccess.Exceptions;
 using PageUpX.DataAccess.Extensions;
 using PageUpX.DataAccess.SQLite;
-using Prism.Navigation;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

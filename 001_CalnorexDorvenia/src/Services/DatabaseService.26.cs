@@ -1,16 +1,11 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Download.Models;
 using Calnorex.Dorvenia.Model;
-using Calnorex.Dorvenia.Model.Data;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Model.Synchronization;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Calnorex.Dorvenia.Upload.Models;
-using Calnorex.Dorvenia.Upload.Properties.Partition;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PageUpX.Core.Log;

@@ -1,25 +1,21 @@
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Helpers;
 using Calnorex.Dorvenia.Helpers.Interfaces;
-using Calnorex.Dorvenia.Managers.Interfaces;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Services.Interfaces;
-using PageUpX.Core.Logger;
 using PageUpX.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Model.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using CultureInfo = System.Globalization.CultureInfo;
 using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Calnorex.Dorvenia.Repositories.Interfaces;
-using ZXing;
 
 namespace Calnorex.Dorvenia.Services
 {

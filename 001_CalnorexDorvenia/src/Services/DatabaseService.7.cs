@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Extensions;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model;
 using Calnorex.Dorvenia.Model.DTOs.Down;
@@ -13,7 +12,6 @@ using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
 using PageUpX.DataAccess;
 using System.Linq.Expressions;
-using PageUpX.Core.Extensions;
 
 namespace Calnorex.Dorvenia.Services
 {

@@ -1,9 +1,6 @@
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Model.Enums;
-using Calnorex.Dorvenia.Model.Layers;
-using Calnorex.Dorvenia.Model.Layers.Directory;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
@@ -75,57 +72,6 @@ namespace Calnorex.Dorvenia.Services
             {
                 _puxLogger.Error(null, e);
                 return null;
-            }
-        }
-
-        /// <summary>
-        /// The order matters: optional truncation first, then insert, then removal of expired or
-        /// flagged rows. Returns false on a null dto or when any step fails.
-        /// </summary>
-        public async Task<bool> SetDeliveriesAgri(DeliveriesDownDto dto)
-        {
-            try
-            {
-                if (dto == null)
-                    return false;
-
-                /*WORKAROUND POUR FORCER LA SUPPRESSION DES ANCIENNES DONNEES ENREGISTREES*/
-                if (dto.DeleteAll)
-                    await TruncateDeliveriesAgri();
-
-                /*WORKAROUND POUR FORCER LA SUPPRESSION DES LIVRAISONS FICTIVES*/
-                if (dto.Livraisons is {Count: > 0} dtoDeliveries && dtoDeliveries.Any(x => x.Id == -1))
-                {
-                    // A delivery with Id -1 in the batch clears the whole table before inserting.
-                    // Unlike the DeleteAll branch above, a failed truncate here stops the sync and
-                    // returns false.
-                    if (!await TruncateDeliveriesAgri())
-                        return false;
-                }
-
-                /*INSERTION DES LIVRAISONS*/
-                if (dto.Livraisons?.Any() == true)
-                {
-                    // Each delivery is stamped with the batch's dto.UpdatedAt, so
-                    // GetDeliveriesAgriLastUpdateDate later returns the date of the newest batch
-                    // stored for that harvest year.
-                    if (!await _agriDeliveryRepository.InsertOrReplaceItemsAsync(
-                            dto.Livraisons?.Select(x => new DeliveryAgriEntity(x, dto.UpdatedAt))))
-                        return false;
-
-                    _puxLogger.Info($"Livraisons insérées ou mises à jour : {dto.Livraisons.Count()}");
-                }
-
-                /*SUPPRIMER LES LIVRAISONS PERIMEES (NON SUPPRIMEES DIRECTEMENT SUR LE SERVEUR)*/
-                if (!await DeleteObsoleteDeliveriesAgri())
-                    return false;
-
-                return true;
-            }
-            catch (Exception e)
-            {
-                _puxLogger.Error(null, e);
-                return false;
             }
         }
 

@@ -10,7 +10,6 @@ using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
-using PageUpX.Core.Extensions;
 using PageUpX.Core.Log;
 using PageUpX.DataAccess;
 using Xamarin.Forms;
@@ -316,46 +315,6 @@ namespace Calnorex.Dorvenia.Services
                         await _userRepository.UpdateItemAsync(user);
                             return true;
                     }
-                }
-
-                return false;
-            }
-            catch (Exception e)
-            {
-                _puxLogger.Error(e: e);
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// Set user permissions
-        /// </summary>
-        /// <param name="dto"></param>
-        /// <returns></returns>
-        public async Task<bool> SetUserPermissions(RoleIdentificationDownDto dto)
-        {
-            try
-            {
-                // A response with no cards stores nothing and returns false. The missing
-                // permissions are not filled in either, so the user is left with no permission
-                // rows from this call.
-                if (dto.Cards?.Any() == true)
-                {
-                    // The server cards and the company cards are merged into one insert. Both are
-                    // tagged with the current user and company set, so SetMissingPermissions finds
-                    // them with its filter.
-                    var permissions = dto.Cards.Select(x => new PermissionEntity(_preferencesHelper.UserId, x, _preferencesHelper.UserCompanyIds)).ToList();
-                    // CompanyCards is read without a null check. A response that has Cards but no
-                    // CompanyCards throws here, and the catch turns that into false.
-                    var companyPermissions = dto.CompanyCards.Select(x => new PermissionEntity(_preferencesHelper.UserId, x, _preferencesHelper.UserCompanyIds)).ToList();
-
-                    permissions.AddRange(companyPermissions);
-
-                    // The missing codes are filled only after the server permissions are stored.
-                    // Otherwise every code, including those about to arrive, would be written as
-                    // Inaccessible.
-                    if (await _permissionRepository.InsertItemsAsync(permissions))
-                        return await SetMissingPermissions();
                 }
 
                 return false;

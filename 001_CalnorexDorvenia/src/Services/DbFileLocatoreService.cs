@@ -1,4 +1,3 @@
-using Essential.Interfaces;
 using PageUpX.DataAccess.FileLocator;
 
 namespace Calnorex.Dorvenia.Services

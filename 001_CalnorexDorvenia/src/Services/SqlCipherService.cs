@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.Models;
 using PageUpX.DataAccess.SQLite.Connection;
 
 namespace Calnorex.Dorvenia.Services

@@ -1,16 +1,9 @@
 namespace Calnorex.Dorvenia.Services
 {
-    using Calnorex.Dorvenia.Business.Interfaces;
-    using Calnorex.Dorvenia.Business.SyncDirectory;
-    using Calnorex.Dorvenia.Commons.Constants;
     using Calnorex.Dorvenia.Commons.Enums;
-    using Calnorex.Dorvenia.Extensions;
-    using Calnorex.Dorvenia.Model.Abstracts;
     using Calnorex.Dorvenia.Model.Entities;
     using Calnorex.Dorvenia.Model.Entities.Interfaces;
-    using Calnorex.Dorvenia.Model.Models;
     using Calnorex.Dorvenia.Services.Interfaces;
-    using Essentialist.Interfaces;
     using Microsoft.AppCenter.Analytics;
     using Newtonsoft.Json;
     using PageUpX.DataAccess;

@@ -17,10 +17,8 @@ namespace Calnorex.Dorvenia.Services
         /// <summary>
         /// For each type of datas we check the updated at date and if needed we reload the local datas.
         /// </summary>
-        public async Task SyncIfNeeded(ReferenceType[] excludes=null, CardTypeEnum[] excludeCardTypes=null, List<AgriReferenceEnum> excludeAgriTypes=null)
+        public async Task SyncIfNeeded()
         {
-            // The excludes, excludeCardTypes and excludeAgriTypes parameters are not read anywhere
-            // in this method, so every type the server lists is checked.
             try
             {
                 var lastUpdatesResult = await _requestService.GetReferencesUpdates();

@@ -2,9 +2,7 @@ using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.BusinessModel;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Calnorex.Dorvenia.Tools.Extensions;
 using Newtonsoft.Json;
-using Sharpnado.TaskMonitor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +18,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Cards
 
-        private async Task LoadMarketInformations(bool isPullToRefresh)
+        public async Task LoadMarketInformations(bool isPullToRefresh)
         {
             try
             {
@@ -90,7 +88,7 @@ namespace Calnorex.Dorvenia.Services
         /// Load user permissions
         /// </summary>
         /// <returns></returns>
-        private async Task LoadUserPermissions()
+        public async Task LoadUserPermissions()
         {
             try
             {
@@ -110,7 +108,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Referentiels
 
-        private async Task LoadReferences()
+        public async Task LoadReferences()
         {
             try
             {

@@ -8,10 +8,6 @@ using System;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using System.Collections.Generic;
-using Essential.Interfaces;
-using Sharpnado.TaskMonitor;
-using Calnorex.Dorvenia.Properties;
-using PageUpX.Core.Utils;
 using System.Linq;
 
 namespace Calnorex.Dorvenia.Services

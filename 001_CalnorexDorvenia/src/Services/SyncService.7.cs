@@ -3,16 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using Calnorex.Dorvenia.Commons.Constants;
 using Calnorex.Dorvenia.Commons.Enums;
-using Calnorex.Dorvenia.Commons.Services;
 using Calnorex.Dorvenia.Model.BusinessModel;
-using Calnorex.Dorvenia.Model.DTOs.Compilation;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Newtonsoft.Json;
 using Prism.Events;
-using Sharpnado.TaskMonitor;
 
 using Xamarin.Forms;
 
@@ -22,7 +18,7 @@ namespace Calnorex.Dorvenia.Services
     {
         #region Load Companies
 
-        private async Task LoadCompanies()
+        public async Task LoadCompanies()
         {
             try
             {
@@ -68,7 +64,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Load HomePage
 
-        private async Task LoadHomePage(bool isMessageVisible, bool isPullToRefresh)
+        public async Task LoadHomePage(bool isMessageVisible, bool isPullToRefresh)
         {
             try
             {
@@ -115,7 +111,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Quotations
 
-        private async Task LoadQuotations(bool isPullToRefresh)
+        public async Task LoadQuotations(bool isPullToRefresh)
         {
             // Without the QuotationList permission the method returns silently, with no message
             // and no request.
@@ -157,7 +153,7 @@ namespace Calnorex.Dorvenia.Services
             }
         }
 
-        private async Task LoadQuotations(string id)
+        public async Task LoadQuotations(string id)
         {
             if (await IsPermissionAllowed(PermissionCode.QuotationList))
             {

@@ -3,20 +3,15 @@ using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Commons;
-using Calnorex.Dorvenia.Commons.Constants;
 using Calnorex.Dorvenia.Commons.Enums;
-using Calnorex.Dorvenia.Extensions;
 using Calnorex.Dorvenia.Model;
-using Calnorex.Dorvenia.Model.ApiModel;
 using Calnorex.Dorvenia.Model.BusinessModel;
-using Calnorex.Dorvenia.Model.DbModel;
 using Calnorex.Dorvenia.Model.DTOs;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Microsoft.AppCenter.Analytics;
 using Prism.Common;
-using Sharpnado.TaskMonitor;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -29,7 +24,7 @@ namespace Calnorex.Dorvenia.Services
 		/// before asking for the next. Without permission it returns before any request or busy
 		/// message. Exceptions are logged and shown as a toast, never rethrown.
 		/// </summary>
-		private async Task LoadOffers(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadOffers(int? harvestYear, bool isPullToRefresh)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.OfferList))
 				return;
@@ -87,7 +82,7 @@ namespace Calnorex.Dorvenia.Services
 		/// <summary>
 		/// Same paging as offers, filtered by harvest year, with the ContractList permission.
 		/// </summary>
-		private async Task LoadContracts(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadContracts(int? harvestYear, bool isPullToRefresh)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.ContractList))
 				return;
@@ -136,7 +131,7 @@ namespace Calnorex.Dorvenia.Services
 		/// Reuses the contracts last-update date for the year, but the request itself takes no
 		/// harvest year, so every page is stored through the same SetContracts as LoadContracts.
 		/// </summary>
-		private async Task LoadContractsTC(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadContractsTC(int? harvestYear, bool isPullToRefresh)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.ContractList))
 				return;
@@ -182,54 +177,5 @@ namespace Calnorex.Dorvenia.Services
 			}
 		}
 
-		/// <summary>
-		/// Deliveries are gated by the CultureList permission. Their incremental date comes from
-		/// GetCultureDownLastUpdate, which takes no harvest year, even though the request itself is
-		/// filtered by year.
-		/// </summary>
-		private async Task LoadDeliveries(int? harvestYear, bool isPullToRefresh)
-		{
-			if (!await IsPermissionAllowed(PermissionCode.CultureList))
-				return;
-
-			try
-			{
-				DateTime? lastUpdateDate;
-				if (isPullToRefresh)
-					lastUpdateDate = null;
-				else
-					lastUpdateDate = await DatabaseService.GetCultureDownLastUpdate();
-
-				DateTime? lastDeliveriesDownUpdate = lastUpdateDate;
-				int page = 1;
-				bool needToGetNext = true;
-
-				while (needToGetNext)
-				{
-					needToGetNext = false;
-					SetBusyMessage($"Chargement des livraisons ({page})...");
-
-					var deliveriesResult = await _requestService.GetDeliveries(harvestYear ?? _preferencesHelper.SelectedDefaultHarvestYear, lastDeliveriesDownUpdate, page);
-					if (!CheckForApiResult(deliveriesResult?.ApiResult, "Une erreur est survenue lors de la récupération des livraisons"))
-						break;
-
-					if (deliveriesResult?.Result != null)
-					{
-						await DatabaseService.SetCulturesDtoAsync(deliveriesResult.Result);
-
-						// Stops on the first page that holds fewer CultureDowns than Limit.
-						needToGetNext = deliveriesResult.Result.CultureDowns?.Any() == true && deliveriesResult.Result.Limit <= deliveriesResult.Result.CultureDowns.Count();
-					}
-
-					page++;
-				}
-				lastDeliveriesDownUpdate = null;
-			}
-			catch (Exception e)
-			{
-				LoggerService.Error(null, e);
-				SendToast("Une erreur est survenue lors de la récupération des livraisons");
-			}
-		}
 	}
 }

@@ -5,8 +5,6 @@ namespace Calnorex.Dorvenia.Themes
 {
     using Newtonsoft.Json.Linq;
   
-    using Alternativecollecte;
-    using Services.Interfaces;
 
     /// <summary>
     /// This class manages the themes for the whole app.

@@ -15,7 +15,6 @@ using Calnorex.Dorvenia.Services.Interfaces;
 using Prism.Navigation;
 using PageUpX.Core.Log;
 using ReactiveUI;
-using Rg.Plugins.Popup.Extensions;
 
 namespace Calnorex.Dorvenia.ViewModels
 {

@@ -2,6 +2,7 @@ using System;
 using Prism.Services;
 using Prism.Navigation;
 using Calnorex.Dorvenia.Model.CustomObjects;
+using MenuItem = Calnorex.Dorvenia.Model.CustomObjects.MenuItem;
 using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Services.Interfaces;
@@ -13,7 +14,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ReactiveUI;
-using Calnorex.Dorvenia.Extensions;
 
 namespace Calnorex.Dorvenia.ViewModels
 {

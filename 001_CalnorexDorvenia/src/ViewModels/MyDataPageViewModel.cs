@@ -1,15 +1,11 @@
 using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Model.Entities.SQLite;
 using Calnorex.Dorvenia.Model.EntityWrappers;
-using Calnorex.Dorvenia.Model.Types;
 using Calnorex.Dorvenia.Services.Interfaces;
-using PageUpX.Core.Concurrence;
 using PageUpX.Core.Log;
 using Prism.Navigation;
 using ReactiveUI;
-using Sharpnado.TaskMonitor;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using Prism.Navigation;
 
 using Xamarin.Forms;
 using Calnorex.Dorvenia.Model.Entities;
-using Calnorex.Dorvenia.Extensions;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
 using Calnorex.Dorvenia.Helpers.Interfaces;

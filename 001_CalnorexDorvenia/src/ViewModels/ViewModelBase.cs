@@ -1,5 +1,4 @@
 using ReactiveUI;
-using Calnorex.Dorvenia.Commons.Constants;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Model.Entities;

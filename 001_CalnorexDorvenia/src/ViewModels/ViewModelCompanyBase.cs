@@ -10,7 +10,6 @@ using Calnorex.Dorvenia.Model.CustomObjects;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Xamarin.Forms;
-using Calnorex.Dorvenia.Facades;
 
 namespace Calnorex.Dorvenia.ViewModels
 {

@@ -1,6 +1,5 @@
 using Prism.Commands;
 using Prism.Navigation;
-using Essential.Interfaces.Log;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,7 +7,6 @@ using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
 using ReactiveUI;
 using Xamarin.Forms;
-using Calnorex.Dorvenia.Facades;
 using Calnorex.Dorvenia.Services;
 using Calnorex.Dorvenia.Themes;
 using Xamarin.Essentials;

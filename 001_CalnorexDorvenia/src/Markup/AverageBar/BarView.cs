@@ -2,7 +2,6 @@ using SkiaSharp;
 using SkiaSharp.Views.Forms;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Markup;
 using Xamarin.Forms.Xaml;
 
 using static SkiaSharp.Views.Forms.Extensions;

@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.Lib;
 using Calnorex.Dorvenia.Markup;
 using Calnorex.Dorvenia.Model.Entities;
 using SkiaSharp;
@@ -9,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
 using Xamarin.Forms;
-using Xamarin.Forms.Markup;
 using Color = Xamarin.Forms.Color;
 
 namespace Calnorex.Dorvenia.Markup.CerealRateChart

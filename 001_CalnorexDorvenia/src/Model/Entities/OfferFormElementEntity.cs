@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.Entities.Base;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
@@ -9,7 +10,7 @@ namespace Calnorex.Dorvenia.Model.Entities
     /// A form field of an offer. Its key combines the offer id and the field id, so the same field
     /// id can be stored once per offer.
     /// </summary>
-    public class OfferFormElementEntity : BaseFormElementEntity<long>, IOfferFormElementEntity
+    public class OfferFormElementEntity : BaseFormElementEntity<long>, IBaseFormElementEntity<long>
     {
         #region Constructors
 
@@ -20,7 +21,7 @@ namespace Calnorex.Dorvenia.Model.Entities
         /// <summary>
         /// For example, offer 12 and field 3 give the key "12_3".
         /// </summary>
-        public OfferFormElementEntity(long offerCalnorexId, IOfferFormElementEntity entity, IEnumerable<OfferFormElementItemDownDto> items) : base(entity, $"{offerCalnorexId}_{entity.CalnorexId}")
+        public OfferFormElementEntity(long offerCalnorexId, IBaseFormElementEntity<long> entity, IEnumerable<OfferFormElementItemDownDto> items) : base(entity, $"{offerCalnorexId}_{entity.CalnorexId}")
         {
             OfferCalnorexId = offerCalnorexId;
             Items = items;

@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
 using Calnorex.Dorvenia.Model.Entities.Base;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 
@@ -18,7 +19,7 @@ namespace Calnorex.Dorvenia.Model.Entities
         /// <summary>
         /// parentId is expected to be the key of an OfferFormElementEntity, such as "12_3".
         /// </summary>
-        public OfferFormElementItemEntity(string parentId, IOfferFormElementItemEntity entity) : base(entity, parentId)
+        public OfferFormElementItemEntity(string parentId, IBaseFormElementItemEntity entity) : base(entity, parentId)
         {
         }
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using Calnorex.Dorvenia.Commons.Enums;
-using Calnorex.Dorvenia.Commons.Extensions;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
-using Calnorex.Dorvenia.Model.Phaze.Interfaces;
 using ReactiveUI;
 
 namespace Calnorex.Dorvenia.Model.EntityWrappers

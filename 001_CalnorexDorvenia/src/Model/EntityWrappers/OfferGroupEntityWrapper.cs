@@ -4,7 +4,6 @@ using System.Linq;
 
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
-using Calnorex.Dorvenia.Model.Phaze.Interfaces;
 using ReactiveUI;
 
 namespace Calnorex.Dorvenia.Model.EntityWrappers

@@ -1,6 +1,4 @@
-using Calnorex.Dorvenia.Model.Comparers;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
-using Calnorex.Dorvenia.Model.Types;
 using System;
 using System.Linq;
 

@@ -2,9 +2,7 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.EntityWrappers;
-using PageUpX.Commons.Extensions;
 using PageUpX.DataAccess.Repository;
-using PageUpX.Logger.Interfaces;
 
 namespace Calnorex.Dorvenia.Repositories.Interfaces
 {

@@ -2,10 +2,7 @@ using System.Collections.Generic;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Model.Entities;
-using PageUpX.Commons.Converters;
-using PageUpX.Commons.Extensions;
 using PageUpX.DataAccess.Repository;
-using PageUpX.Logger.Interfaces;
 
 namespace Calnorex.Dorvenia.Repositories.Interfaces
 {

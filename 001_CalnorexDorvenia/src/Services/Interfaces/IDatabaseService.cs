@@ -6,11 +6,7 @@ using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Model.Entities;
 using Microsoft.AppCenter.Analytics;
-using PageUpX.Commons.ReadWriteLock;
-using PageUpX.Commons.Storage;
-using PageUpX.DataAccess.UnitOfWork;
 using PageUpX.DataAccess.SQLite;
-using PageUpX.Core.Helpers;
 
 namespace Calnorex.Dorvenia.Services.Interfaces
 {

@@ -13,7 +13,6 @@ using Calnorex.Dorvenia.Views.CustomViews.FormViews;
 using Newtonsoft.Json;
 using Calnorex.Dorvenia.Model.Entities;
 using DynamicData;
-using Calnorex.Dorvenia.Views.Abstractions;
 using Calnorex.Dorvenia.Helpers;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms;
@@ -21,7 +20,6 @@ using Prism.Navigation;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Prism.Commands;
-using PageUpX.DataAccess.Entities.Interfaces;
 using ReactiveUI;
 
 namespace Calnorex.Dorvenia.ViewModels.Base

@@ -1,15 +1,11 @@
 using System;
-using Calnorex.Dorvenia.Resources;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Calnorex.Dorvenia.Commons.Enums;
-using Calnorex.Dorvenia.Commons.Helpers;
-using Calnorex.Dorvenia.Extensions;
 using Calnorex.Dorvenia.Model.CustomObjects;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Calnorex.Dorvenia.Views.Popups;
 using PageUpX.Core.Log;
 using Prism.Navigation;
 using Calnorex.Dorvenia.Helpers.Interfaces;

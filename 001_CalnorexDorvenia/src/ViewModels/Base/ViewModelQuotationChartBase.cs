@@ -4,13 +4,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reactive;
 using System.Threading.Tasks;
-using Calnorex.Dorvenia.Commons.Helpers;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
 using Prism.Navigation;
 using ReactiveUI;
-using Rg.Plugins.Popup.Extensions;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 
 namespace Calnorex.Dorvenia.ViewModels.Base

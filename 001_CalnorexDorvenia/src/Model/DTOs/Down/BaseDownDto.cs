@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
-using Calnorex.Dorvenia.Model.Entities.Interfaces.References;
-using Calnorex.Dorvenia.Model.Entities.References;
 using Newtonsoft.Json;
 
 namespace Calnorex.Dorvenia.Model.DTOs.Down

@@ -1,6 +1,5 @@
 using System;
 using Calnorex.Dorvenia.Commons.Enums;
-using Calnorex.Dorvenia.Commons.Wrappers;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Newtonsoft.Json;

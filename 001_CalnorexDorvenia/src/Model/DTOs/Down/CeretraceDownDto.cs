@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Newtonsoft.Json;
-using PageUpX.Core.Entities.Enums;
 
 namespace Calnorex.Dorvenia.Model.DTOs.Down
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Newtonsoft.Json;
-using PageUpX.Core.Entities.Enums;
 
 namespace Calnorex.Dorvenia.Model.DTOs.Down
 {

@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
 using System.Collections.Generic;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
 using Newtonsoft.Json;
@@ -7,7 +8,7 @@ namespace Calnorex.Dorvenia.Model.DTOs.Down
     /// <summary>
     /// Editable property of an offer. Choices are only meaningful for list-type elements.
     /// </summary>
-    public class OfferFormElementDownDto : BaseFormElementDownDto<long>, IOfferFormElementEntity
+    public class OfferFormElementDownDto : BaseFormElementDownDto<long>, IBaseFormElementEntity<long>
     {
         /// <summary>
         /// Server property id, distinct from the base element id.
@@ -21,7 +22,7 @@ namespace Calnorex.Dorvenia.Model.DTOs.Down
     /// <summary>
     /// Inherits all fields from the base choice item.
     /// </summary>
-    public class OfferFormElementItemDownDto : BaseFormElementItemDownDto, IOfferFormElementItemEntity
+    public class OfferFormElementItemDownDto : BaseFormElementItemDownDto, IBaseFormElementItemEntity
     {
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using Calnorex.Dorvenia.Model.Converters;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Newtonsoft.Json;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Calnorex.Dorvenia.Model.Converters;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Newtonsoft.Json;
 using System.Collections.Generic;

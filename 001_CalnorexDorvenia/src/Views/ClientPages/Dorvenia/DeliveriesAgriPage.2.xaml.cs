@@ -1,7 +1,3 @@
-using Calnorex.Dorvenia.Enums;
-using Calnorex.Dorvenia.Models.Dorvenia;
-using Calnorex.Dorvenia.Services.Dorvenia.Deliveries;
-using Calnorex.Dorvenia.ViewModels.ClientPages.Dorvenia.Deliveries;
 using Calnorex.Dorvenia.Views.CustomViews;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;

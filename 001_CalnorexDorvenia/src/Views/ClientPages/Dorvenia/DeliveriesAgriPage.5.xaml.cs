@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.Core.Interfaces.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

@@ -1,9 +1,4 @@
 using System;
-using Calnorex.Dorvenia.Helpers.Constants;
-using Calnorex.Dorvenia.Interfaces;
-using Calnorex.Dorvenia.Models.Dorvenia.PhysicalAssetProcess;
-using Calnorex.Dorvenia.Services.Navigation;
-using Calnorex.Dorvenia.Views.ClientPages.Dorvenia.Deliveries;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 {
-    [XamlFilePath("Views/ClientPages/Dorvenia/MyDataPage.xaml")]
     public partial class MyDataPage : ContentPage
     {
         public MyDataPage()

@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class MyTabbedPage : TabbedPage
+	public partial class MyTabbedPage : Xamarin.Forms.TabbedPage
 	{
 		public MyTabbedPage()
 		{
@@ -24,7 +24,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 		protected override bool OnBackButtonPressed()
 		{
 
-			var currentTab = ((Application.Current.MainPage as NavigationPage)?.CurrentPage as MyTabbedPage);
+			var currentTab = ((Xamarin.Forms.Application.Current.MainPage as NavigationPage)?.CurrentPage as MyTabbedPage);
 
 			if (currentTab != null)
 			{

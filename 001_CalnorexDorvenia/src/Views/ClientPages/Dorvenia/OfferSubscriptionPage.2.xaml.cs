@@ -1,10 +1,5 @@
-using PageUpX.Core.Forms;
-using PageUpX.Core.XamarinForms;
 using Calnorex.Dorvenia.Views.CustomViews;
 using Calnorex.Dorvenia.Views.CustomViews.FormViews;
-using Calnorex.Dorvenia.ViewModels.Forms;
-using Calnorex.Dorvenia.Models.Entities.CampaignModule;
-using Essential.Services.Settings;
 using Plugin.CrossPlatformTintedImage.Abstractions;
 
 using Xamarin.Forms;

@@ -1,5 +1,3 @@
-using Calnorex.Dorvenia.Data;
-using Calnorex.Dorvenia.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

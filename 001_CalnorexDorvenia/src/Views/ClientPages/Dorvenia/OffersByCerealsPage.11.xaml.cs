@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OffersByCerealsPage : ContentPage
     {
         /// <summary>

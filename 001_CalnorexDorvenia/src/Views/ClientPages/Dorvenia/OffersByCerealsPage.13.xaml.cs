@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.ViewModel.ClientPages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using Calnorex.Dorvenia.ViewModels.ClientPages.Dorvenia;
 using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,10 +1,5 @@
 using System.Reactive;
 using System.Reactive.Threading.Tasks;
-using Calnorex.Dorvenia.Enums.DialogEnums;
-using Calnorex.Dorvenia.Enums.LoadingEnums;
-using Calnorex.Dorvenia.ViewModels.ClientPages.Dorvenia.Offers;
-using Calnorex.Dorvenia.Views.CustomPopups;
-using PageUpX.Core.BusinessLogic;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using Calnorex.Dorvenia.ViewModels.Base;
-using Calnorex.Dorvenia.Views.Popups;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
