@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace Calnorex.ApiServer
+{
+    /// <summary>
+    /// Cérétrace (delivery-note / traceability) forms: step 1 and step 2, and adding a Cérétrace user.
+    /// </summary>
+    public static class CeretraceRoutes
+    {
+        public static void Map(Action<string, Func<ApiCall, object>, bool> get, Action<string, Func<ApiCall, object>> put)
+        {
+            get("Ceretrace", Get, false);
+            put("Ceretrace", Put);
+            get("Ceretrace/User", c =>
+            {
+                _ = c.Societes;
+                return c.State.Data["ceretraceUser"].DeepClone();
+            }, false);
+            put("Ceretrace/User", PutUser);
+        }
+
+        /// <summary>The form of a step; the parcel choices are the user's parcels of the year.</summary>
+        private static JsonObject Form(ApiCall c, int year, string step)
+        {
+            var data = c.State.Data["ceretrace"];
+            var properties = data[step].DeepClone().AsArray();
+            foreach (var property in properties.Where(p => (string)p["typeReferentiel"] == "parcelle"))
+            {
+                property["choix"] = new JsonArray(c.State.List("parcelles").Where(p => c.InScope(p) && (long?)p["recolte"] == year && (bool?)p["supprimer"] != true)
+                    .Select(p => (JsonNode)new JsonObject
+                    {
+                        ["idChoix"] = p["id"].DeepClone(), ["libelleChoix"] = (string)p["libelle"], ["libelleSecondaire"] = (string)p["libelleSecondaire"],
+                        ["libelleValeur"] = null, ["estValeurParDefaut"] = false, ["ordreTri"] = p["ordre"].DeepClone(), ["valeur"] = null,
+                        ["estSecondaire"] = false, ["listeEnfants"] = new JsonArray()
+                    }).ToArray());
+            }
+            return new JsonObject
+            {
+                ["libelle"] = (string)data["libelle"],
+                ["observations"] = (string)data["observations"],
+                ["recolte"] = year,
+                ["putDiffere"] = (bool?)data["putDiffere"] ?? false,
+                ["listeProprietes"] = properties
+            };
+        }
+
+        private static object Get(ApiCall c)
+        {
+            var year = c.Recolte ?? throw new ApiError(400, "recolte", "La récolte est obligatoire.");
+            var form = Form(c, year, "etape1");
+            var parcels = form["listeProprietes"].AsArray().Where(p => (string)p["typeReferentiel"] == "parcelle").Sum(p => p["choix"].AsArray().Count);
+            if (parcels == 0)
+            {
+                c.Warnings = new Dictionary<string, string> { ["parcelle"] = $"Aucune parcelle n'est déclarée pour la récolte {year} : ajoutez-en une dans le formulaire." };
+            }
+            var sent = c.State.CeretraceForms.Count(f => (int?)f["recolte"] == year);
+            c.Informations = new Dictionary<string, string> { ["recolte"] = $"Récolte {year} : {sent} bon(s) de livraison déjà envoyé(s)." };
+            return form;
+        }
+
+        /// <summary>400 listing the required properties of the form left empty in the answers.</summary>
+        private static void CheckRequired(JsonArray form, JsonArray answers)
+        {
+            var errors = new Dictionary<string, string>();
+            foreach (var property in form.Where(p => (bool?)p["saisieObligatoire"] == true))
+            {
+                var answer = answers.FirstOrDefault(a => a?["idPropriete"]?.ToString() == property["idPropriete"].ToString());
+                var choices = answer?["choix"] as JsonArray;
+                if (string.IsNullOrWhiteSpace((string)answer?["valeur"]) && !(choices?.Any(x => x?["idChoix"] != null || !string.IsNullOrWhiteSpace((string)x?["valeur"])) == true))
+                {
+                    errors[property["idPropriete"].ToString()] = $"Le champ « {property["libellePropriete"]} » est obligatoire.";
+                }
+            }
+            if (errors.Count > 0)
+            {
+                throw new ApiError(400, errors);
+            }
+        }
+
+        private static object Put(ApiCall c)
+        {
+            var year = (int?)c.B("recolte") ?? throw new ApiError(400, "recolte", "La récolte est obligatoire.");
+            var step = (int?)c.B("etape");
+            var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
+            _ = c.Societes;
+            if (step == 1)
+            {
+                CheckRequired(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
+                return Form(c, year, "etape2");
+            }
+            if (step != 2)
+            {
+                throw new ApiError(400, "etape", "Étape inconnue : " + step);
+            }
+            CheckRequired(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
+            CheckRequired(c.State.Data["ceretrace"]["etape2"].AsArray(), answers);
+
+            // Parcels typed on the device (a choice without id) become parcels of the user's first company.
+            var parcelIds = c.State.Data["ceretrace"]["etape1"].AsArray().Where(p => (string)p["typeReferentiel"] == "parcelle").Select(p => p["idPropriete"].ToString()).ToList();
+            foreach (var choice in answers.Where(a => parcelIds.Contains(a["idPropriete"]?.ToString())).SelectMany(a => a["choix"] as JsonArray ?? new JsonArray()))
+            {
+                if (choice["idChoix"] == null && !string.IsNullOrWhiteSpace((string)choice["valeur"]))
+                {
+                    var id = c.State.NewId();
+                    c.State.List("parcelles").Add(new JsonObject
+                    {
+                        ["id"] = id, ["libelle"] = (string)choice["valeur"], ["libelleSecondaire"] = null, ["recolte"] = (long)year, ["idCulture"] = null,
+                        ["ordre"] = 99, ["supprimer"] = false, ["dateMaj"] = ApiState.Format(c.State.Now), ["idSociete"] = c.Societes[0]
+                    });
+                    choice["idChoix"] = id;
+                }
+            }
+            c.State.CeretraceForms.Add(c.Body.DeepClone());
+            c.Informations = new Dictionary<string, string>
+            {
+                ["ok"] = $"Votre bon de livraison n°{c.State.CeretraceForms.Count} (récolte {year}) a bien été enregistré."
+            };
+            return null;
+        }
+
+        private static object PutUser(ApiCall c)
+        {
+            _ = c.Societes;
+            var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
+            CheckRequired(c.State.Data["ceretraceUser"]["listeProprietes"].AsArray(), answers);
+            var mail = answers.Select(a => (string)a["valeur"]).FirstOrDefault(v => v?.Contains('@') == true);
+            if (c.State.CeretraceUsers.Any(u => u["proprietes"].AsArray().Any(a => mail != null && (string)a["valeur"] == mail)))
+            {
+                throw new ApiError(400, "email", $"Un utilisateur Cérétrace existe déjà avec l'adresse {mail}.");
+            }
+            c.State.CeretraceUsers.Add(c.Body.DeepClone());
+            var name = string.Join(" ", answers.Take(2).Select(a => (string)a["valeur"]).Where(v => !string.IsNullOrWhiteSpace(v)));
+            return ApiRoutes.Message($"L'utilisateur Cérétrace {name} a bien été ajouté.");
+        }
+    }
+}
