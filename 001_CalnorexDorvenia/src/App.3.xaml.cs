@@ -1,4 +1,4 @@
-using Prism.DryIoc;
+using Prism;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 

@@ -1,6 +1,6 @@
+using Prism;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
-using Prism.DryIoc;
 using Calnorex.Dorvenia.ViewModels;
 
 

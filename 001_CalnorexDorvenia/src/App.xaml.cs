@@ -12,7 +12,6 @@ namespace Calnorex.Dorvenia
     using Microsoft.AppCenter.Analytics;
     using Plugin.CrossPlatformTintedImage.Abstractions;
     using Prism;
-    using Prism.DryIoc;
     using Prism.Ioc;
     using Xamarin.Essentials;
     using Xamarin.Forms;

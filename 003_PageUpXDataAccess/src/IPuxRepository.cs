@@ -12,10 +12,9 @@ namespace PageUpX.DataAccess
     public interface IPuxRepository<TEntity, TCommonInterface, TEntityIdType> where TEntity : IPuxEntity<TEntityIdType>, TCommonInterface
     {
         /// <summary>
-        /// recreate has no default here, unlike the accessor contracts, so callers through this
-        /// interface must pass it.
+        /// With recreate false the store is only dropped, as in the accessor contracts.
         /// </summary>
-        System.Threading.Tasks.Task<bool> DropAsync(bool recreate);
+        System.Threading.Tasks.Task<bool> DropAsync(bool recreate = false);
         /// <summary>
         /// A null filter means no filtering.
         /// </summary>

@@ -112,7 +112,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }

@@ -25,7 +25,7 @@ namespace Calnorex.Dorvenia.Services
                 // The drop only runs when rows exist. The method returns true even when the drop
                 // reports no deletion; only an exception gives false.
                 if (prices is not null && prices.Any())
-                    _puxLogger.Info(await _pricesRepository.DropAsync(truncate: true) ? "Feuilles de prix supprimées" : "Données non supprimées");
+                    _puxLogger.Info(await _pricesRepository.DropAsync(recreate: true) ? "Feuilles de prix supprimées" : "Données non supprimées");
                 return true;
             }
             catch (Exception e)
@@ -61,7 +61,7 @@ namespace Calnorex.Dorvenia.Services
                     // The contracts table holds a single settings row. It is wiped and rewritten
                     // with the new display direction on every sync that brings at least one
                     // contract, whether or not DeleteAll is set.
-                    await _contractsRepository.DropAsync(truncate: true);
+                    await _contractsRepository.DropAsync(recreate: true);
                     await _contractsRepository.InsertItemAsync(new ContractsEntity() { DisplayDirection = dto.DisplayDirection });
 
                     if (entitiesDetails is not null && entitiesDetails.Any())

@@ -39,7 +39,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -73,7 +73,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -127,7 +127,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -171,7 +171,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -191,7 +191,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -209,7 +209,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -226,7 +226,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }

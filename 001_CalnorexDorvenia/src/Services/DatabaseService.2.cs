@@ -59,7 +59,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -99,7 +99,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -128,7 +128,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return false;
             }
         }
@@ -144,7 +144,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 // Null here means the read failed; an empty sequence means no cultures are stored
                 // for this user.
                 return null;
@@ -164,7 +164,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return null;
             }
         }
@@ -184,7 +184,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return string.Empty;
             }
         }
@@ -200,7 +200,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -216,7 +216,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -241,7 +241,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -282,7 +282,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -312,7 +312,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -341,7 +341,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return false;
             }
         }
@@ -363,7 +363,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -402,7 +402,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -431,7 +431,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }

@@ -124,7 +124,7 @@ namespace Calnorex.Dorvenia.Services
                 {
                     // A failed drop is only logged; insertion still proceeds and the method can
                     // still return true.
-                    var success = await _margeRepository.DropAsync(persistEntity: true);
+                    var success = await _margeRepository.DropAsync(recreate: true);
 
                     _puxLogger.Info(success ? "Marges supprimées" : "Données non supprimées");
                 }

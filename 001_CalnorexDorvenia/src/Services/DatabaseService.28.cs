@@ -156,7 +156,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch(Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
             }
             
         }

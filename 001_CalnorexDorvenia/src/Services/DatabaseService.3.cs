@@ -49,7 +49,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -80,7 +80,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
             }
         }
 
@@ -107,7 +107,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 // On failure the date is null, so the next sync asks for everything instead of
                 // skipping data.
                 return default;
@@ -150,7 +150,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -181,7 +181,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -208,7 +208,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -232,7 +232,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return default;
             }
         }
@@ -276,7 +276,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }

@@ -101,7 +101,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -173,7 +173,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -192,7 +192,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }

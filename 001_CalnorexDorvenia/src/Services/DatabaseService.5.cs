@@ -37,7 +37,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				// Null signals a failure to callers, distinct from an empty sequence.
 				return null;
 			}
@@ -91,7 +91,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				return false;
 			}
 		}
@@ -144,7 +144,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				return false;
 			}
 		}
@@ -161,7 +161,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				return null;
 			}
 		}
@@ -204,7 +204,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				return false;
 			}
 		}
@@ -235,7 +235,7 @@ namespace Calnorex.Dorvenia.Services
 			}
 			catch (Exception e)
 			{
-				_puxLogger.Error(e: e);
+				_puxLogger.Error(ex: e);
 				return null;
 			}
 		}

@@ -62,7 +62,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -106,7 +106,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -126,7 +126,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -148,7 +148,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -163,7 +163,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -177,7 +177,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -230,7 +230,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -245,7 +245,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return null;
             }
         }
@@ -265,7 +265,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return "";
             }
         }
@@ -291,7 +291,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -304,7 +304,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return null;
             }
         }
@@ -323,7 +323,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -336,7 +336,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                _puxLogger.Error(exception: ex);
+                _puxLogger.Error(ex: ex);
                 return null;
             }
         }
@@ -354,7 +354,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -379,7 +379,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(exception: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }

@@ -223,7 +223,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -253,7 +253,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -281,7 +281,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -321,7 +321,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -367,7 +367,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return false;
             }
         }
@@ -387,7 +387,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 // On failure GetUser receives null for Permissions, not an empty list.
                 return null;
             }
@@ -409,7 +409,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }
@@ -423,7 +423,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception e)
             {
-                _puxLogger.Error(e: e);
+                _puxLogger.Error(ex: e);
                 return null;
             }
         }

@@ -3,7 +3,6 @@ using Calnorex.Dorvenia.Helpers;
 using Calnorex.Dorvenia.Model;
 using Calnorex.Dorvenia.Model.BusinessModel;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Prism.Services;
 using Sharpnado.Tasks;
 using System;
 using System.Collections.Generic;

@@ -18,7 +18,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Cards
 
-        public async Task LoadMarketInformations(bool isPullToRefresh)
+        public async Task LoadMarketInformations(bool isPullToRefresh = false)
         {
             try
             {
@@ -75,7 +75,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
                 SendToast("Une erreur est survenue lors de la récupération des sociétés");
             }
         }
@@ -100,7 +100,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
                 return;
             }
         }
@@ -145,7 +145,7 @@ namespace Calnorex.Dorvenia.Services
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
                 SendToast("Une erreur est survenue lors de la récupération du référentiel");
             }
         }

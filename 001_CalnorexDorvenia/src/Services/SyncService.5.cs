@@ -8,7 +8,6 @@ using Calnorex.Dorvenia.Model.BusinessModel;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Services.Interfaces;
-using Prism.Services;
 using Xamarin.Forms;
 
 namespace Calnorex.Dorvenia.Services
@@ -17,7 +16,7 @@ namespace Calnorex.Dorvenia.Services
     {
         #region Reference
 
-        public async Task<IEnumerable<ReferenceDownDto>> LoadReferences(ReferenceType type, string searchText)
+        public async Task<IEnumerable<ReferenceDownDto>> LoadReferences(ReferenceType type, string searchText = null)
         {
             try
             {
@@ -128,7 +127,7 @@ namespace Calnorex.Dorvenia.Services
             }
         }
 
-        public async Task<IEnumerable<ReferenceAgriDownDto>> LoadAgriReferences(AgriReferenceType type, string searchText)
+        public async Task<IEnumerable<ReferenceAgriDownDto>> LoadAgriReferences(AgriReferenceType type, string searchText = null)
         {
             try
             {

@@ -8,7 +8,6 @@ using Calnorex.Dorvenia.Model.BusinessModel;
 using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Newtonsoft.Json;
-using Prism.Events;
 
 using Xamarin.Forms;
 
@@ -64,7 +63,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Load HomePage
 
-        public async Task LoadHomePage(bool isMessageVisible, bool isPullToRefresh)
+        public async Task LoadHomePage(bool isMessageVisible = true, bool isPullToRefresh = false)
         {
             try
             {
@@ -111,7 +110,7 @@ namespace Calnorex.Dorvenia.Services
 
         #region Quotations
 
-        public async Task LoadQuotations(bool isPullToRefresh)
+        public async Task LoadQuotations(bool isPullToRefresh = false)
         {
             // Without the QuotationList permission the method returns silently, with no message
             // and no request.

@@ -11,7 +11,6 @@ using Calnorex.Dorvenia.Model.DTOs.Down;
 using Calnorex.Dorvenia.Model.DTOs.Up;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Microsoft.AppCenter.Analytics;
-using Prism.Common;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -24,7 +23,7 @@ namespace Calnorex.Dorvenia.Services
 		/// before asking for the next. Without permission it returns before any request or busy
 		/// message. Exceptions are logged and shown as a toast, never rethrown.
 		/// </summary>
-		public async Task LoadOffers(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadOffers(int? harvestYear = null, bool isPullToRefresh = false)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.OfferList))
 				return;
@@ -82,7 +81,7 @@ namespace Calnorex.Dorvenia.Services
 		/// <summary>
 		/// Same paging as offers, filtered by harvest year, with the ContractList permission.
 		/// </summary>
-		public async Task LoadContracts(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadContracts(int? harvestYear = null, bool isPullToRefresh = false)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.ContractList))
 				return;
@@ -131,7 +130,7 @@ namespace Calnorex.Dorvenia.Services
 		/// Reuses the contracts last-update date for the year, but the request itself takes no
 		/// harvest year, so every page is stored through the same SetContracts as LoadContracts.
 		/// </summary>
-		public async Task LoadContractsTC(int? harvestYear, bool isPullToRefresh)
+		public async Task LoadContractsTC(int? harvestYear = null, bool isPullToRefresh = false)
 		{
 			if (!await IsPermissionAllowed(PermissionCode.ContractList))
 				return;

@@ -96,7 +96,7 @@ namespace Calnorex.Dorvenia.ViewModels
             {
                 // Any failure here is only logged, leaving the form empty or partly filled instead
                 // of blocking the page.
-                LoggerService.Error(exception: e);
+                LoggerService.Error(ex: e);
             }
         }
 
@@ -169,7 +169,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {
@@ -212,7 +212,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {
@@ -254,7 +254,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {
@@ -311,7 +311,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {

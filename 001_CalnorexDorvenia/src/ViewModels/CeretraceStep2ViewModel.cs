@@ -4,7 +4,6 @@ using Calnorex.Dorvenia.ViewModels.Base;
 using Calnorex.Dorvenia.Views.CustomViews.FormViews;
 using PageUpX.Core.Log;
 using Prism.Commands;
-using Prism.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

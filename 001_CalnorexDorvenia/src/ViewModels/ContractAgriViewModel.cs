@@ -49,7 +49,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(exception: e);
+                LoggerService.Error(ex: e);
             }
         }
 
@@ -73,7 +73,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(exception: e);
+                LoggerService.Error(ex: e);
             }
             finally
             {
@@ -112,7 +112,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(exception: e);
+                LoggerService.Error(ex: e);
             }
             finally
             {
@@ -141,7 +141,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(exception: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {
@@ -179,7 +179,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(exception: e);
+                LoggerService.Error(ex: e);
             }
             finally
             {

@@ -61,7 +61,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(e: e);
+                LoggerService.Error(ex: e);
             }
             finally
             {
@@ -85,7 +85,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception ex)
             {
-                LoggerService.Error(e: ex);
+                LoggerService.Error(ex: ex);
             }
             finally
             {

@@ -61,7 +61,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(e: e);
+                LoggerService.Error(ex: e);
             }
             finally
             {

@@ -1,5 +1,4 @@
 using System;
-using Prism.Services;
 using Prism.Navigation;
 using Calnorex.Dorvenia.Model.CustomObjects;
 using MenuItem = Calnorex.Dorvenia.Model.CustomObjects.MenuItem;

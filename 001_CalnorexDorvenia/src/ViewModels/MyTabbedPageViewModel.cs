@@ -1,4 +1,3 @@
-using Prism.Services;
 using Prism.Navigation;
 
 using Xamarin.Forms;

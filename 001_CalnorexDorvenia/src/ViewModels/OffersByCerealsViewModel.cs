@@ -13,7 +13,6 @@ using Calnorex.Dorvenia.Services.Interfaces;
 using Calnorex.Dorvenia.ViewModels.Base;
 using PageUpX.Core.Log;
 using Prism.Commands;
-using Prism.Common;
 using Prism.Navigation;
 using ReactiveUI;
 using Xamarin.Essentials;
@@ -128,7 +127,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(message: null, source: "ExecuteOnExpandCommand", exception: e);
+                LoggerService.Error(info: null, source: "ExecuteOnExpandCommand", exception: e);
             }
             finally
             {
@@ -147,7 +146,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(message: null, source: "ExecuteOnSelectedItemCommand", exception: e);
+                LoggerService.Error(info: null, source: "ExecuteOnSelectedItemCommand", exception: e);
             }
             finally
             {

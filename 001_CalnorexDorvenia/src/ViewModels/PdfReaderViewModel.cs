@@ -2,7 +2,6 @@ using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
 using PageUpX.Core.Log;
 using Prism.Commands;
-using Prism.Common;
 using Prism.Navigation;
 using System;
 using System.Threading.Tasks;

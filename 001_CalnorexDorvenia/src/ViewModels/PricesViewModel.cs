@@ -67,7 +67,7 @@ namespace Calnorex.Dorvenia.ViewModels {
                         });
                     }
                 } catch (Exception e) {
-                    LoggerService.Error(e: e);
+                    LoggerService.Error(ex: e);
                 } finally {
                     IsBusy              = false;
                 }
@@ -118,7 +118,7 @@ namespace Calnorex.Dorvenia.ViewModels {
                     }
                 }
             } catch (System.Exception e) {
-                LoggerService.Error(e: e);
+                LoggerService.Error(ex: e);
             } finally {
                 IsBusy              = false;
             }

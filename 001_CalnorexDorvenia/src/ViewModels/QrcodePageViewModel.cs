@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using PageUpX.Core.Log;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using ReactiveUI;
 using Xamarin.Forms;
 
@@ -83,7 +82,7 @@ namespace Calnorex.Dorvenia.ViewModels
                         );
                 }
             } catch(Exception ex) {
-                LoggerService.Error(e : ex);
+                LoggerService.Error(ex: ex);
             } finally {
                 IsBusy              = false;
             }

@@ -6,7 +6,6 @@ using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
 using Calnorex.Dorvenia.ViewModels.Base;
 using PageUpX.Core.Log;
-using Prism.Services;
 
 namespace Calnorex.Dorvenia.ViewModels
 {

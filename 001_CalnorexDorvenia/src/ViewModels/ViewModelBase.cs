@@ -6,7 +6,6 @@ using Calnorex.Dorvenia.Services.Interfaces;
 using Prism.AppModel;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using Sharpnado.Tasks;
 using System;
 using System.Collections.Generic;

@@ -73,7 +73,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             }
             catch (Exception exception)
             {
-                LoggerService.Error(exception: exception);
+                LoggerService.Error(ex: exception);
             }
             finally
             {
@@ -172,7 +172,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             }
             catch (Exception exception)
             {
-                LoggerService.Error(exception: exception);
+                LoggerService.Error(ex: exception);
             }
             finally
             {
@@ -216,7 +216,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             }
             catch (Exception exception)
             {
-                LoggerService.Error(exception: exception);
+                LoggerService.Error(ex: exception);
             }
             finally
             {
@@ -245,7 +245,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             }
             catch (Exception exception)
             {
-                LoggerService.Error(exception: exception);
+                LoggerService.Error(ex: exception);
             }
             finally
             {

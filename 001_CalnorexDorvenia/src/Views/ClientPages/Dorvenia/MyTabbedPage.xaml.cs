@@ -1,6 +1,5 @@
 using Calnorex.Dorvenia.ViewModels;
 using Prism;
-using Prism.DryIoc;
 using Prism.Ioc;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
