@@ -29,9 +29,9 @@ namespace Calnorex.Dorvenia.Services
                 var total = dto.Cultures?.Count() ?? 0;
                 _puxLogger.Info($"Total offres à insérer : {total}");
 
-                // A culture is kept only if at least one of its groups has an item with at least
-                // one value. Group items and item values are read without null checks.
-                var offersWithValues = dto.Cultures?.Where(x => x.Groups?.Any(g => g.Items.Any(i => i.Values.Any())) == true);
+                // A culture is kept only if at least one of its groups has at least one item.
+                // Group items are read without null checks.
+                var offersWithValues = dto.Cultures?.Where(x => x.Groups?.Any(g => g.Items.Any()) == true);
                 _puxLogger.Info($"Offres sans groupe ni item : {total - offersWithValues?.Count() ?? 0}");
                 if (dto.Cultures?.Any(x => x.Groups?.Any() == true) == true && offersWithValues?.Any() == true)
                 {
@@ -107,7 +107,7 @@ namespace Calnorex.Dorvenia.Services
                                         a => new { OfferId = a.offerGroup.Id, a.offerGroup.HarvestYear },
                                         item => new { OfferId = item.GroupId, item.HarvestYear },
                                         (a, item) =>
-                                            new OfferCultureEntityWrapper(a.a.offer.Id, a.a.offer.IsDirectionVisible, cultures.FirstOrDefault(x => x.Id == a.offerGroup.CultureId)?.Name, a.a.offer));
+                                            new OfferCultureEntityWrapper(a.a.offer.Id, a.a.offer.IsDirectionVisible, cultures.FirstOrDefault(x => x.ReferenceId == a.a.offer.CalnorexId)?.Name, a.a.offer));
                 return items;
             }
             catch (Exception e)

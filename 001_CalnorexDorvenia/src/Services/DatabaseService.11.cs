@@ -43,14 +43,14 @@ namespace Calnorex.Dorvenia.Services
 			            (userOffer, offer) => new { userOffer, offer })
 
 		            .Join(cultureGroups,
-			            a => new { a.offer.Id, a.offer.HarvestYear },
+			            a => new { OfferId = a.offer.Id, a.offer.HarvestYear },
 			            offerGroup => new { offerGroup.OfferId, offerGroup.HarvestYear },
 			            (a, offerGroup) => new { a, offerGroup })
 
 		            .Join(cultureItems,
 			            a => new { Id = a.offerGroup.Id, HarvestYear = a.offerGroup.HarvestYear },
 			            item => new { Id = item.GroupId, HarvestYear = item.HarvestYear },
-			            (a, item) => new OfferCultureEntityWrapper(a.a.offer.Id, a.a.offer.IsDirectionVisible, cultures.FirstOrDefault(x => x.ReferenceId == a.a.offer.DirectionId)?.Name, a.a.offer)
+			            (a, item) => new OfferCultureEntityWrapper(a.a.offer.Id, a.a.offer.IsDirectionVisible, cultures.FirstOrDefault(x => x.ReferenceId == a.a.offer.CalnorexId)?.Name, a.a.offer)
 					);
 
                 // The query is returned unevaluated, so the joins run when the caller enumerates

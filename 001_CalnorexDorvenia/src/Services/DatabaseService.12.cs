@@ -50,8 +50,8 @@ namespace Calnorex.Dorvenia.Services
                                                             .Select(a => new
                                                             {
                                                                 offers = new CultureOfferEntity(a.a.offer.OfferId, a.a.offer, null, null),
-                                                                groups = new CultureOfferGroupEntity(a.a.offer.Id, a.a.offer.HarvestYear, a.a.offerGroup),
-                                                                items = new CultureOfferItemEntity(a.a.offerGroup.Id, a.a.offerGroup.HarvestYear, a.item)
+                                                                groups = new CultureOfferGroupEntity(a.a.offer.Id, a.a.offer.HarvestYear, a.a.offerGroup, null),
+                                                                items = new CultureOfferItemEntity(a.a.offerGroup.Id, a.a.offerGroup.HarvestYear, a.item, null)
                                                             });
 
                                 // This is the exact complement of the toDelete filter over the
@@ -64,8 +64,8 @@ namespace Calnorex.Dorvenia.Services
                                                           .Select(a => new
                                                           {
                                                               offers = new CultureOfferEntity(a.a.offer.OfferId, a.a.offer, null, null),
-                                                              groups = new CultureOfferGroupEntity(a.a.offer.Id, a.a.offer.HarvestYear, a.a.offerGroup),
-                                                              items = new CultureOfferItemEntity(a.a.offerGroup.Id, a.a.offerGroup.HarvestYear, a.item)
+                                                              groups = new CultureOfferGroupEntity(a.a.offer.Id, a.a.offer.HarvestYear, a.a.offerGroup, null),
+                                                              items = new CultureOfferItemEntity(a.a.offerGroup.Id, a.a.offerGroup.HarvestYear, a.item, null)
                                                           });
 
                                 var offersToDelete = toDelete?.Select(x => x.offers);

@@ -16,84 +16,60 @@ namespace Calnorex.Dorvenia.Services
     public partial class DatabaseService : IDatabaseService
     {
         /// <summary>
-        /// Sauvegarde la première partie des données d'une cerétrace (métales et armaturation face avant)
+        /// Sauvegarde la première partie des données d'une cérétrace : crée la cérétrace sous un nouvel identifiant, puis
+        /// remplace ses propriétés de la partie 1.
         /// </summary>
         /// <param name="harvestYear">Année de la récolte</param>
         /// <param name="dto">
         /// Données de la partie renvoyées par l'API.
-        /// Si la liste des éléments est nulle, les éléments de la cérétrace existants pour cette partie sont supprimés.
-        /// Si la liste des éléments est vide, les éléments existants sont conservés, et Synched passe à 1 (car on suppose que si la
-        /// clé de synchro est non nulle, cela veut dire que la partie a déjà été validée).
+        /// Si la liste des propriétés est nulle ou vide, rien n'est écrit et la méthode renvoie true.
         /// </param>
         /// <returns>True si la sauvegarde s'est bien passée</returns>
         public async Task<bool> SetCeretraceFirstPart(int harvestYear, CeretraceDownDto dto)
         {
             try
             {
-                // Cas particulier des cérétraces récupérées avec une clé de synchro mais sans données : on passe le flag Synched à 1 s'il ne l'est pas déjà
-                if (dto.Elements == null)
-                    return false;
+                // Part 1 tags the properties written here; SetCeretraceSecondPart uses part 2 on
+                // the same form, so each call replaces only its own part's answers.
+                var part = 1;
 
-                // A null list has already returned false. From here on, an empty list and a
-                // non-empty list take different branches.
-                if (dto.Elements.Any())
+                if (dto?.Properties?.Any() ?? false)
                 {
-                    var motherCeretraceEntity = CreateCeretraceEntity(harvestYear, dto);
+                    // A fresh local identifier is taken on every call (see GetAvailableBLCalnorexId).
+                    var ceretraceCalnorexId = await _ceretraceRepository.GetAvailableBLCalnorexId();
+                    // The form row must exist before its properties are written under
+                    // ceretraceCalnorexId.
+                    var result = await _ceretraceRepository.InsertOrReplaceItemAsync(new CeretraceEntity(ceretraceCalnorexId, harvestYear, dto));
 
-                    // Les éléments peuvent être envoyés au format DTO (provenant du serveur) ou du format interne lors d'une numérisation
-                    IEnumerable<CeretraceFormElementEntity> formElements = null;
-                    // Only server DTOs are converted here. Any other element type leaves
-                    // formElements null and the method returns false without saving.
-                    if (dto.Elements is IEnumerable<CeretraceDownFormElementDto> downFormElements)
-                        formElements = downFormElements.ToCeretraceFormElementEntities(motherCeretraceEntity.CalnorexId);
+                    // The insert result is only logged; the properties are replaced even when the
+                    // form row was not stored.
+                    _puxLogger.Info(result ? $"Cérétrace insérée ou mise à jour (id:{ceretraceCalnorexId})" : "Cérétrace non insérée");
 
-                    if (formElements == null)
-                        return false;
+                    // Suppression des réponses existantes
+                    await DeleteCeretraceAndChildren(ceretraceCalnorexId, part);
 
-                    // Création de la cérétrace + créations des éléments du formulaire associés avec en retour les enfants pour alimenter leur parent CalnorexId
-                    var (ceretraceEntity, entitiesWithChildId) = await _ceretraceRepository.SaveCeretraceAndFormElements(motherCeretraceEntity, formElements);
-
-                    // Either value being null means the save did not complete, and the items are
-                    // not written.
-                    if (ceretraceEntity == null || entitiesWithChildId == null)
-                        return false;
-
-                    // Items need the element ids assigned by the save above, so they must be
-                    // written afterwards.
-                    await _ceretraceFormElementItemRepository.SetItemsFromElements(entitiesWithChildId);
+                    return await SetCeretraceProperties(dto, part, ceretraceCalnorexId, harvestYear);
                 }
-                else
-                {
-                    // With an empty element list, only the ceretrace row is saved, with 1 passed
-                    // to CreateCeretraceEntity, and the existing elements are kept.
-                    var isSaved = await _ceretraceRepository.SaveCeretraceSynch(CreateCeretraceEntity(harvestYear, dto, 1));
 
-                    if (!isSaved)
-                        return false;
-                }
+                // Nothing to store counts as success.
+                return true;
             }
-
             catch (Exception exp)
             {
-                // Any exception is logged and reported as false, the same result as a rejected
-                // input, so callers cannot tell the two apart.
-                _puxLogger.Error(exp);
+                // Any exception is logged and reported as false.
+                _puxLogger.Error(null, exp);
                 return false;
             }
-
-            return true;
         }
 
         /// <summary>
-        /// Sauvegarde la deuxième partie des données d'une cerétrace (armaturation face arrière et formulaire object for each)
+        /// Sauvegarde la deuxième partie des données d'une cérétrace déjà créée par la première partie.
         /// </summary>
         /// <param name="harvestYear">Année de la récolte</param>
-        /// <param name="ceretraceCalnorexId">Id de la cérétrace (partie 1), pour savoir quelle "génotype" est concernée par la partie 2</param>
+        /// <param name="ceretraceCalnorexId">Id de la cérétrace (partie 1), pour savoir quelle cérétrace est concernée par la partie 2</param>
         /// <param name="dto">
-        /// Données de la partie envoyées par l'API
-        /// Si la liste des éléments est nulle, les éléments de la cérétrace existants pour cette partie sont supprimés.
-        /// Si la liste des éléments est vide, les éléments existants sont conservés, et Synched passe à 1 (car on suppose que si la
-        /// clé de synchro est non nulle, cela veut dire que la partie a déjà été validée).
+        /// Données de la partie envoyées par l'API.
+        /// Si la liste des propriétés est nulle ou vide, les réponses existantes sont conservées et la méthode renvoie true.
         /// </param>
         /// <returns>True si la sauvegarde s'est bien passée</returns>
         /// <remarks>L'ordre des opérations de sauvegarde doit être respecté, à cause des clés parent</remarks>
@@ -101,74 +77,26 @@ namespace Calnorex.Dorvenia.Services
         {
             try
             {
-                // Cas particulier des cérétraces récupérées avec une clé de synchro mais sans données : on passe le flag Synched à 1 s'il ne l'est pas déjà
-                if (dto.Elements == null)
-                    return false;
+                // Part 2 replaces only second-part answers, leaving those of part 1 in place.
+                var part = 2;
 
-                if (dto.Elements.Any())
+                if (dto?.Properties?.Any() ?? false)
                 {
-                    // Printable DTOs mark the object-for-each part, whose elements are stored as
-                    // step 3. Any other element type is treated as step 2, so the matching step is
-                    // cleared before re-saving.
-                    var forObjectForEachPart = dto.Elements is IEnumerable<CeretracePrintableFormElementDto>;
-
                     // On supprime les données existantes pour cette partie
-                    await DeleteCeretraceAndChildren(ceretraceCalnorexId, forObjectForEachPart ? 3 : 2);
+                    await DeleteCeretraceAndChildren(ceretraceCalnorexId, part);
 
-                    // On réintègre dans la cerétrace les éléments précédemment stockés en Synched = 0
-                    var formElements = (await _ceretraceFormElementRepository.GetItemsAsync(x => x.CeretraceCalnorexId == ceretraceCalnorexId && x.Synched == 0))?.ToList() ??
-                                       new List<CeretraceFormElementEntity>();
-
-                    // On ajoute les éléments passés en paramètre
-                    if (dto.Elements is IEnumerable<CeretraceDownFormElementDto> downFormElements)
-                        formElements.AddRange(downFormElements.ToCeretraceFormElementEntities(ceretraceCalnorexId));
-                    else if (dto.Elements is IEnumerable<CeretracePrintableFormElementDto> printableFormElements)
-                        formElements.AddRange(printableFormElements.ToCeretraceFormElementEntities(ceretraceCalnorexId));
-
-                    // Création des nouveaux éléments du formulaire associés avec en retour les enfants pour alimenter leur parent CalnorexId
-                    var (ceretraceEntity, entitiesWithChildId) = await _ceretraceRepository.SaveCeretraceAndFormElements(null, formElements);
-
-                    // Here no ceretrace entity is passed to the save, so only the form elements
-                    // are written. A null result stops the save before the items and associations.
-                    if (ceretraceEntity == null || entitiesWithChildId == null)
-                        return false;
-
-                    // The saved item entities are kept because the child associations below must
-                    // be linked to them.
-                    var childEntities = await _ceretraceFormElementItemRepository.SetItemsFromElements(entitiesWithChildId);
-
-                    // Ajout des informations "object for each"
-                    if (forObjectForEachPart)
-                    {
-                        // This cast only runs when forObjectForEachPart is true, so the elements
-                        // are known to be printable DTOs.
-                        var childAssociations = (dto.Elements as IEnumerable<CeretracePrintableFormElementDto>).ToCeretraceFormChildAssociationEntities();
-
-                        // Associations are saved last, since they reference the items saved just
-                        // above.
-                        await _ceretraceFormChildAssociationRepository.SaveCeretraceFormChildAssociationsEntities(childEntities, childAssociations);
-                    }
+                    return await SetCeretraceProperties(dto, part, ceretraceCalnorexId, harvestYear);
                 }
-                else
-                {
-                    // Same as the first part, with 2 passed to CreateCeretraceEntity. No elements
-                    // of any step are deleted in this branch.
-                    var isCeretraceSaved = await _ceretraceRepository.SaveCeretraceSynch(CreateCeretraceEntity(harvestYear, dto, 2));
 
-                    if (!isCeretraceSaved)
-                        return false;
-                }
+                return true;
             }
-
             catch (Exception exp)
             {
                 // Same handling as the first part. A failure after the delete step leaves that
                 // step's old data removed.
-                _puxLogger.Error(exp);
+                _puxLogger.Error(null, exp);
                 return false;
             }
-
-            return true;
         }
 
         /// <summary>
@@ -244,12 +172,12 @@ namespace Calnorex.Dorvenia.Services
             // only. Duplicates are therefore judged on the first part alone, whatever the later
             // steps hold.
             var previous = existingCeretraces?.Select(x => (ceretrace: x, elements: existingElements?.Where(element => element.StepNumber == 1 && element.CeretraceCalnorexId == x.CalnorexId)));
-            if (previous?.Any(x => x.elements.IsSameCeretraceValues(ceretrace.Elements)) != true)
+            if (previous?.Any(x => CeretraceHelper.IsSameCeretraceValues(x.elements, ceretrace.Elements)) != true)
                 return;
 
             // The new ceretrace is excluded so the one just saved is never deleted. The CreatedAt
             // ordering only sets the order in which the duplicates are removed.
-            var previousIds = previous.Where(x => x.elements.IsSameCeretraceValues(ceretrace.Elements))
+            var previousIds = previous.Where(x => CeretraceHelper.IsSameCeretraceValues(x.elements, ceretrace.Elements))
                                        .OrderByDescending(x => x.ceretrace.CreatedAt)
                                        .Where(x => x.ceretrace.CalnorexId != newCeretraceId)
                                        .Select(x => x.ceretrace);

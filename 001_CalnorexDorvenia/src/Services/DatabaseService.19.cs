@@ -93,7 +93,7 @@ namespace Calnorex.Dorvenia.Services
                         {
                             // Liste des items
                             // Dans cette liste on trouve le label et sa valeur (string, bool, int etc..)
-                            var formElementItems = await GetCeretraceElementItems(element, items);
+                            var formElementItems = await GetFormPageViewItems(element, items);
                             // Type de la propriété sur Calnorex
                             var propertyShortName = await _referenceRepository.GetFormPropertyShortName(element.TypeId);
                             // Each property's view and picker flags are resolved concurrently

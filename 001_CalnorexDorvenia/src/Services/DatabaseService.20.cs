@@ -50,7 +50,7 @@ namespace Calnorex.Dorvenia.Services
                     {
                         var element = raw.element;
                         var items = raw.items;
-                        var formElementItems = await GetCeretraceElementItems(element, items);
+                        var formElementItems = await GetFormPageViewItems(element, items);
                         var formPropertyShortName = await _referenceRepository.GetFormPropertyShortName(element.TypeId);
 
                         elementsToAdd.Add(new FormViewWrapper(element, element.ReferenceType)
@@ -125,7 +125,7 @@ namespace Calnorex.Dorvenia.Services
                             {
                                 var element = raw.element;
                                 var items = raw.items;
-                                var formElementItems = await GetCeretraceElementItems(element, items);
+                                var formElementItems = await GetFormPageViewItems(element, items);
                                 var formPropertyShortName = await _referenceRepository.GetFormPropertyShortName(element.TypeId);
 
                                 elementsToAdd.Add(new FormViewWrapper(element, element.ReferenceType)

@@ -39,18 +39,17 @@ namespace Calnorex.Dorvenia.Services
                 {
                     var products = await _referenceProductRepository.GetItemsAsync();
 
+                    var product = products?.FirstOrDefault(p => p.CalnorexId.ToString() == element.DefaultValue);
+
                     items = new ObservableCollection<FormViewItemWrapper>(elementsItems.OrderBy(item => item.Position)
-                                                                .Where(item => products != null && products.Any(product => product.CalnorexId == element.DefaultValue))
-                                                                .Select(item => new FormViewItemWrapper(item, product: products.FirstOrDefault(p => p.CalnorexId == element.DefaultValue))));
+                                                                .Where(item => product != null)
+                                                                .Select(item => new FormViewItemWrapper(element, item) { Product = product.Name, ProductId = product.CalnorexId }));
                 }
                 else
                 {
-                    // An option is kept when it has no reference, or when its non-zero
-                    // CountryTaxonId appears as text inside the reference value. For example,
-                    // taxon 12 is kept when the reference contains "12".
+                    // Every option is kept, in Position order.
                     items = new ObservableCollection<FormViewItemWrapper>(elementsItems.OrderBy(item => item.Position)
-                                                                .Where(item => item.Reference == null || item.Reference.GetValue().IsNullOrEmpty() || (item.CountryTaxonId != 0 && item.Reference.GetValue().Contains(item.CountryTaxonId.ToString())))
-                                                                .Select(item => new FormViewItemWrapper(item)));
+                                                                .Select(item => new FormViewItemWrapper(element, item)));
                 }
             }
             else if (!string.IsNullOrEmpty(element.ReferenceType))
@@ -63,10 +62,10 @@ namespace Calnorex.Dorvenia.Services
                 {
                     // Non-agricultural references are scoped to the signed-in user. Agricultural
                     // ones below are not, and must have a name.
-                    var references = await _referenceRepository.GetItemsAsync(reference => reference.Type == (int)referenceEnumValue && reference.UserId == _preferencesHelper.UserId).ConfigureAwait(false);
+                    var references = await _referenceRepository.GetItemsAsync(reference => reference.Type == referenceEnumValue && reference.UserId == _preferencesHelper.UserId).ConfigureAwait(false);
 
                     items = new ObservableCollection<FormViewItemWrapper>(references.OrderBy(item => item.Position)
-                                                                                    .Select(item => new FormViewItemWrapper(item)));
+                                                                                    .Select(item => new FormViewItemWrapper(element, item, referenceEnumValue)));
 
                     if (referenceEnumValue == ReferenceType.Culture)
                         hasCulture = true;
@@ -78,10 +77,10 @@ namespace Calnorex.Dorvenia.Services
                 // agricultural list replaces the earlier one. The hasCulture flag stays set.
                 if (Enum.TryParse(value, out AgriReferenceType referenceAgriEnumValue))
                 {
-                    var referencesAgri = await _referenceAgriRepository.GetItemsAsync(reference => reference.Type == (int)referenceAgriEnumValue && !string.IsNullOrEmpty(reference.Name)).ConfigureAwait(false);
+                    var referencesAgri = await _referenceAgriRepository.GetItemsAsync(reference => reference.Type == referenceAgriEnumValue && !string.IsNullOrEmpty(reference.Name)).ConfigureAwait(false);
 
                     items = new ObservableCollection<FormViewItemWrapper>(referencesAgri.OrderBy(item => item.Position)
-                                                                                        .Select(item => new FormViewItemWrapper(item, null, element.ReferenceSemantique)));
+                                                                                        .Select(item => new FormViewItemWrapper(element, item)));
                 }
                 // Plots override any list built above, whatever the enum parsing gave.
                 if (element.ReferenceType.ToLower() == "parcelle")
@@ -90,7 +89,7 @@ namespace Calnorex.Dorvenia.Services
                     // Only plots of the current harvest year from preferences are offered.
                     var referencesAgriParcelle = await _referenceAgriParcelleRepository.GetItemsAsync(x => x.HarvestYear == harvestYear);
                     items = new ObservableCollection<FormViewItemWrapper>(referencesAgriParcelle.OrderBy(item => item.Position)
-                                                                                        .Select(item => new FormViewItemWrapper(item, null, element.ReferenceSemantique)));
+                                                                                        .Select(item => new FormViewItemWrapper(element, item, element.DefaultValue == item.CalnorexId.ToString())));
                 }
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.DTOs.Down;
@@ -214,10 +215,10 @@ namespace Calnorex.Dorvenia.Services
 			try
 			{
 				// Récupération des Ids des Companies
-				var selectedCompany = Preferences.Get(nameof(ConstantEnum.PreferencesStringsEnum.SelectedFarmId), 0L);
+				var selectedCompany = Preferences.Get(PreferencesKey.SelectedCompanyId, 0L);
 				// A selected farm (non-zero) takes precedence; with 0 the stored company id list
 				// string is used as is, and an empty string when nothing was saved.
-				var CompanyIds = selectedCompany == 0 ? Preferences.Get(nameof(ConstantEnum.PreferencesStringsEnum.SelectedCompanyIds), string.Empty) : selectedCompany.ToString();
+				var CompanyIds = selectedCompany == 0 ? Preferences.Get(PreferencesKey.UserCompanyIds, string.Empty) : selectedCompany.ToString();
 
 				// Récupération des cartes
 				IEnumerable<CardEntity> cards = await _cardRepository.GetItemsAsync(x => x.Type != CardTypeEnum.MarketInfo && x.ExpirationDate > DateTime.Now);

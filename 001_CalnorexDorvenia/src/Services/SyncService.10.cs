@@ -21,10 +21,10 @@ namespace Calnorex.Dorvenia.Services
         /// missing permission list or no matching code all yield null, which is not Inaccessible,
         /// so the result is true.
         /// </summary>
-        public async Task<bool> HasPermission(PermissionCode code)
+        public async Task<bool> IsPermissionAllowed(PermissionCode code)
         {
             return
-                (await DatabaseService.GetUser())?.Permissions?.FirstOrDefault(x => x.PermissionCode == code.ToString())?.AccessLevel != PermissionAccessLevel.Inaccessible;
+                (await DatabaseService.GetUser())?.Permissions?.FirstOrDefault(x => x.Code == code)?.AccessLevel != PermissionAccessLevel.Inaccessible;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Calnorex.Dorvenia.Services
 
                         SetBusyMessage($"Chargement des infos de marchés & actualités ({page})...");
 
-                        var result = await _requestService.GetMarketInfos<CardsDownDto>(lastSync, page);
+                        var result = await _requestService.GetMarketInfos(lastSync, page);
 
                         // A failed page leaves loopNext false, which ends paging. Pages already
                         // saved are kept.

@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model.BusinessModel;

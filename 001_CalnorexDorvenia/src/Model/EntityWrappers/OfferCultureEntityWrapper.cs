@@ -25,8 +25,8 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             this.SubDescription = entity.Description;
             this.Position = entity.Position;
             this.HarvestYear = entity.HarvestYear;
-            // Only "A" maps to Purchase; any other value, including null, becomes Sale.
-            this.OfferDirection = entity.Direction == "A" ? OfferDirection.Purchase : OfferDirection.Sale;
+            // Only "A" maps to Buy; any other value, including null, becomes Sell.
+            this.OfferDirection = entity.Direction == "A" ? OfferDirection.Buy : OfferDirection.Sell;
             this.Groups = groups;
             // A null visibility means the direction is hidden.
             this.IsOfferDirectionVisible = isOfferDirectionVisible ?? false;
@@ -43,7 +43,7 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             this.SubDescription = entity.Description;
             this.Position = entity.Position;
             this.HarvestYear = entity.HarvestYear;
-            this.OfferDirection = entity.Direction == "A" ? OfferDirection.Purchase : OfferDirection.Sale;
+            this.OfferDirection = entity.Direction == "A" ? OfferDirection.Buy : OfferDirection.Sell;
             this.IsOfferDirectionVisible = isOfferDirectionVisible ?? false;
             this.OfferId = offerId;
             this.OfferMessage = entity.OfferMessage;
