@@ -17,6 +17,10 @@ namespace Calnorex.Dorvenia.Commons.Enums
         UpgradeRequired,
         UpgradeOptionnal,
         OfferExpired,
-        Unauthorized
+        Unauthorized,
+        /// <summary>
+        /// The server does not know the resource (HTTP 404); a stored request for it is dropped.
+        /// </summary>
+        ResultNotFound
     }
 }
