@@ -75,7 +75,7 @@ namespace Calnorex.Dorvenia.Droid.Services
                 while (_isBusy) ;  
 
                 var errorsItemsToDelete = await _dataTransferStackItemRepository.GetItemsAsync(x =>
-                    x.State == DataSyncState.Error_Awaiting_exclude &&
+                    x.State == DataSyncState.Error &&
                     x.StackedDate.Value.AddHours(1) < DateTime.Now ||
                     x.ErrorCount >= 10).ConfigureAwait(false);
                 if (errorsItemsToDelete?.Any() == true)
@@ -93,11 +93,11 @@ namespace Calnorex.Dorvenia.Droid.Services
                 }
 
                 var completedObjectsItemsToDelete = await _dataTransferStackItemRepository.GetItemsAsync(x=>
-                x.State == DataSyncState.Synced).ConfigureAwait(false);
+                x.State == DataSyncState.Synched).ConfigureAwait(false);
                 if(completedObjectsItemsToDelete?.Any() == true)
                 {
                     // Synced pictures stay in the stack; every other synced item is deleted.
-                    var deleteItemsSynced = completedObjectsItemsToDelete.Where(x => x.ContentType != DataSyncContentType.Picture);
+                    var deleteItemsSynced = completedObjectsItemsToDelete.Where(x => x.ContentType != DataSyncContentType.Image);
                     await _dataTransferStackItemRepository.DeleteItemsAsync(deleteItemsSynced).ConfigureAwait(false);
                 }
                 
@@ -177,7 +177,7 @@ namespace Calnorex.Dorvenia.Droid.Services
 
                     if (dataResult.ApiResult == ApiResult.Success)
                     {
-                        dataStackItemToTransfer.State = DataSyncState.Synced;
+                        dataStackItemToTransfer.State = DataSyncState.Synched;
                         dataStackItemToTransfer.SynchedDate = DateTime.Now;
                         if (!string.IsNullOrEmpty(dataResult.Result))
                         {
@@ -194,17 +194,17 @@ namespace Calnorex.Dorvenia.Droid.Services
                     }
                     else if (dataResult.ApiResult == ApiResult.ResultNotFound)
                     {
-                        dataStackItemToTransfer.State = DataSyncState.Synced;
+                        dataStackItemToTransfer.State = DataSyncState.Synched;
                         dataStackItemToTransfer.SynchedDate = DateTime.Now;
                         if (!string.IsNullOrEmpty(dataResult.Result))
                         {
                             await SendNotification(dataResult.Result);
                         }
                     }
-                    else if (dataResult.ApiResult == ApiResult.ServerDisconnectedOrUnreachable)
+                    else if (dataResult.ApiResult == ApiResult.NoInternet)
                     {
-                        // This ends the background thread when the server cannot be reached. The
-                        // item is not updated, and the next added item starts a new thread through
+                        // This ends the background thread when the network is lost. The item is
+                        // not updated, and the next added item starts a new thread through
                         // LaunchStackTransfer.
                         _stackThread.Abort();
                         break;
@@ -214,7 +214,7 @@ namespace Calnorex.Dorvenia.Droid.Services
                         // A failed item drops to low priority and counts one more error;
                         // CleanStack purges it once the count reaches 10. The 30-second pause
                         // keeps the next send from following right after a failure.
-                        dataStackItemToTransfer.State = DataSyncState.Error_Awaiting_exclude;
+                        dataStackItemToTransfer.State = DataSyncState.Error;
                         dataStackItemToTransfer.Priority = DataSyncRequestPriority.Low;
                         dataStackItemToTransfer.ErrorCount++;
                         await Task.Delay(TimeSpan.FromSeconds(30)).ConfigureAwait(false);
