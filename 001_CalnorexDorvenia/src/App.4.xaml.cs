@@ -8,8 +8,15 @@ namespace Calnorex.Dorvenia
 {
 	public partial class App : PrismApplication
 	{
-		private sealed class CardTemplateBuilder
+		private sealed class GenericHomeTemplate
 		{
+			/// <summary>
+			/// The template and the app, as App.InitializeComponent hands them over.
+			/// </summary>
+			internal object[] parentValues;
+
+			internal App root;
+
 			internal object LoadDataTemplate()
 			{
 				// Both converters are read from application resources when the template is built,

@@ -4,10 +4,22 @@ namespace Calnorex.Dorvenia
     using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
+    using Calnorex.Dorvenia.Commons;
     using Calnorex.Dorvenia.CustomControls;
+    using Calnorex.Dorvenia.Helpers;
+    using Calnorex.Dorvenia.Helpers.Interfaces;
+    using Calnorex.Dorvenia.Model.Entities;
+    using Calnorex.Dorvenia.Repositories;
+    using Calnorex.Dorvenia.Repositories.Interfaces;
+    using Calnorex.Dorvenia.Services;
+    using Calnorex.Dorvenia.Services.Interfaces;
     using Calnorex.Dorvenia.ValueConverters;
     using Calnorex.Dorvenia.ViewModels;
     using Calnorex.Dorvenia.Views;
+    using Calnorex.Dorvenia.Views.ClientPages.Dorvenia;
+    using Calnorex.Dorvenia.Views.ClientPages.Dorvenia.Ceretrace;
+    using Calnorex.Dorvenia.Views.ClientPages.Dorvenia.Operations;
+    using Calnorex.Dorvenia.Views.CommonPages;
     using Microsoft.AppCenter;
     using Microsoft.AppCenter.Analytics;
     using Plugin.CrossPlatformTintedImage.Abstractions;
@@ -18,6 +30,12 @@ namespace Calnorex.Dorvenia
     using Xamarin.Forms.Internals;
     using Xamarin.Forms.Xaml;
     using PageUpX.Core;
+    using PageUpX.Core.Entities;
+    using PageUpX.Core.Log;
+    using PageUpX.DataAccess.DataAccessor;
+    using PageUpX.DataAccess.FileLocator;
+    using PageUpX.DataAccess.SQLite;
+    using PageUpX.DataAccess.SQLite.Connection;
 
     public partial class App : PrismApplication
     {
@@ -54,66 +72,141 @@ namespace Calnorex.Dorvenia
             // these keys when they are created.
             InitializeComponent();
 
-            Constantes.GetBaseAddress();
-
-            // The installed app version is used as the database identifier, so each new version
-            // gets a different IDDatabase value.
-            IDDatabase = VersionTracking.CurrentVersion;
+            // The server address (PreferencesHelper.ServerUrl, Settings.HttpClientBaseAddress by
+            // default) and the database file (DbFileLocatoreService) are read where they are used.
 
             // Everything before this await runs synchronously; because the method is async void,
             // an exception from navigation is not returned to Prism.
-            await NavigationService.NavigateAsync("SplashScreenView");
+            await NavigationService.NavigateAsync(NavigationKey.NavigationAuthenticationPage);
         }
 
         /// <summary>
-        /// Register Views By Name.
+        /// Registers this app's pages under the names its view models navigate to, the shared
+        /// services, and every repository with its SQLite data accessor.
         /// </summary>
         /// <param name="containerRegistry">ContainerRegistry.</param>
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            Type currentType;
-            MethodInfo csMethod;
+            // Pages
+            containerRegistry.RegisterForNavigation<NavigationPage>(NavigationKey.NavigationPage);
+            containerRegistry.RegisterForNavigation<MyTabbedPage, MyTabbedPageViewModel>(NavigationKey.TabbedPage);
+            containerRegistry.RegisterForNavigation<LoadingPage, LoadingPageViewModel>(NavigationKey.LoadingPage);
+            containerRegistry.RegisterForNavigation<AuthenticationPage, AuthenticationPageViewModel>(NavigationKey.AuthenticationPage);
+            containerRegistry.RegisterForNavigation<QrcodePage, QrcodePageViewModel>(NavigationKey.QrcodePage);
+            containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>(NavigationKey.HomePage);
+            containerRegistry.RegisterForNavigation<MenuPage, MenuPageViewModel>(NavigationKey.MenuPage);
+            containerRegistry.RegisterForNavigation<FoldersPage, FoldersViewModel>(NavigationKey.FoldersPage);
+            containerRegistry.RegisterForNavigation<QuotationsPage, QuotationsViewModel>(NavigationKey.Cotations);
+            containerRegistry.RegisterForNavigation<QuotationAgriChartPage, QuotationAgriChartPageViewModel>(NavigationKey.AgriQuotationDetails);
+            containerRegistry.RegisterForNavigation<MarketInformationPage, MarketInformationViewModel>(NavigationKey.MarketInformations);
+            containerRegistry.RegisterForNavigation<PricesPage, PricesViewModel>(NavigationKey.Prices);
+            containerRegistry.RegisterForNavigation<MargePage, MargePageViewModel>(NavigationKey.Margin);
+            containerRegistry.RegisterForNavigation<ContractPage, ContractViewModel>(NavigationKey.Contracts);
+            containerRegistry.RegisterForNavigation<ContractAgriPage, ContractAgriViewModel>(NavigationKey.AgriContractPage);
+            containerRegistry.RegisterForNavigation<DeliveriesAgriPage, DeliveriesAgriPageViewModel>(NavigationKey.Deliveries);
+            containerRegistry.RegisterForNavigation<DeliveriesTCPage, DeliveriesTCPageViewModel>(NavigationKey.TcDeliveries);
+            containerRegistry.RegisterForNavigation<DeliveriesSummaryPage, DeliveriesSummaryViewModel>(NavigationKey.DeliveriesSummary);
+            containerRegistry.RegisterForNavigation<OperationPage, OperationViewModel>(NavigationKey.OperationPage);
+            containerRegistry.RegisterForNavigation<MyDataPage, MyDataPageViewModel>(NavigationKey.MyData);
+            containerRegistry.RegisterForNavigation<OffersPage, OffersViewModel>("OffersPage");
+            containerRegistry.RegisterForNavigation<OffersByCerealsPage, OffersByCerealsViewModel>("OffersByCerealsPage");
+            containerRegistry.RegisterForNavigation<OfferSubscriptionPage, OfferSubscriptionViewModel>("OfferSubscriptionPage");
+            containerRegistry.RegisterForNavigation<OfferSubscriptionSummaryPage, OfferSubscriptionSummaryViewModel>("OfferSubscriptionSummaryPage");
+            containerRegistry.RegisterForNavigation<CeretraceStep1Page, CeretraceStep1ViewModel>("BLFormStep1Page");
+            containerRegistry.RegisterForNavigation<CeretraceStep2Page, CeretraceStep2ViewModel>("BLFormStep2Page");
+            containerRegistry.RegisterForNavigation<CeretraceAddUserPage, CeretraceAddUserViewModel>("CeretraceFormUser");
+            containerRegistry.RegisterForNavigation<PdfReaderView, PdfReaderViewModel>(NavigationKey.PdfReader);
+            containerRegistry.RegisterForNavigation<ImagePage, ImageViewModel>("ImagePage");
+            containerRegistry.RegisterForNavigation<SettingsPage, SettingsPageViewModel>("SettingsPage");
 
-            // These pairs are registered explicitly because their names may not match the scan
-            // below.
-            containerRegistry.RegisterForNavigation<NavigationPageUX, NavigationPageUXViewModel>();
-            containerRegistry.RegisterForNavigation<ContractQualityDetailView, ContractQualityDetailViewModel>();
-            containerRegistry.RegisterForNavigation<MySeedhouseView, MySeedhouseViewModel>();
-            containerRegistry.RegisterForDialog<EntryDialogView, EntryDialogViewModel>();
-            containerRegistry.RegisterForDialog<ProgressBarView, ProgressBarViewModel>();
+            // Shared services
+            containerRegistry.RegisterSingleton<IPuxLogger, LogService>();
+            containerRegistry.RegisterSingleton<IPreferencesHelper, PreferencesHelper>();
+            containerRegistry.RegisterSingleton<ISQLiteCipherKeySetter, SqlCipherService>();
+            containerRegistry.RegisterSingleton<IDbFileLocator, DbFileLocatoreService>();
+            containerRegistry.RegisterSingleton<IAlertDialogService, AlertDialogService>();
+            containerRegistry.RegisterSingleton<IDatabaseService, DatabaseService>();
+            containerRegistry.RegisterSingleton<IRequestService, RequestService>();
+            containerRegistry.RegisterSingleton<ISyncService, SyncService>();
+            containerRegistry.RegisterSingleton<INotificationService, NotificationService>();
+            containerRegistry.RegisterSingleton<IStoreService, StoreService>();
 
-            // Get all types in the assembly of your implementation.
-            currentType = typeof(Calnorex.Dorvenia.Behaviors.CustomMyListViewBehavior);
-            // Only the assembly holding CustomMyListViewBehavior is scanned, so views in other
-            // assemblies need explicit registration above.
-            Assembly currentAssembly = currentType.GetTypeInfo().Assembly;
-            IEnumerable<Type> viewTypes = currentAssembly.GetTypes().Where(t => t.Name.EndsWith("View"));
-            IEnumerable<Type> supportTypes = currentAssembly.GetTypes().Where(t => t.FullName.Contains("Support"));
+            // Repositories, each with the data accessor its constructor asks for
+            RegisterRepository<ICompanyRepository, CompanyRepository, CompanyEntity>(containerRegistry);
+            RegisterRepository<ISiteRepository, SiteRepository, SiteEntity>(containerRegistry);
+            RegisterRepository<IContactRepository, ContactRepository, ContactEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IUserRepository, UserRepository, UserEntity>(containerRegistry);
+            RegisterRepository<IPermissionRepository, PermissionRepository, PermissionEntity>(containerRegistry);
+            RegisterRepository<ICardRepository, CardRepository, CardEntity>(containerRegistry);
+            RegisterRepository<IHomeCardRepository, HomeCardRepository, HomeCardEntity>(containerRegistry);
+            RegisterRepository<ICardItemRepository, CardItemRepository, CardItemEntity>(containerRegistry);
+            RegisterRepository<IMyDatasRepository, MyDatasRepository, MyDatasEntity>(containerRegistry);
+            RegisterRepository<IHomePageRepository, HomePageRepository, HomePageEntity>(containerRegistry);
+            RegisterRepository<IQuotationRepository, QuotationRepository, QuotationEntity>(containerRegistry);
+            RegisterRepository<IReferencesRepository, ReferencesRepository, ReferencesEntity>(containerRegistry);
+            RegisterRepository<IReferenceRepository, ReferenceRepository, ReferenceEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IReferencesQuotationRepository, ReferencesCotationRepository, ReferencesQuotationEntity>(containerRegistry);
+            RegisterRepository<IReferenceQuotationRepository, ReferenceQuotationRepository, ReferenceQuotationEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IFileRepository, FileRepository, FileEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IImageRepository, ImageRepository, ImageEntity>(containerRegistry);
+            RegisterRepository<ITcDeliveryRepository, TcDeliveryRepository, DeliveryTCEntity>(containerRegistry);
+            RegisterRepository<IAgriDeliveryRepository, AgriDeliveryRepository, DeliveryAgriEntity>(containerRegistry);
+            RegisterRepository<ISummaryCardRepository, SummaryCardRepository, SummaryCardEntity>(containerRegistry);
+            RegisterRepository<IQuotationsDetailRepository, QuotationsDetailRepository, QuotationsDetailEntity>(containerRegistry);
+            RegisterRepository<IQuotationDetailRepository, QuotationDetailRepository, QuotationDetailEntity>(containerRegistry);
+            RegisterRepository<IQuotationDetailHistoryRepository, QuotationDetailHistoryRepository, QuotationDetailHistoryEntity>(containerRegistry);
+            RegisterRepository<IOffersRepository, OffersRepository, OffersEntity>(containerRegistry);
+            RegisterRepository<ICultureOfferRepository, CultureOfferRepository, CultureOfferEntity>(containerRegistry);
+            RegisterRepository<ICultureOfferGroupRepository, CultureOfferGroupRepository, CultureOfferGroupEntity>(containerRegistry);
+            RegisterRepository<ICultureOfferItemRepository, CultureOfferItemRepository, CultureOfferItemEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IMargeRepository, MargeRepository, MargeEntity>(containerRegistry);
+            RegisterRepository<IPricesRepository, PricesRepository, PricesEntity>(containerRegistry);
+            RegisterRepository<IOfferDetailsRepository, OfferDetailsRepository, OfferDetailsEntity>(containerRegistry);
+            RegisterRepository<IOfferPriceRepository, OfferPriceRepository, OfferPriceEntity>(containerRegistry);
+            RegisterRepository<IFormElementRepository, FormElementRepository, OfferFormElementEntity>(containerRegistry);
+            RegisterRepository<IFormElementItemRepository, FormElementItemRepository, OfferFormElementItemEntity>(containerRegistry);
+            RegisterRepository<IContractRepository, ContractRepository, ContractEntity>(containerRegistry);
+            RegisterRepository<IContractDetailRepository, ContractDetailRepository, ContractDetailEntity>(containerRegistry);
+            RegisterRepository<IContractPriceObjectRepository, ContractPriceObjectRepository, ContractPriceObjectEntity>(containerRegistry);
+            RegisterRepository<IOfferObjectifRepository, OfferObjectifRepository, OfferObjectifEntity>(containerRegistry);
+            RegisterRepository<IOperationsRepository, OperationsRepository, OperationsEntity>(containerRegistry);
+            RegisterRepository<IOperationRepository, OperationRepository, OperationEntity>(containerRegistry);
+            RegisterRepository<IOperationDetailRepository, OperationDetailRepository, OperationDetailEntity>(containerRegistry);
+            RegisterRepository<IOperationPriceRepository, OperationPriceRepository, OperationPriceObjectiveEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IQuotationsRepository, QuotationsRepository, QuotationsEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IContractsRepository, ContractsRepository, ContractsEntity>(containerRegistry);
+            RegisterRepository<IReferenceAgriRepository, ReferenceAgriRepository, ReferenceAgriEntity>(containerRegistry);
+            RegisterRepository<IReferenceProductRepository, ReferenceProductRepository, ReferenceProductEntity>(containerRegistry);
+            RegisterRepository<IReferenceAgriParcelleRepository, ReferenceAgriParcelleRepository, ReferenceAgriParcelleEntity>(containerRegistry);
+            RegisterRepository<ICeretraceRepository, CeretraceRepository, CeretraceEntity>(containerRegistry);
+            RegisterRepository<ICeretraceFormElementRepository, CeretraceFormElementRepository, CeretraceFormElementEntity>(containerRegistry);
+            RegisterRepository<ICeretraceFormElementItemRepository, CeretraceFormElementItemRepository, CeretraceFormElementItemEntity>(containerRegistry);
+            RegisterRepository<ICeretraceFormChildAssociationRepository, CeretraceFormChildAssociationRepository, CeretraceFormChildAssociationEntity>(containerRegistry);
+            RegisterLongKeyedRepository<INotificationRepository, NotificationRepository, NotificationEntity>(containerRegistry);
+            RegisterRepository<ICardHomeGenericRepository, CardHomeGenericRepository, CardHomeGenericEntity>(containerRegistry);
+            RegisterLongKeyedRepository<IDataTransferStackItemRepository, DataTransferStackItemRepository, DataTransferStackItemEntity>(containerRegistry);
+        }
 
-            var controlList = viewTypes.Concat(supportTypes);
+        /// <summary>
+        /// Registers a repository of string-keyed entities with its SQLite data accessor.
+        /// </summary>
+        private static void RegisterRepository<TRepository, TImplementation, TEntity>(IContainerRegistry containerRegistry)
+            where TImplementation : TRepository
+            where TEntity : class, IPuxEntity<string>, new()
+        {
+            containerRegistry.Register<IPuxSimpleDataAccessor<TEntity, string>, SQLiteDataAccessor<TEntity, string>>();
+            containerRegistry.RegisterSingleton<TRepository, TImplementation>();
+        }
 
-            // Any type in this assembly whose name ends in "View" or whose full name contains
-            // "Support" is checked, so a type matching both is visited twice and its
-            // RegisterAllTypes runs twice.
-            foreach (Type type in controlList)
-            {
-                currentType = type;
-
-                // Locate RegisterAllTypes static method
-                csMethod = currentType.GetRuntimeMethod(
-                    "RegisterAllTypes",
-                    new[] { typeof(IContainerRegistry) });
-
-                // Invoke the RegisterAllTypes static method if exists
-                if (csMethod != null)
-                {
-                    // RegisterAllTypes must be public and static and take exactly one
-                    // IContainerRegistry; an instance method would fail here, because no target
-                    // object is passed.
-                    csMethod.Invoke(null, new object[] { containerRegistry });
-                }
-            }
-
+        /// <summary>
+        /// Registers a repository of long-keyed entities with its SQLite data accessor.
+        /// </summary>
+        private static void RegisterLongKeyedRepository<TRepository, TImplementation, TEntity>(IContainerRegistry containerRegistry)
+            where TImplementation : TRepository
+            where TEntity : class, IPuxEntity, new()
+        {
+            containerRegistry.Register<IPuxSimpleDataAccessor<TEntity>, SQLiteDataAccessor<TEntity>>();
+            containerRegistry.RegisterSingleton<TRepository, TImplementation>();
         }
 
         /// <summary>

@@ -3,6 +3,8 @@ using Xamarin.Forms;
 
 namespace Calnorex.Dorvenia.Themes
 {
+    using Calnorex.Dorvenia.Services.Interfaces;
+    using Calnorex.Dorvenia.Themes.Dorvenia;
     using Newtonsoft.Json.Linq;
   
 
@@ -28,7 +30,7 @@ namespace Calnorex.Dorvenia.Themes
 
                     // Clearing first keeps the base theme the only merged dictionary, so repeated
                     // calls do not stack copies.
-                    mergedDictionaries.Add(new AlternativecollecteTheme());
+                    mergedDictionaries.Add(new DorveniaTheme());
                 }
                 catch (Exception e)
                 {

@@ -9,6 +9,7 @@ using Plugin.Fingerprint;
 using Plugin.Fingerprint.Abstractions;
 using Prism.Commands;
 using Prism.Navigation;
+using ReactiveUI;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +65,7 @@ namespace Calnorex.Dorvenia.ViewModels
             Version = AppInfo.VersionString ?? "";
             SetEnvironment();
 
-            await CheckInternetConnexion(triggerAlert: false);
+            await CheckInternetConnexion(isToast: true);
         }
 
         protected async override Task InitializeAsync(INavigationParameters parameters)
@@ -339,7 +340,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
 
             // Check connectivity
-            if (!await CheckInternetConnexion(triggerAlert: false)) { return false; }
+            if (!await CheckInternetConnexion(isToast: true)) { return false; }
 
             // Check Credentials
             var credentialsResult = await CheckForCredentials();
@@ -368,7 +369,7 @@ namespace Calnorex.Dorvenia.ViewModels
                 // Declining, or coming back from the store, carries on with the sign-in on the
                 // current version.
                 case AppMajStateEnum.Optional:
-                    var choice = await AlertDialogService.ConfirmAsync(title: "Mise à jour", message: "Une nouvelle version de l’application est disponible. Souhaitez-vous l’installer ?", cancelButtonTitle: "Non", okButtonTitle: "Oui").ConfigureAwait(true);
+                    var choice = await AlertDialogService.ConfirmAsync(title: "Mise à jour", subTitle: string.Empty, message: "Une nouvelle version de l’application est disponible. Souhaitez-vous l’installer ?", noText: "Non", yesText: "Oui").ConfigureAwait(true);
                     if (choice)
                     {
                         await _storeService.OpenStore();

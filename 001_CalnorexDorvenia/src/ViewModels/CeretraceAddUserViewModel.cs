@@ -12,6 +12,7 @@ using Plugin.Fingerprint.Abstractions;
 using PageUpX.Core.Log;
 using Prism.Commands;
 using Prism.Navigation;
+using ReactiveUI;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -33,14 +34,14 @@ namespace Calnorex.Dorvenia.ViewModels
         public OfferDetailsWrapper Item
         {
             get { return _item; }
-            set { RaiseAndSetIfChanged(ref _item, value); }
+            set { this.RaiseAndSetIfChanged(ref _item, value); }
         }
 
         private ObservableCollection<string> _items;
         public ObservableCollection<string> Items
         {
             get { return _items; }
-            set { RaiseAndSetIfChanged(ref _items, value); }
+            set { this.RaiseAndSetIfChanged(ref _items, value); }
         }
 
         private ObservableCollection<FormViewWrapper> _formItems;
@@ -49,7 +50,7 @@ namespace Calnorex.Dorvenia.ViewModels
             get { return _formItems; }
             set
             {
-                RaiseAndSetIfChanged(ref _formItems, value);
+                this.RaiseAndSetIfChanged(ref _formItems, value);
             }
         }
 

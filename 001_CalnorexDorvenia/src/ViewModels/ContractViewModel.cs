@@ -95,7 +95,7 @@ namespace Calnorex.Dorvenia.ViewModels
       // changes resets the bound list instead of moving items one by one.
       _contractsModels.Connect()
                       .Sort(SortExpressionComparer<ContractGroupItemEntityWrapper>.Descending(d => d.DateContract).ThenByAscending(d => d.CalnorexId))
-                      .Bind(out _groups, resortThreshold:100, pageSize:25)
+                      .Bind(out _groups, resetThreshold: 100)
                       .DisposeMany()
                       .Subscribe();
     }
@@ -128,7 +128,7 @@ namespace Calnorex.Dorvenia.ViewModels
 
     protected override async Task TryToPullToRefresh()
     {
-      await _syncService.LoadContractsTC(refresh: true);
+      await _syncService.LoadContractsTC(isPullToRefresh: true);
       await base.TryToPullToRefresh();
     }
 

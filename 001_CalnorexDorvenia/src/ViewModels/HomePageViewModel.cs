@@ -393,7 +393,7 @@ namespace Calnorex.Dorvenia.ViewModels
                 if (image == null)
                     continue;
 
-                if (image.ApiResult != Model.BusinessModel.Enums.ApiResultTypes.Succeed)
+                if (image.ApiResult != Commons.Enums.ApiResult.Success)
                     continue;
 
                 if (image.Result == null)

@@ -114,7 +114,7 @@ namespace Calnorex.Dorvenia.ViewModels
 
                     // Android opens the copy in an external viewer; other platforms use the in-app
                     // ImagePage.
-                    if (DeviceInfo.Platform == DevicePlatform.Android)
+                    if (Xamarin.Essentials.DeviceInfo.Platform == DevicePlatform.Android)
                         await Launcher.OpenAsync(new OpenFileRequest { File = new ReadOnlyFile(destinationPath) });
                     else
                         await NavigationService.NavigateAsync("ImagePage", new NavigationParameters

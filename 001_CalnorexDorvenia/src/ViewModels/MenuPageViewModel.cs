@@ -140,7 +140,7 @@ namespace Calnorex.Dorvenia.ViewModels
             _menuItems.Add(new MenuItem("Paramètres", "settings", NavigationPageEnum.Settings, PermissionCode.Settings));
             // No permission code is given, so the Code.HasValue test in the filter always keeps
             // logout.
-            _menuItems.Add(new MenuItem("Déconnexion", "deconnexion", NavigationPageEnum.Logout));
+            _menuItems.Add(new MenuItem("Déconnexion", "deconnexion", NavigationPageEnum.Logout, null));
         }
 
         #endregion

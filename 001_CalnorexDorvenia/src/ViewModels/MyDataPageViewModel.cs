@@ -158,7 +158,7 @@ namespace Calnorex.Dorvenia.ViewModels
                     .Select(x =>
                         new CardEntityWrapper(x,
                             _entities.SelectMany(i => i.Items).Where(c => c.CardId == x.Id),
-                            defaultImage: "default_img")));
+                            defaultImagePath: "default_img")));
             }
             await base.Refresh();
 

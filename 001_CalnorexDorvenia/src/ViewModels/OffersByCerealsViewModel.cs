@@ -127,7 +127,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(info: null, source: "ExecuteOnExpandCommand", exception: e);
+                LoggerService.Error(info: null, ex: e);
             }
             finally
             {
@@ -146,7 +146,7 @@ namespace Calnorex.Dorvenia.ViewModels
             }
             catch (Exception e)
             {
-                LoggerService.Error(info: null, source: "ExecuteOnSelectedItemCommand", exception: e);
+                LoggerService.Error(info: null, ex: e);
             }
             finally
             {

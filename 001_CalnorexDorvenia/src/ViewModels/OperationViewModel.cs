@@ -272,7 +272,7 @@ namespace Calnorex.Dorvenia.ViewModels
         {
             // Loads this year's operations from the server into the local database, with the
             // pull-to-refresh flag set.
-            await _syncService.LoadOperations(Year, pullToRefresh: true); // Sync info to db then push to page
+            await _syncService.LoadOperations(Year, isPullToRefresh: true); // Sync info to db then push to page
             await base.TryToPullToRefresh();
         }
 

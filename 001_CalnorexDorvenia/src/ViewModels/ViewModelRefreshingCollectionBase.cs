@@ -2,6 +2,7 @@ using Prism.Commands;
 using Prism.Navigation;
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;

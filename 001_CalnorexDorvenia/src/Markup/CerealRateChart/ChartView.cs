@@ -198,7 +198,7 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
 
                 // The result is three tuples in a fixed order: x, then y, then the price together
                 // with its entity.
-                var positionAndValue = GetPositionAndValue(path, e?.Info?.Width ?? 0);
+                var positionAndValue = GetPositionAndValue(path, e?.Info.Width ?? 0);
 
                 xPos = positionAndValue[0].Item1.Value;
                 yPos = positionAndValue[1].Item1.Value;
@@ -224,7 +224,7 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
                     Bottom = yPos - 50
                 };
                 dashPath.MoveTo(new SKPoint(xPos, yPos));
-                dashPath.LineTo(xPos, e?.Info?.Height ?? 0);
+                dashPath.LineTo(xPos, e?.Info.Height ?? 0);
 
                 path2.MoveTo(new SKPoint(xPos, yPos));
                 path2.LineTo(xPos, cvsBounds2.Bottom);

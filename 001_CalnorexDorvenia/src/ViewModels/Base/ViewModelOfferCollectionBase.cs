@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
+using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.CustomObjects;
 using Calnorex.Dorvenia.Model.EntityWrappers;
@@ -85,7 +86,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                             var dialogResult = await AlertDialogService.PickerListAsync(AlertDialogService, _syncService,
                                 DatabaseService, null, "Sélectionner une exploitation",
                                 companies.Where(x => availableCompanyIds.Contains(x.CompanyId))
-                                    .Select(x => new PickerListItem(x)));
+                                    .Select(x => new PickerListItem(x)), false);
                             // No picker items means the dialog was dismissed, so the caller stops.
                             if (dialogResult?.PickerItems == null)
                                 return null;
@@ -160,7 +161,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                     await DownloadAndDisplayContractFile(calnorexContractId);
                     break;
                 case "LIV":
-                    await NavigationService.NavigateAsync(nameof(ViewsPages.Deliveries));
+                    await NavigationService.NavigateAsync(NavigationKey.Deliveries);
                     break;
                 default:
                 {
@@ -212,7 +213,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             IsBusy = true;
 
             var wrapper = new OfferDetailsWrapper(
-                new Model.Entities.OfferDetailsEntity(objectif.OfferId, item.TypeId));
+                new Model.Entities.OfferDetailsEntity(objectif.OfferId, item.TypeId), null, null);
             var result = await _requestService.SendOfferPostValidation(wrapper, null, item.ActionDeleteObjectifId.Value,
                 objectif.CalnorexId);
             // A failed API result has already been reported, so just stop.

@@ -41,5 +41,35 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
                     : $"{coef * step.Value}";
             }
         }
+
+        /// <summary>
+        /// Price row of Item.Prices (OfferPriceWrapper): the template of CreatePriceTemplate.
+        /// </summary>
+        private sealed class PricesTemplate
+        {
+            internal OfferSubscriptionPage root;
+
+            internal object LoadDataTemplate() => root.CreatePriceTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Form item of FormItems (FormViewWrapper): its CustomView, from CreateCustomViewTemplate.
+        /// </summary>
+        private sealed class FormItemsTemplate
+        {
+            internal OfferSubscriptionPage root;
+
+            internal object LoadDataTemplate() => CreateCustomViewTemplate().CreateContent();
+        }
+
+        /// <summary>
+        /// Final price row of Item.Prices (OfferPriceWrapper): the dl loader.
+        /// </summary>
+        private sealed class PriceDetailsTemplate
+        {
+            internal OfferSubscriptionPage root;
+
+            internal object LoadDataTemplate() => new dl().LoadDataTemplate();
+        }
     }
 }
