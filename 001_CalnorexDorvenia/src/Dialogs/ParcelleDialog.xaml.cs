@@ -88,7 +88,7 @@ namespace Calnorex.Dorvenia.Dialogs
                     var listCommunes = await _databaseService.GetCommunes();
 
                     var dialogResult = await _alertDialogService.PickerListAsync(_alertDialogService, _syncService, _databaseService, _referentielName, "Commune",
-                        listCommunes.Select(x => new PickerListItem(x, _parcelle.Commune?.Id == x.Id)).ToList());
+                        listCommunes.Select(x => new PickerListItem(x, _parcelle.Commune?.Id == x.Id)).ToList(), false);
 
                     if (dialogResult != null)
                     {

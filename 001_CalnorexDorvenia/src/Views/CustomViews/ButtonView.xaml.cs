@@ -33,6 +33,15 @@ namespace Calnorex.Dorvenia.Views.CustomViews
                                       default(Color),
                                       propertyChanged: ImageAndTextColorPropertyChanged);
 
+        /// <summary>
+        /// CLR accessor of ImageAndTextColorProperty (the compiled XAML needs it).
+        /// </summary>
+        public Color ImageAndTextColor
+        {
+            get => (Color)GetValue(ImageAndTextColorProperty);
+            set => SetValue(ImageAndTextColorProperty, value);
+        }
+
         static void ImageAndTextColorPropertyChanged(BindableObject bindable,
             object oldValue,
             object newValue)

@@ -34,6 +34,15 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Buttons
         public static readonly BindableProperty ImageAndTextColorProperty =
             BindableProperty.Create("ImageAndTextColor", typeof(Color), typeof(ButtonStartAlignementView), propertyChanged: ImageAndTextColorPropertyChanged);
 
+        /// <summary>
+        /// CLR accessor of ImageAndTextColorProperty (the compiled XAML needs it).
+        /// </summary>
+        public Color ImageAndTextColor
+        {
+            get => (Color)GetValue(ImageAndTextColorProperty);
+            set => SetValue(ImageAndTextColorProperty, value);
+        }
+
         private static void ImageAndTextColorPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var buttonStartAlignementView = (ButtonStartAlignementView)bindable;
