@@ -252,3 +252,25 @@ namespace Xamarin.Essentials
         }
     }
 }
+
+namespace Xamarin.Essentials
+{
+    /// <summary>Dials a phone number (recorded).</summary>
+    public static class PhoneDialer
+    {
+        /// <summary>Records the number to call; an empty number is refused, as a device would.</summary>
+        public static void Open(string number)
+        {
+            if (string.IsNullOrWhiteSpace(number))
+            {
+                throw new System.ArgumentNullException(nameof(number));
+            }
+            DeviceRecorder.Record("PhoneDialer", $"number={number}", number);
+        }
+    }
+
+    /// <summary>Thrown when the device can't do what was asked.</summary>
+    public class FeatureNotSupportedException : System.NotSupportedException
+    {
+    }
+}

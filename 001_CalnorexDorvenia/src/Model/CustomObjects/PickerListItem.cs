@@ -36,6 +36,10 @@ namespace Calnorex.Dorvenia.Model.CustomObjects
         {
         }
 
+        public PickerListItem(Entities.ReferenceAgriEntity item, bool isSelected) : this(item.CalnorexId, item.Name, null, null, isSelected, false, item.Position)
+        {
+        }
+
         public PickerListItem(Entities.ReferenceProductEntity item, bool isSelected) : this(item.CalnorexId, item.Name, null, null, false, false, item.Position)
         {
             // Missing doses show as 0, so "Min : 0" cannot tell absent from zero.

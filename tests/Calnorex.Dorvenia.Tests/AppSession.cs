@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+using Calnorex.ApiServer;
+using Calnorex.Stubs.FormsPlatform;
+using Microsoft.AspNetCore.Builder;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Calnorex.Dorvenia.Tests
+{
+    /// <summary>
+    /// The app as the host starts it, on one main thread, against the API stand-in on a free
+    /// loopback port, with its data in a temporary folder.
+    /// </summary>
+    public static class AppSession
+    {
+        private static readonly BlockingCollection<Action> _mainThread = new BlockingCollection<Action>();
+        private static WebApplication _server;
+
+        /// <summary>
+        /// What the host printed: pages, popups, device requests.
+        /// </summary>
+        public static List<string> Printed { get; } = new List<string>();
+
+        public static string ServerUrl { get; private set; }
+
+        public static WebApplication Server => _server;
+
+        static AppSession()
+        {
+            Environment.SetEnvironmentVariable("DORVENIA_APPDATA", Path.Combine(Path.GetTempPath(), "dorvenia-tests-" + Guid.NewGuid().ToString("N")));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            ServerUrl = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+            listener.Stop();
+            _server = ApiServerHost.Start(ServerUrl);
+            new Thread(() =>
+            {
+                HeadlessPlatform.Init();
+                foreach (var action in _mainThread.GetConsumingEnumerable())
+                    action();
+            }) { IsBackground = true, Name = "app main thread" }.Start();
+        }
+
+        /// <summary>
+        /// Runs <paramref name="work"/> on the app's main thread, pumping it until the work ends.
+        /// </summary>
+        public static void Run(Func<Task> work, int seconds = 60)
+        {
+            var done = new TaskCompletionSource<bool>();
+            _mainThread.Add(() =>
+            {
+                try
+                {
+                    HeadlessPlatform.Run(work, TimeSpan.FromSeconds(seconds));
+                    done.SetResult(true);
+                }
+                catch (Exception ex)
+                {
+                    done.SetException(ex);
+                }
+            });
+            done.Task.GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Starts a new App as the host does, after clearing its stored data.
+        /// </summary>
+        public static App Start()
+        {
+            lock (Printed)
+                Printed.Clear();
+            return Host.Program.Start(ServerUrl, x => { lock (Printed) Printed.Add(x); });
+        }
+
+        /// <summary>
+        /// Pumps until <paramref name="condition"/> holds; fails after the timeout.
+        /// </summary>
+        public static async Task Until(Func<bool> condition, int seconds = 20)
+        {
+            var end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (DateTime.Now > end)
+                    throw new TimeoutException("Waited in vain; printed: " + string.Join(Environment.NewLine, Printed));
+                await Task.Delay(20);
+            }
+        }
+
+        /// <summary>
+        /// The page on top of the app: the current page of the navigation or tabbed page.
+        /// </summary>
+        public static Page CurrentPage
+        {
+            get
+            {
+                Page page = Application.Current?.MainPage;
+                while (true)
+                {
+                    if (page is NavigationPage navigation)
+                        page = navigation.CurrentPage;
+                    else if (page is TabbedPage tabbed && tabbed.CurrentPage != null)
+                        page = tabbed.CurrentPage;
+                    else
+                        return page;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The tests that run the app share its main thread and server, one at a time.
+    /// </summary>
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class AppCollection
+    {
+    }
+}
