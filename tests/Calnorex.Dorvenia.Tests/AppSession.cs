@@ -81,6 +81,22 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
+        /// Starts the app and logs in on its login page as a user does; returns once the tabbed
+        /// home is shown after the first sync.
+        /// </summary>
+        public static async Task<App> LogIn(string login = "jdupont", string password = "Ble2026!")
+        {
+            var app = Start();
+            await Until(() => CurrentPage?.BindingContext is ViewModels.AuthenticationPageViewModel);
+            var viewModel = (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
+            viewModel.Login = login;
+            viewModel.Password = password;
+            viewModel.LoginCommand.Execute();
+            await Until(() => (app.MainPage as NavigationPage)?.RootPage is TabbedPage, 60);
+            return app;
+        }
+
+        /// <summary>
         /// Pumps until <paramref name="condition"/> holds; fails after the timeout.
         /// </summary>
         public static async Task Until(Func<bool> condition, int seconds = 20)
