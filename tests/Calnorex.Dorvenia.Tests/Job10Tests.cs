@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Calnorex.ApiServer;
+using Calnorex.Dorvenia.Markup.CerealRateChart;
+using Calnorex.Dorvenia.ViewModels;
+using TouchTracking;
+using TouchTracking.Forms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Calnorex.Dorvenia.Tests
+{
+    /// <summary>
+    /// J8 home, J9 market news, J10 quotations and history chart.
+    /// </summary>
+    [Collection("App")]
+    public class Job10Tests
+    {
+        [Fact]
+        public void HomeShowsCarouselQuotationsAndGenericsAndItsCardsOpenTheirPages()
+        {
+            var state = ApiServerHost.StateOf(AppSession.Server);
+            var extra = JsonNode.Parse("{\"id\": 4, \"zone\": \"carrousel\", \"typeCarte\": \"infoMarche\", \"type\": 0, \"idImage\": null, \"titre\": \"Nouvelle carte\", \"ordreCarte\": 3, \"dateCarte\": \"2026-12-12T08:00:00\", \"libelles\": [], \"datePeremption\": \"2027-12-31T00:00:00\", \"supprimer\": false, \"dateMaj\": \"2026-12-12T08:00:00\"}");
+            AppSession.Run(async () =>
+            {
+                try
+                {
+                    var app = await AppSession.LogIn();
+                    var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                    var home = (HomePageViewModel)tabs.Children[0].BindingContext;
+                    await AppSession.Until(() => home.CardList.Count == 2 && home.QuotationList.Count == 6 && home.GenericList.Count == 3);
+
+                    // Carousel by card order, the expired card hidden; its image came through /api/Documents.
+                    Assert.Equal(new[] { "Moisson 2026 : bilan", "Assemblée générale" }, home.CardList.Select(x => x.Title));
+                    Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(home.CardList[0].ImageSource).Take(4));
+                    Assert.Equal(new[] { "Blé Mars 27", "Colza Févr. 27", "Maïs Mars 27", "Blé Mai 27" }, home.QuotationList.Take(4).Select(x => x.ShortLabel));
+                    Assert.Equal("Ma campagne 2026", home.GenericTitle);
+
+                    // The strip colours and arrows follow the sign of the variation.
+                    var colour = (IValueConverter)Application.Current.Resources["QuotationVariationColorConverter"];
+                    var image = (IValueConverter)Application.Current.Resources["QuotationVariationImageConverter"];
+                    Assert.Equal(new object[] { Color.FromHex("#E10A1A"), Color.FromHex("#14961A"), Color.FromHex("#21AAE8") },
+                        new[] { "Blé Mars 27", "Colza Févr. 27", "Blé Mai 27" }.Select(x => colour.Convert(home.QuotationList.First(q => q.ShortLabel == x).Variation, typeof(Color), null, null)));
+                    Assert.Equal(new object[] { "trending_down", "trending_up", "trending_flat" }, new[] { -1.75, 3.25, 0d }.Select(x => image.Convert(x, typeof(string), null, null)));
+
+                    // Pull to refresh reloads from the server.
+                    state.List("cartes").Add(extra);
+                    home.IsRefreshing = true;
+                    home.RefreshCommand.Execute();
+                    await AppSession.Until(() => home.CardList.Count == 3 && !home.IsRefreshing);
+                    Assert.Equal("Nouvelle carte", home.CardList[2].Title);
+
+                    // Each kind of card opens its page.
+                    home.OnSelectedCardCommand.Execute(home.QuotationList[0]);
+                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is QuotationsViewModel);
+                    await AppSession.CurrentPage.Navigation.PopAsync();
+                    home.OnSelectedCardCommand.Execute(home.GenericList.First(x => x.Title == "Contrats colza"));
+                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is ContractAgriViewModel contracts && contracts.Year == 2026);
+                    await AppSession.CurrentPage.Navigation.PopAsync();
+                    home.CarouselPosition = 1;
+                    home.GoToMarketInformationPageCommand.Execute();
+                    await AppSession.Until(() => tabs.CurrentPage == tabs.Children[1]);
+                    var market = (MarketInformationViewModel)tabs.Children[1].BindingContext;
+                    await AppSession.Until(() => market.Cards.Count > 0);
+                }
+                finally
+                {
+                    state.List("cartes").Remove(extra);
+                }
+            }, 120);
+        }
+
+        [Fact]
+        public void MarketNewsListsExpandsZoomsAndOpensLinks()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children[1];
+                var market = (MarketInformationViewModel)tabs.Children[1].BindingContext;
+                await AppSession.Until(() => market.Cards?.Count == 3);
+
+                // Newest first, the expired note hidden.
+                Assert.Equal(new[] { "Blé : marché ferme", "Colza : hausse", "Orge : rapport mensuel" }, market.Cards.Select(x => x.Title));
+                market.OnSelectedItemCommand.Execute(market.Cards[0]);
+                Assert.True(market.Cards[0].IsExpanded);
+
+                DeviceRecorder.Clear();
+                market.OnZoomCommand.Execute(market.Cards[0]);
+                market.GoToUrlCommand.Execute(market.Cards[2]);
+                await AppSession.Until(() => DeviceRecorder.Requests.Count == 2);
+                var zoom = DeviceRecorder.Requests.First(x => x.Kind == "Launcher");
+                Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(Path.Combine(FileSystem.CacheDirectory, "Image501.png")).Take(4));
+                Assert.EndsWith("cache/Image501.png", zoom.Details);
+                Assert.Contains(DeviceRecorder.Requests, x => x.Kind == "Browser" && x.Details.EndsWith("https://calnorex.example/actus/orge"));
+            }, 120);
+        }
+
+        [Fact]
+        public void QuotationsByMarketAndOneHistoryChartFollowTheTouch()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                var home = (HomePageViewModel)tabs.Children[0].BindingContext;
+                await AppSession.Until(() => home.QuotationList.Count == 6);
+                home.OnSelectedCardCommand.Execute(home.QuotationList[0]);
+                await AppSession.Until(() => (AppSession.CurrentPage.BindingContext as QuotationsViewModel)?.Quotations?.Count == 2);
+                var quotations = (QuotationsViewModel)AppSession.CurrentPage.BindingContext;
+
+                // Four per market until the list is expanded.
+                await AppSession.Until(() => !quotations.IsBusy);
+                Assert.Equal(new[] { "Euronext Paris:4", "Chicago (CBOT):1" }, quotations.Quotations.Select(x => $"{x.Key}:{x.Count()}"));
+                quotations.IsQuotationsExpanded = true;
+                await AppSession.Until(() => quotations.Quotations.First().Count() == 5);
+
+                quotations.OnSelectedItemCommand.Execute(quotations.Quotations[0].First());
+                await AppSession.Until(() => (AppSession.CurrentPage.BindingContext as QuotationAgriChartPageViewModel)?.QuotationDetails?.Count == 3);
+                var page = AppSession.CurrentPage;
+                var chart = (QuotationAgriChartPageViewModel)page.BindingContext;
+                Assert.Equal(new[] { 228.25, 229.5, 227.75 }, chart.QuotationDetails.Select(x => x.Value));
+                Assert.Equal(227.75, chart.Quotation.Value);
+
+                var view = page.FindByName<ChartView>("ChartView");
+                Assert.Equal(1, TouchEffect.Raise((Element)view.Parent, new TouchActionEventArgs(1, TouchActionType.Pressed, new TouchTrackingPoint(100, 50), true)));
+                Assert.Equal(100f, view.XInsert);
+                TouchEffect.Raise((Element)view.Parent, new TouchActionEventArgs(1, TouchActionType.Moved, new TouchTrackingPoint(200, 50), true));
+                Assert.Equal(200f, view.XInsert);
+            }, 120);
+        }
+    }
+}
