@@ -92,8 +92,17 @@ namespace Calnorex.Dorvenia.Tests
             viewModel.Login = login;
             viewModel.Password = password;
             viewModel.LoginCommand.Execute();
-            await Until(() => (app.MainPage as NavigationPage)?.RootPage is TabbedPage, 60);
+            await Until(() => (app.MainPage as NavigationPage)?.RootPage is TabbedPage && WasPrinted("[page] /NavigationPage/MyTabbedPage"), 60);
             return app;
+        }
+
+        /// <summary>
+        /// Whether the host printed a line starting with <paramref name="start"/>.
+        /// </summary>
+        public static bool WasPrinted(string start)
+        {
+            lock (Printed)
+                return Printed.Any(x => x.StartsWith(start));
         }
 
         /// <summary>

@@ -16,9 +16,12 @@ namespace Calnorex.Dorvenia.Tests
     [Collection("App")]
     public class PagesLoadTests
     {
+        /// <summary>
+        /// LoadingPage is left to the login test: it starts the sync and navigates on its own.
+        /// </summary>
         private static readonly string[] _pages =
         {
-            "LoadingPage", "AuthenticationPage", "QrcodePage", "HomePage", "MenuPage", "FoldersPage", "CotationsPage",
+            "AuthenticationPage", "QrcodePage", "HomePage", "MenuPage", "FoldersPage", "CotationsPage",
             "AgriQuotationDetails", "MarketInformations", "Prices", "MargePage", "Contracts", "AgriContractPage", "Deliveries",
             "TcDeliveries", "DeliveriesSummary", "OperationPage", "MyData", "OffersPage", "OffersByCerealsPage",
             "OfferSubscriptionPage", "OfferSubscriptionSummaryPage", "BLFormStep1Page", "BLFormStep2Page", "CeretraceFormUser",
