@@ -74,7 +74,9 @@ namespace Calnorex.Dorvenia.Model.Entities
                 , entity.Position, entity.ExpirationDate, entity.UpdatedAt, entity.ToDelete, entity.ActionIds, entity.ContractCompanies)
         {
             // ContractId and PriceObjectives are set only by this constructor; the private
-            // constructors leave them unset.
+            // constructors leave them unset. The row takes its contract's id, which the bottom-sheet
+            // lookups and the price objectives use as the detail id.
+            Id = contractId;
             ContractId = contractId;
             PriceObjectives = priceObjectives;
         }
