@@ -451,8 +451,8 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         }
 
         /// <summary>
-        /// IsMissing is only ever set to true here, never cleared, so a field flagged on one
-        /// attempt stays flagged after the user fills it unless something else resets it.
+        /// Flags each required field left empty; a field filled since the last attempt is
+        /// cleared first, as the other forms do.
         /// </summary>
         bool IsDynamicFormCompleted()
         {
@@ -460,6 +460,8 @@ namespace Calnorex.Dorvenia.ViewModels.Base
             {
                 Elements.Where(x => x.IsRequired).ForEach(x =>
                    {
+                       x.IsMissing = false;
+
                        switch (x.CustomView)
                        {
                            case DesinsectisationView s:
