@@ -59,7 +59,7 @@ namespace Calnorex.Dorvenia.Services
                 var details = await _operationDetailRepository.GetItemsAsync(x => x.Id == operationId);
                 var actions = await _referenceRepository.GetItemsAsync(x => x.Type == ReferenceType.Action && x.UserId == _preferencesHelper.UserId);
                 var types = await _referenceRepository.GetItemsAsync(x => x.Type == ReferenceType.Offre && x.UserId == _preferencesHelper.UserId);
-                var objectifs = await _operationPriceRepository.GetItemsAsync();
+                var objectifs = await _operationPriceRepository.GetItemsAsync(x => x.ContractDetailId == operationId);
                 
                 // Operation and details are both filtered on the same id, and only the first
                 // joined pair is kept. The result is null when the operation has no detail row.

@@ -1,0 +1,129 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Calnorex.Dorvenia.Commons.Enums;
+using Calnorex.Dorvenia.Model.CustomObjects;
+using Calnorex.Dorvenia.ViewModels;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Calnorex.Dorvenia.Tests
+{
+    /// <summary>
+    /// J20–J24: agri deliveries and summary, futures operations, farm and year switch, the TC side.
+    /// </summary>
+    [Collection("App")]
+    public class Job13Tests
+    {
+        /// <summary>
+        /// Taps <paramref name="destination"/> in the menu of the page on top; returns the view
+        /// model of the page it opens once that page is shown.
+        /// </summary>
+        private static async Task<T> OpenFromMenu<T>(NavigationPageEnum destination) where T : class
+        {
+            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(destination);
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is T);
+            return (T)AppSession.CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Taps the row of the popup on top whose binding context satisfies <paramref name="row"/>.
+        /// </summary>
+        private static void TapInPopup(Func<object, bool> row)
+        {
+            var popup = PopupNavigation.Instance.PopupStack.Last();
+            var view = popup.LogicalChildren.OfType<Element>().SelectMany(Descendants).OfType<View>()
+                .First(x => x.BindingContext != null && row(x.BindingContext) && x.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
+        {
+            return new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
+        }
+
+        [Fact]
+        public void J20_AgriDeliveriesByDateOrCultureAndSummary()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
+                await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
+                Assert.Equal(new[] { "18/07/2026", "12/07/2026", "05/07/2026" }, deliveries.Deliveries.Select(x => x.Key.Title));
+                Assert.Equal((3, 306.4), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
+                Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
+
+                deliveries.FilterByDate = false;
+                await AppSession.Until(() => deliveries.Deliveries.Any(x => x.Key.Title == "Colza"));
+                var wheat = deliveries.Deliveries.Single(x => x.Key.Title == "Blé tendre");
+                Assert.Equal((212.4, 2, 0), (wheat.Key.Weight, wheat.Key.CountOfDeliveries, wheat.Count));
+                deliveries.OnSelectedItemCommand.Execute(wheat);
+                Assert.Equal(new[] { "Bon n°4002", "Bon n°4001" }, wheat.Select(x => x.FirstRowSecondLabel));
+                Assert.Equal(new[] { "15,0", "76", "1,0" }, wheat.First().QualityValues.Select(x => x.Text));
+
+                var summary = await OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
+                await AppSession.Until(() => summary.Deliveries.Count == 2 && !summary.IsBusy);
+                var rapeseed = summary.Deliveries.Single(x => x.Name == "Colza");
+                Assert.Equal((94d, 26d, 10d, 16d, 468d, 78d), (rapeseed.Delivered, rapeseed.ToDeliver, rapeseed.Deposit, rapeseed.ToSell, rapeseed.PotentialAverage, rapeseed.CaSecur));
+                summary.OnSelectedItemCommand.Execute(rapeseed);
+                Assert.Equal((true, "Fermer"), (rapeseed.IsOpen, rapeseed.ButtonText));
+            }, 120);
+        }
+
+        [Fact]
+        public void J21_FuturesOperationsPoOnlyOrAllWithBottomSheet()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var operations = await OpenFromMenu<OperationViewModel>(NavigationPageEnum.Operation);
+                await AppSession.Until(() => operations.Operations?.FirstOrDefault()?.Key.IsCollapsed == false);
+                Assert.Equal(("3 opération(s) à terme", "Plus-value réelle : 1250,00 €"), (operations.OperationHeader.Title, operations.OperationHeader.Subtitle));
+                Assert.Equal(new[] { "Blé tendre", "Colza" }, operations.Operations.Select(x => x.Key.Title));
+                Assert.Equal(new[] { 3002L }, operations.Operations[0].Select(x => x.CalnorexOperationId));
+
+                operations.IsOperationExpanded = true;
+                await AppSession.Until(() => operations.Operations?.FirstOrDefault()?.Key.CountOfOperation == 2 && !operations.IsBusy);
+                Assert.Equal("Masquer les PO", operations.SwitchLabel);
+                operations.OnSelectedItemCommand.Execute(operations.Operations[0]);
+                Assert.Equal(new[] { 3001L, 3002L }, operations.Operations[0].Select(x => x.CalnorexOperationId));
+
+                // Each operation's bottom sheet shows its own price objectives only.
+                foreach (var (item, objective) in new[] { (0, false), (1, true) })
+                {
+                    operations.ManageOperationCommand.Execute(operations.Operations[0][item]);
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any() && !operations.IsBusy);
+                    var sheet = AppSession.Printed.Last(x => x.StartsWith("[popup] BottomSheetDialog"));
+                    Assert.Equal(objective, sheet.Contains("PO 240 €/t - 30 t"));
+                    await PopupNavigation.Instance.PopAllAsync();
+                }
+            }, 120);
+        }
+
+        [Fact]
+        public void J22_SwitchFarmAndHarvestYear()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
+                await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
+                Assert.Equal("Toutes les exploitations", deliveries.SubTitle);
+                foreach (var (farm, dates) in new[] { ("GAEC du Moulin", "05/07/2026"), ("Toutes les exploitations", "18/07/2026 12/07/2026 05/07/2026") })
+                {
+                    deliveries.OnSelectedCompanyCommand.Execute();
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    TapInPopup(x => x is PickerListItem item && item.Text == farm);
+                    await AppSession.Until(() => string.Join(" ", deliveries.Deliveries.Select(x => x.Key.Title)) == dates);
+                    Assert.Equal(farm, deliveries.SubTitle);
+                }
+
+                deliveries.Year = 2025;
+                await AppSession.Until(() => deliveries.Deliveries.FirstOrDefault()?.Key.Title == "01/07/2025");
+                Assert.Equal((1, 80d), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
+            }, 120);
+        }
+    }
+}
