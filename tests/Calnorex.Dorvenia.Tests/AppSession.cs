@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using Calnorex.ApiServer;
 using Calnorex.Stubs.FormsPlatform;
 using Microsoft.AspNetCore.Builder;
+using Prism.Ioc;
 using Xamarin.Forms;
 using Xunit;
 
@@ -71,30 +72,42 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// Starts a new App as the host does, after clearing its stored data.
+        /// Starts a new App as the host does; the popups a previous test left open are closed, as
+        /// a new start of the app would.
         /// </summary>
         public static App Start()
         {
             lock (Printed)
                 Printed.Clear();
+            if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
+                _ = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false);
             return Host.Program.Start(ServerUrl, x => { lock (Printed) Printed.Add(x); });
         }
 
         /// <summary>
-        /// Starts the app and logs in on its login page as a user does; returns once the tabbed
-        /// home is shown after the first sync.
+        /// Starts the app and logs in on its login page as a user does, with no fingerprint sensor;
+        /// returns once the tabbed home is shown after the first sync.
         /// </summary>
         public static async Task<App> LogIn(string login = "jdupont", string password = "Ble2026!")
         {
+            Plugin.Fingerprint.SimulatedSensor.Available = false;
             var app = Start();
             await Until(() => CurrentPage?.BindingContext is ViewModels.AuthenticationPageViewModel);
             var viewModel = (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
+            var preferences = app.Container.Resolve<Helpers.Interfaces.IPreferencesHelper>();
+            if (!string.IsNullOrWhiteSpace((await app.Container.Resolve<Services.Interfaces.IDatabaseService>().GetUser())?.Username))
+            {
+                // The page first fills the form from the stored user; the user types after that.
+                await Until(() => viewModel.Login == preferences.UserLogin && (preferences.IsUserTC || !string.IsNullOrEmpty(viewModel.Password)));
+            }
             viewModel.Login = login;
             viewModel.Password = password;
             viewModel.LoginCommand.Execute();
             await Until(() => (app.MainPage as NavigationPage)?.RootPage is TabbedPage && WasPrinted("[page] /NavigationPage/MyTabbedPage"), 60);
             return app;
         }
+
+        private static IEnumerable<string> Labels(Element e) => (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Labels));
 
         /// <summary>
         /// Whether the host printed a line starting with <paramref name="start"/>.
@@ -114,7 +127,8 @@ namespace Calnorex.Dorvenia.Tests
             while (!condition())
             {
                 if (DateTime.Now > end)
-                    throw new TimeoutException("Waited in vain; printed: " + string.Join(Environment.NewLine, Printed));
+                    throw new TimeoutException("Waited in vain; popups: " + string.Join(", ", Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Select(x => x.GetType().Name + "(" + string.Join("|", x.LogicalChildren.OfType<Xamarin.Forms.Element>().SelectMany(Labels)) + ")"))
+                        + "; printed: " + string.Join(Environment.NewLine, Printed));
                 await Task.Delay(20);
             }
         }
