@@ -58,7 +58,127 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Equal("Objectif 235 €/t - 100 t", SheetItem(sheet).Objectifs.Single().Label);
                 Tap(sheet, x => x.CommandParameter == null);
                 await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
+
+                var offers = await OpenOffers("Blé tendre");
+                var offer = offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1001);
+                offers.OnSelectedItemCommand.Execute(offer);
+                Assert.Equal(new[] { "Vendre", "Fixer un objectif de prix" }, SheetItem(await Sheet()).Actions.Select(x => x.Name));
+                Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+                var picker = PopupNavigation.Instance.PopupStack.Last();
+                Assert.Contains("[popup] PickerListDialog: Sélectionner une exploitation", AppSession.Printed);
+                Assert.Equal(new long?[] { 101, 102 }, Items<Model.CustomObjects.PickerListItem>(picker).Select(x => x.Id));
+                TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == 102));
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+                Assert.Equal("GAEC du Moulin", ((OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext).SubTitle);
             }, 120);
+        }
+
+        [Fact]
+        public void J15OffersOfAYearByCultureGroupedExpandCollapse()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
+                var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
+                await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
+                Assert.Equal(new[] { "Blé tendre", "Colza" }, vm.Cultures.Select(x => x.Title));
+                Assert.True(vm.IsDirectionVisible);
+                var offers = await OpenOffers("Blé tendre");
+                var group = offers.Offers.Single();
+                Assert.Equal("Prix ferme", group.Key.Title);
+                for (var i = 0; i < 3; i++)
+                {
+                    Assert.Equal(group.Key.IsCollapsed ? new long[0] : new long[] { 1001 }, group.Select(x => x.Id));
+                    var collapsed = group.Key.IsCollapsed;
+                    offers.OnExpandCommand.Execute(group);
+                    Assert.NotEqual(collapsed, group.Key.IsCollapsed);
+                }
+            }, 120);
+        }
+
+        [Fact]
+        public void J14DocActionDownloadsAndOpensTheContractPdf()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                contracts.OnSelectedItemCommand.Execute(contracts.Contracts[0]);
+                await AppSession.Until(() => contracts.Contracts[0].Count > 0);
+                contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
+                Tap(await Sheet(), x => Equals(x.CommandParameter, 3L));
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")));
+                Assert.Contains("[device] Launcher: file=", string.Join(" ", AppSession.Printed));
+                Assert.EndsWith("Contrat2001.pdf", AppSession.Printed.First(x => x.StartsWith("[device]")));
+            }, 120);
+        }
+
+        [Fact]
+        public void J16SubscribeToAnOfferUpToTheNewContract()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var form = await OpenSubscription(1001, 101);
+                form.Item.Quantity = "100";
+                form.Item.Prices[0].FinalPrice = "225";
+                form.FormItems.Single(x => x.IsRequired).Date = new DateTime(2027, 7, 15);
+                form.OnValidateCommand.Execute();
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Checkboxes != null && !s.IsBusy);
+                var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                summary.OnShowContractCommand.Execute();
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")) && !summary.IsBusy);
+                summary.OnValidateCommand.Execute();
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Veuillez compléter")) && !summary.IsBusy);
+                summary.Checkboxes.Single(x => x.Checkbox.IsRequired).IsChecked = true;
+                summary.OnValidateCommand.Execute();
+                await EnterPassword("Ble2026!");
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
+                Assert.Contains(Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats"), x => (double)x["qteContrat"] == 100 && (long)x["idSociete"] == 101);
+            }, 120);
+        }
+
+        /// <summary>
+        /// Types <paramref name="password"/> in the authentication sheet and validates.
+        /// </summary>
+        internal static async Task EnterPassword(string password)
+        {
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+            var sheet = PopupNavigation.Instance.PopupStack.Last();
+            Views(sheet).OfType<Entry>().First().Text = password;
+            sheet.GetType().GetMethod("OnValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Opens the subscription form of offer <paramref name="offerId"/> (blé tendre) for <paramref name="companyId"/>.
+        /// </summary>
+        internal static async Task<OfferSubscriptionViewModel> OpenSubscription(long offerId, long companyId)
+        {
+            var offers = await OpenOffers("Blé tendre");
+            offers.OnSelectedItemCommand.Execute(offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == offerId));
+            Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+            var picker = PopupNavigation.Instance.PopupStack.Last();
+            TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == companyId));
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+            return (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Opens the offers tab, then the offers of <paramref name="culture"/>.
+        /// </summary>
+        internal static async Task<OffersByCerealsViewModel> OpenOffers(string culture)
+        {
+            var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+            tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
+            var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
+            await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
+            vm.OnSelectedItemCommand.Execute(vm.Cultures.First(x => x.Title == culture));
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OffersByCerealsViewModel o && o.Offers.Count > 0 && !o.IsBusy);
+            return (OffersByCerealsViewModel)AppSession.CurrentPage.BindingContext;
         }
 
         /// <summary>
@@ -85,6 +205,24 @@ namespace Calnorex.Dorvenia.Tests
             var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().First(match);
             typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(tap, new object[] { view });
+        }
+
+        /// <summary>
+        /// The items of the first collection view under <paramref name="root"/>.
+        /// </summary>
+        internal static T[] Items<T>(Element root)
+            => ((System.Collections.IEnumerable)Views(root).OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
+
+        /// <summary>
+        /// Taps <paramref name="item"/> in the first collection view under <paramref name="root"/>, as its template shows it.
+        /// </summary>
+        internal static void TapItem(Element root, object item)
+        {
+            var list = Views(root).OfType<CollectionView>().First();
+            var view = (View)list.ItemTemplate.CreateContent();
+            view.BindingContext = item;
+            list.AddLogicalChild(view);
+            Tap(view, x => Equals(x.CommandParameter, item));
         }
 
         private static System.Collections.Generic.IEnumerable<View> Views(Element root)

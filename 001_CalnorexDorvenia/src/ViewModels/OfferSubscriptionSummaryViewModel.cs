@@ -25,7 +25,7 @@ namespace Calnorex.Dorvenia.ViewModels
 
         Model.EntityWrappers.OfferDetailsWrapper _offer;
         long _actionId;
-        long _objectifId;
+        long? _objectifId;
         long _companyId;
         string _companyName;
         bool _isFromOffer = false;
