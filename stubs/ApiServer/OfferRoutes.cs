@@ -214,7 +214,7 @@ namespace Calnorex.ApiServer
                 ["qteContrat"] = quantity, ["qteLivree"] = 0, ["qteRAL"] = quantity,
                 ["libelle"] = $"Contrat n°{id}", ["libelleCouleur"] = "#2E7D32", ["libelleQteContrat"] = $"{ApiCall.Fr(quantity)} t",
                 ["libelleDate"] = "Souscrit le " + s.Now.ToString("dd/MM/yyyy"), ["libellePrix"] = price, ["libellePrixCouleur"] = "#000000",
-                ["prixRouge"] = false, ["libellesLigne3"] = new JsonArray((JsonNode)(string)detail["libelleDesc"]),
+                ["prixRouge"] = false, ["libellesLigne3"] = new JsonArray((JsonNode)"Livré 0 t", (JsonNode)$"Reste {ApiCall.Fr(quantity)} t"),
                 ["date"] = now, ["datePeremption"] = ApiState.Format(s.Now.AddYears(1)), ["sens"] = culture["sens"].DeepClone()
             });
             s.List("documents").Add(new JsonObject { ["id"] = id, ["typeDocument"] = "contrat", ["format"] = "pdf", ["titre"] = $"Contrat n°{id} - {detail["libelle"]} - {ApiCall.Fr(quantity)} t" });

@@ -39,6 +39,7 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Equal("Orge d'hiver", vm.Contracts[0].Key.Title);
                 vm.Year = 2026;
                 await AppSession.Until(() => vm.Contracts.Count == 2 && !vm.IsBusy);
+                await PopupNavigation.Instance.PopAllAsync();
             }, 120);
         }
 
@@ -71,6 +72,7 @@ namespace Calnorex.Dorvenia.Tests
                 TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == 102));
                 await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
                 Assert.Equal("GAEC du Moulin", ((OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext).SubTitle);
+                await PopupNavigation.Instance.PopAllAsync();
             }, 120);
         }
 
@@ -96,6 +98,7 @@ namespace Calnorex.Dorvenia.Tests
                     offers.OnExpandCommand.Execute(group);
                     Assert.NotEqual(collapsed, group.Key.IsCollapsed);
                 }
+                await PopupNavigation.Instance.PopAllAsync();
             }, 120);
         }
 
@@ -113,6 +116,7 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")));
                 Assert.Contains("[device] Launcher: file=", string.Join(" ", AppSession.Printed));
                 Assert.EndsWith("Contrat2001.pdf", AppSession.Printed.First(x => x.StartsWith("[device]")));
+                await PopupNavigation.Instance.PopAllAsync();
             }, 120);
         }
 
@@ -138,6 +142,7 @@ namespace Calnorex.Dorvenia.Tests
                 await EnterPassword("Ble2026!");
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
                 Assert.Contains(Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats"), x => (double)x["qteContrat"] == 100 && (long)x["idSociete"] == 101);
+                await PopupNavigation.Instance.PopAllAsync();
             }, 120);
         }
 
