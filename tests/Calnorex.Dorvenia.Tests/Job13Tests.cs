@@ -38,6 +38,15 @@ namespace Calnorex.Dorvenia.Tests
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         }
 
+        /// <summary>
+        /// Clicks the button of the popup on top that reads <paramref name="text"/>.
+        /// </summary>
+        private static void ClickInPopup(string text)
+        {
+            var popup = PopupNavigation.Instance.PopupStack.Last();
+            ((IButtonController)popup.LogicalChildren.OfType<Element>().SelectMany(Descendants).OfType<Button>().First(x => x.Text == text)).SendClicked();
+        }
+
         private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
         {
             return new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
@@ -123,6 +132,73 @@ namespace Calnorex.Dorvenia.Tests
                 deliveries.Year = 2025;
                 await AppSession.Until(() => deliveries.Deliveries.FirstOrDefault()?.Key.Title == "01/07/2025");
                 Assert.Equal((1, 80d), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
+            }, 120);
+        }
+
+        [Fact]
+        public void J23_TcFoldersSearchDetailsOpenAndBack()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn("mmartin", "Tc2026!");
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is FoldersViewModel);
+                var folders = (FoldersViewModel)tabs.CurrentPage.BindingContext;
+                await AppSession.Until(() => folders.Companies.Count == 3 && !folders.IsBusy);
+
+                // Search: a city word scores 3, a contact's name 2; the list keeps the matches.
+                foreach (var (text, found) in new[] { ("voves", "SCEA Les Grands Champs:3"), ("dupont", "EARL des Tilleuls:2 GAEC du Moulin:2") })
+                {
+                    folders.SearchText = text;
+                    await AppSession.Until(() => string.Join(" ", folders.Companies.Select(x => x.CompanyName + ":" + x.Scoring)) == found);
+                }
+                folders.SearchText = "";
+                await AppSession.Until(() => folders.Companies.Count == 3);
+
+                var moulin = folders.Companies.First(x => x.CompanyId == 102);
+                folders.OpenInfosCommand.Execute(moulin);
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                Assert.Contains("[popup] CompanyDetailDialog: GAEC du Moulin | Claire DUPONT", AppSession.Printed.Last());
+                await PopupNavigation.Instance.PopAllAsync();
+
+                folders.OnSelectedItemCommand.Execute(moulin);
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                ClickInPopup("Oui");
+                await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
+                var preferences = (Helpers.Interfaces.IPreferencesHelper)app.Container.Resolve(typeof(Helpers.Interfaces.IPreferencesHelper));
+                Assert.Equal((true, 101L, "101-102"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.UserCompanyIds));
+
+                ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is FoldersViewModel, 40);
+                Assert.False(preferences.IsModeAgri);
+            }, 120);
+        }
+
+        [Fact]
+        public void J24_TcPricesMarginsContractInItsFolder()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn("mmartin", "Tc2026!");
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is PricesViewModel);
+                var prices = (PricesViewModel)tabs.CurrentPage.BindingContext;
+                await AppSession.Until(() => prices.Prices?.Count == 2 && !prices.IsBusy);
+                Assert.Equal("Prix indicatifs du 11/12/2026, susceptibles d'évoluer.", prices.Alert);
+                Assert.Equal(new[] { "Blé tendre:2", "Colza:0" }, prices.Prices.Select(x => x.Key.Title + ":" + x.Count));
+
+                var marges = await OpenFromMenu<MargePageViewModel>(NavigationPageEnum.Margin);
+                await AppSession.Until(() => marges.Marges?.Count() == 3);
+                Assert.Equal(new[] { "Blé tendre", "dont contrats", "Colza" }, marges.Marges.Select(x => x.FirstLabel));
+                await ((NavigationPage)app.MainPage).PopAsync();
+
+                var contracts = await OpenFromMenu<ContractViewModel>(NavigationPageEnum.Contracts);
+                await AppSession.Until(() => contracts.Contracts?.Count == 4 && !contracts.IsBusy);
+                contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                ClickInPopup("Oui");
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is ContractAgriViewModel, 40);
+                Assert.EndsWith("selectedTab=MyData/AgriContractPage", AppSession.Printed.Last());
             }, 120);
         }
     }
