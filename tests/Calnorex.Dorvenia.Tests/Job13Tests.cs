@@ -142,6 +142,7 @@ namespace Calnorex.Dorvenia.Tests
             {
                 var app = await AppSession.LogIn("mmartin", "Tc2026!");
                 var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is FoldersViewModel));
                 tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is FoldersViewModel);
                 var folders = (FoldersViewModel)tabs.CurrentPage.BindingContext;
                 await AppSession.Until(() => folders.Companies.Count == 3 && !folders.IsBusy);
@@ -181,6 +182,7 @@ namespace Calnorex.Dorvenia.Tests
             {
                 var app = await AppSession.LogIn("mmartin", "Tc2026!");
                 var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is PricesViewModel));
                 tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is PricesViewModel);
                 var prices = (PricesViewModel)tabs.CurrentPage.BindingContext;
                 await AppSession.Until(() => prices.Prices?.Count == 2 && !prices.IsBusy);
