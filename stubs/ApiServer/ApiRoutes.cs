@@ -168,12 +168,9 @@ namespace Calnorex.ApiServer
             };
         }
 
+        /// <summary>The user's profile and rights; they don't depend on the company asked for, which may still be a previous session's.</summary>
         private static object Identification(ApiCall c)
         {
-            if (c.LongParam("idSociete") is long id)
-            {
-                c.CheckSocietes(new[] { id });
-            }
             return new JsonObject { ["profil"] = c.User["profil"].DeepClone(), ["droits"] = c.User["droits"].DeepClone() };
         }
 

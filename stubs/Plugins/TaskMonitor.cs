@@ -34,6 +34,9 @@ namespace Sharpnado.Tasks
             Task = task ?? throw new ArgumentNullException(nameof(task));
         }
 
+        /// <summary>Test hook: raised for each task watched, so a test can wait for the app's background work.</summary>
+        public static event EventHandler<ITaskMonitor> Created;
+
         /// <summary>Test hook: raised when a task faults and no whenFaulted callback was given.</summary>
         public static event EventHandler<AggregateException> UnobservedFault;
 
@@ -63,6 +66,7 @@ namespace Sharpnado.Tasks
         {
             var monitor = new TaskMonitor(task);
             monitor.Completion = monitor.WatchAsync(whenCompleted, whenFaulted, whenSuccessfullyCompleted);
+            Created?.Invoke(null, monitor);
             return monitor;
         }
 

@@ -24,6 +24,19 @@ namespace Calnorex.Dorvenia.Tests
     {
         private static readonly BlockingCollection<Action> _mainThread = new BlockingCollection<Action>();
         private static WebApplication _server;
+        private static readonly List<Sharpnado.Tasks.ITaskMonitor> _monitors = new List<Sharpnado.Tasks.ITaskMonitor>();
+
+        /// <summary>
+        /// The background work the app's view models started since the last log in.
+        /// </summary>
+        private static Sharpnado.Tasks.ITaskMonitor[] Monitors
+        {
+            get
+            {
+                lock (_monitors)
+                    return _monitors.ToArray();
+            }
+        }
 
         /// <summary>
         /// What the host printed: pages, popups, device requests.
@@ -42,6 +55,7 @@ namespace Calnorex.Dorvenia.Tests
             ServerUrl = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
             listener.Stop();
             _server = ApiServerHost.Start(ServerUrl);
+            Sharpnado.Tasks.TaskMonitor.Created += (s, monitor) => { lock (_monitors) _monitors.Add(monitor); };
             new Thread(() =>
             {
                 HeadlessPlatform.Init();
@@ -85,21 +99,31 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// Starts the app and logs in on its login page as a user does, with no fingerprint sensor;
-        /// returns once the tabbed home is shown after the first sync.
+        /// Starts the app and logs in on its login page as a user does, with no fingerprint sensor,
+        /// after the previous user, if another, logged out; returns once the tabbed home is shown
+        /// after the first sync.
         /// </summary>
         public static async Task<App> LogIn(string login = "jdupont", string password = "Ble2026!")
         {
             Plugin.Fingerprint.SimulatedSensor.Available = false;
+            var preferences = new Helpers.PreferencesHelper();
+            if (preferences.UserLogin != login)
+            {
+                // Another user's session ends as the menu's log out ends it.
+                preferences.DeleteToken();
+                preferences.SelectedFolderId = null;
+                preferences.SelectedCompanyId = null;
+                preferences.SelectedCompanyName = string.Empty;
+                preferences.UserCompanyIds = string.Empty;
+            }
+            lock (_monitors)
+                _monitors.Clear();
             var app = Start();
             await Until(() => CurrentPage?.BindingContext is ViewModels.AuthenticationPageViewModel);
             var viewModel = (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
-            var preferences = app.Container.Resolve<Helpers.Interfaces.IPreferencesHelper>();
-            if (!string.IsNullOrWhiteSpace((await app.Container.Resolve<Services.Interfaces.IDatabaseService>().GetUser())?.Username))
-            {
-                // The page first fills the form from the stored user; the user types after that.
-                await Until(() => viewModel.Login == preferences.UserLogin && (preferences.IsUserTC || !string.IsNullOrEmpty(viewModel.Password)));
-            }
+            // The page first fills the form from the stored user; the user types after that.
+            var pageWork = Monitors;
+            await Until(() => pageWork.All(x => x.IsCompleted));
             viewModel.Login = login;
             viewModel.Password = password;
             viewModel.LoginCommand.Execute();
