@@ -143,6 +143,9 @@ namespace Calnorex.Dorvenia.ViewModels
                     }
                 }
 
+                // Items left in the data-transfer stack by an earlier session are sent again.
+                await _dataTransferStackService.LaunchStackTransfer();
+
                 // Every path except the contract deep link ends here.
                 var tabs = await GetTab(parameters.GetValue<bool>("backToTC") ? "FoldersPage" : string.Empty);
 

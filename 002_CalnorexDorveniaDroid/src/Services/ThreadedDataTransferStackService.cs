@@ -130,8 +130,8 @@ namespace Calnorex.Dorvenia.Droid.Services
         {
             try
             {
-                // Loops for the life of the thread, running one send pass and one purge per turn
-                // while online.
+                // Runs one send pass and one purge per turn while online, until the stack holds
+                // nothing left to send; the next added item starts a new thread.
                 while (_stackThread.IsAlive)
                 {
                     if (!_isBusy)
@@ -140,6 +140,8 @@ namespace Calnorex.Dorvenia.Droid.Services
                         {
                             TransferTask().Wait();
                             CleanStack().Wait();
+                            if (_dataTransferStackItemRepository.GetItemsToTransferAsync(true).Result?.Any() != true)
+                                break;
                         }
                         else
                         {
