@@ -1,0 +1,248 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Calnorex.Dorvenia.Commons.Enums;
+using Calnorex.Dorvenia.ViewModels;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Calnorex.Dorvenia.Tests
+{
+    /// <summary>
+    /// Issue 11 (J12–J17): contracts, bottom sheet, contract PDF, offers, subscription, price objective removal.
+    /// </summary>
+    [Collection("App")]
+    public class Job11Tests
+    {
+        [Fact]
+        public void J12ContractsOfAYearByCultureSwitchExpandAndYear()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var vm = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                Assert.True(vm.DisplayDirection);
+                Assert.Equal(new[] { "Blé tendre", "Colza" }, vm.Contracts.Select(x => x.Key.Title));
+                Assert.All(vm.Contracts, x => Assert.True(x.Key.IsCollapsed && x.Count == 0));
+                var ble = vm.Contracts[0];
+                vm.OnSelectedItemCommand.Execute(ble);
+                await AppSession.Until(() => ble.Count > 0);
+                Assert.Contains(ble, x => x.Label == "Contrat n°2001");
+                Assert.False(ble.Key.IsCollapsed);
+                vm.IsBuy = true;
+                await AppSession.Until(() => vm.Contracts.Count == 0 && !vm.IsBusy);
+                vm.IsBuy = false;
+                await AppSession.Until(() => vm.Contracts.Count == 2 && !vm.IsBusy);
+                vm.Year = 2025;
+                await AppSession.Until(() => vm.Contracts.Count == 1 && !vm.IsBusy);
+                Assert.Equal("Orge d'hiver", vm.Contracts[0].Key.Title);
+                vm.Year = 2026;
+                await AppSession.Until(() => vm.Contracts.Count == 2 && !vm.IsBusy);
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        [Fact]
+        public void J13BottomSheetListsTheItemsActionsAndAsksForTheCompany()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                var item = contracts.Contracts.SelectMany(x => x).FirstOrDefault();
+                contracts.OnSelectedItemCommand.Execute(contracts.Contracts[0]);
+                await AppSession.Until(() => contracts.Contracts[0].Count > 0);
+                contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
+                var sheet = await Sheet();
+                Assert.Equal(new[] { "Fixer un objectif de prix", "Voir le contrat", "Voir les livraisons" }, SheetItem(sheet).Actions.Select(x => x.Name));
+                Assert.Equal("Objectif 235 €/t - 100 t", SheetItem(sheet).Objectifs.Single().Label);
+                Tap(sheet, x => x.CommandParameter == null);
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
+
+                var offers = await OpenOffers("Blé tendre");
+                var offer = offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1001);
+                offers.OnSelectedItemCommand.Execute(offer);
+                Assert.Equal(new[] { "Vendre", "Fixer un objectif de prix" }, SheetItem(await Sheet()).Actions.Select(x => x.Name));
+                Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+                var picker = PopupNavigation.Instance.PopupStack.Last();
+                Assert.Contains("[popup] PickerListDialog: Sélectionner une exploitation", AppSession.Printed);
+                Assert.Equal(new long?[] { 101, 102 }, Items<Model.CustomObjects.PickerListItem>(picker).Select(x => x.Id));
+                TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == 102));
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+                Assert.Equal("GAEC du Moulin", ((OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext).SubTitle);
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        [Fact]
+        public void J15OffersOfAYearByCultureGroupedExpandCollapse()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
+                var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
+                await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
+                Assert.Equal(new[] { "Blé tendre", "Colza" }, vm.Cultures.Select(x => x.Title));
+                Assert.True(vm.IsDirectionVisible);
+                var offers = await OpenOffers("Blé tendre");
+                var group = offers.Offers.Single();
+                Assert.Equal("Prix ferme", group.Key.Title);
+                for (var i = 0; i < 3; i++)
+                {
+                    Assert.Equal(group.Key.IsCollapsed ? new long[0] : new long[] { 1001 }, group.Select(x => x.Id));
+                    var collapsed = group.Key.IsCollapsed;
+                    offers.OnExpandCommand.Execute(group);
+                    Assert.NotEqual(collapsed, group.Key.IsCollapsed);
+                }
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        [Fact]
+        public void J14DocActionDownloadsAndOpensTheContractPdf()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                contracts.OnSelectedItemCommand.Execute(contracts.Contracts[0]);
+                await AppSession.Until(() => contracts.Contracts[0].Count > 0);
+                contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
+                Tap(await Sheet(), x => Equals(x.CommandParameter, 3L));
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")));
+                Assert.Contains("[device] Launcher: file=", string.Join(" ", AppSession.Printed));
+                Assert.EndsWith("Contrat2001.pdf", AppSession.Printed.First(x => x.StartsWith("[device]")));
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        [Fact]
+        public void J16SubscribeToAnOfferUpToTheNewContract()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var form = await OpenSubscription(1001, 101);
+                form.Item.Quantity = "100";
+                form.Item.Prices[0].FinalPrice = "225";
+                form.FormItems.Single(x => x.IsRequired).Date = new DateTime(2027, 7, 15);
+                form.OnValidateCommand.Execute();
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Checkboxes != null && !s.IsBusy);
+                var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                summary.OnShowContractCommand.Execute();
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")) && !summary.IsBusy);
+                summary.OnValidateCommand.Execute();
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Veuillez compléter")) && !summary.IsBusy);
+                summary.Checkboxes.Single(x => x.Checkbox.IsRequired).IsChecked = true;
+                summary.OnValidateCommand.Execute();
+                await EnterPassword("Ble2026!");
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
+                Assert.Contains(Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats"), x => (double)x["qteContrat"] == 100 && (long)x["idSociete"] == 101);
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        /// <summary>
+        /// Types <paramref name="password"/> in the authentication sheet and validates.
+        /// </summary>
+        internal static async Task EnterPassword(string password)
+        {
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+            var sheet = PopupNavigation.Instance.PopupStack.Last();
+            Views(sheet).OfType<Entry>().First().Text = password;
+            sheet.GetType().GetMethod("OnValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
+        }
+
+        /// <summary>
+        /// Opens the subscription form of offer <paramref name="offerId"/> (blé tendre) for <paramref name="companyId"/>.
+        /// </summary>
+        internal static async Task<OfferSubscriptionViewModel> OpenSubscription(long offerId, long companyId)
+        {
+            var offers = await OpenOffers("Blé tendre");
+            offers.OnSelectedItemCommand.Execute(offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == offerId));
+            Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+            var picker = PopupNavigation.Instance.PopupStack.Last();
+            TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == companyId));
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+            return (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Opens the offers tab, then the offers of <paramref name="culture"/>.
+        /// </summary>
+        internal static async Task<OffersByCerealsViewModel> OpenOffers(string culture)
+        {
+            var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+            tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
+            var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
+            await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
+            vm.OnSelectedItemCommand.Execute(vm.Cultures.First(x => x.Title == culture));
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OffersByCerealsViewModel o && o.Offers.Count > 0 && !o.IsBusy);
+            return (OffersByCerealsViewModel)AppSession.CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Waits for the bottom sheet.
+        /// </summary>
+        internal static async Task<Views.Dialogs.BottomSheetDialog> Sheet()
+        {
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.BottomSheetDialog);
+            return (Views.Dialogs.BottomSheetDialog)PopupNavigation.Instance.PopupStack.Last();
+        }
+
+        /// <summary>
+        /// The item the bottom sheet shows.
+        /// </summary>
+        internal static Model.EntityWrappers.OfferGroupItemEntityWrapper SheetItem(Page sheet)
+            => Views(sheet).OfType<Views.CustomViews.BottomSheetView>().Single().SelectedItem;
+
+        /// <summary>
+        /// Taps the first view under <paramref name="root"/> whose tap recognizer matches.
+        /// </summary>
+        internal static void Tap(Element root, Func<TapGestureRecognizer, bool> match)
+        {
+            var view = Views(root).First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(match));
+            var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().First(match);
+            typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(tap, new object[] { view });
+        }
+
+        /// <summary>
+        /// The items of the first collection view under <paramref name="root"/>.
+        /// </summary>
+        internal static T[] Items<T>(Element root)
+            => ((System.Collections.IEnumerable)Views(root).OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
+
+        /// <summary>
+        /// Taps <paramref name="item"/> in the first collection view under <paramref name="root"/>, as its template shows it.
+        /// </summary>
+        internal static void TapItem(Element root, object item)
+        {
+            var list = Views(root).OfType<CollectionView>().First();
+            var view = (View)list.ItemTemplate.CreateContent();
+            view.BindingContext = item;
+            list.AddLogicalChild(view);
+            Tap(view, x => Equals(x.CommandParameter, item));
+        }
+
+        private static System.Collections.Generic.IEnumerable<View> Views(Element root)
+            => (root is View v ? new[] { v } : new View[0]).Concat(((IElementController)root).LogicalChildren.SelectMany(Views));
+
+        /// <summary>
+        /// Opens the menu from the home page's title bar, then the entry for <paramref name="page"/>.
+        /// </summary>
+        internal static async Task<T> OpenFromMenu<T>(NavigationPageEnum page, Func<T, bool> ready) where T : class
+        {
+            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Menu);
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is MenuPageViewModel menu && menu.Items != null && !menu.IsBusy);
+            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(page);
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is T vm && ready(vm) && !((ViewModelBase)(object)vm).IsBusy);
+            return (T)AppSession.CurrentPage.BindingContext;
+        }
+    }
+}
