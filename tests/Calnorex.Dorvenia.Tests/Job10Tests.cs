@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Calnorex.ApiServer;
+using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Markup.CerealRateChart;
 using Calnorex.Dorvenia.ViewModels;
 using TouchTracking;
@@ -14,7 +15,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J8 home, J9 market news, J10 quotations and history chart.
+    /// J8 home, J9 market news, J10 quotations and history chart, J11 my data.
     /// </summary>
     [Collection("App")]
     public class Job10Tests
@@ -131,6 +132,40 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Equal(100f, view.XInsert);
                 TouchEffect.Raise((Element)view.Parent, new TouchActionEventArgs(1, TouchActionType.Moved, new TouchTrackingPoint(200, 50), true));
                 Assert.Equal(200f, view.XInsert);
+            }, 120);
+        }
+
+        [Fact]
+        public void MyDataCardsOpenTheirPagesWithTheirHarvestYear()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children[2];
+                var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
+                await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+                Assert.Equal(new[] { "Mes contrats 2026", "Mes livraisons 2026", "Synthèse 2026", "Opérations à terme 2026", "Marge 2025" }, myData.Cards.Select(x => x.Title));
+                var year = Preferences.Get("SelectedDefaultHarvestYear", 0);
+                try
+                {
+                    // Another year chosen elsewhere: the cards still open on their own year (margins have none).
+                    Preferences.Set("SelectedDefaultHarvestYear", 2024);
+                    var opened = new System.Collections.Generic.List<string>();
+                    foreach (var card in myData.Cards.ToList())
+                    {
+                        var expected = card.Type == CardTypeEnum.Marging ? 2024 : card.HarvestYear;
+                        myData.OnSelectedCardCommand.Execute(card);
+                        await AppSession.Until(() => AppSession.CurrentPage.BindingContext is ViewModelRefreshingCollectionBase page && page != myData && page.Year == expected && !page.IsBusy);
+                        opened.Add(AppSession.CurrentPage.GetType().Name);
+                        await AppSession.CurrentPage.Navigation.PopAsync();
+                    }
+                    Assert.Equal(new[] { "ContractAgriPage", "DeliveriesAgriPage", "DeliveriesSummaryPage", "OperationPage", "MargePage" }, opened);
+                }
+                finally
+                {
+                    Preferences.Set("SelectedDefaultHarvestYear", year);
+                }
             }, 120);
         }
     }
