@@ -4,8 +4,12 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Calnorex.ApiServer;
 using Calnorex.Dorvenia.Commons.Enums;
+using Calnorex.Dorvenia.Markup.AverageBar;
 using Calnorex.Dorvenia.Markup.CerealRateChart;
 using Calnorex.Dorvenia.ViewModels;
+using Calnorex.Stubs.FormsPlatform;
+using SkiaSharp;
+using SkiaSharp.Views.Forms;
 using TouchTracking;
 using TouchTracking.Forms;
 using Xamarin.Essentials;
@@ -15,7 +19,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J8 home, J9 market news, J10 quotations and history chart, J11 my data.
+    /// J8 home, J9 market news, J10 quotations and history chart, J11 my data, J29 charts drawn.
     /// </summary>
     [Collection("App")]
     public class Job10Tests
@@ -167,6 +171,54 @@ namespace Calnorex.Dorvenia.Tests
                     Preferences.Set("SelectedDefaultHarvestYear", year);
                 }
             }, 120);
+        }
+
+        [Fact]
+        public void AverageBarsPaintTheirSeries()
+        {
+            AppSession.Run(async () =>
+            {
+                var app = await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children[2];
+                var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
+                await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+                myData.OnSelectedCardCommand.Execute(myData.Cards.First(x => x.Type == CardTypeEnum.Summary));
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is DeliveriesSummaryViewModel vm && vm.Deliveries?.Count > 0 && !vm.IsBusy);
+                var summary = (DeliveriesSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                summary.OnSelectedItemCommand.Execute(summary.Deliveries[0]);
+                var list = AppSession.CurrentPage.FindByName<CollectionView>("CollectionView");
+                var cell = (View)list.ItemTemplate.CreateContent();
+                cell.BindingContext = summary.Deliveries[0];
+                list.AddLogicalChild(cell);
+                HeadlessPlatform.ApplyLayout(cell, list.Width, 2000);
+                var gauge = (SKCanvasView)((Layout<View>)Descendants(cell).OfType<BarView>().Single().Content).Children[0];
+                await AppSession.Until(() => gauge.LastSnapshot != null);
+                var bars = Snapshot(gauge, "bars.png");
+                SKColor At(double degrees)
+                {
+                    var a = degrees * Math.PI / 180;
+                    return bars.GetPixel((int)(bars.Width / 2 + (bars.Width - 50) / 2 * Math.Cos(a)), (int)(bars.Height + 12.5 + (bars.Height - 12.5) * Math.Sin(a)));
+                }
+                Assert.True(Near(((Color)Application.Current.Resources["AverageBarYellowColor"]).ToSKColor(), At(180 + 90 * 0.71)));
+                Assert.True(Near(((Color)Application.Current.Resources["AverageBarFillingYellowColor"]).ToSKColor(), At(180 + 180 * 0.71 + 90 * 0.29)));
+            }, 120);
+        }
+
+        private static bool Near(SKColor expected, SKColor actual)
+            => Math.Abs(expected.Alpha - actual.Alpha) + Math.Abs(expected.Red - actual.Red) + Math.Abs(expected.Green - actual.Green) + Math.Abs(expected.Blue - actual.Blue) < 8;
+
+        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element root)
+            => ((IElementController)root).LogicalChildren.SelectMany(x => Descendants(x).Prepend(x));
+
+        /// <summary>
+        /// Saves the last picture of <paramref name="canvas"/> as a PNG in the temp folder and decodes it back.
+        /// </summary>
+        private static SKBitmap Snapshot(SKCanvasView canvas, string name)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "dorvenia-" + name);
+            File.WriteAllBytes(path, canvas.SnapshotPng());
+            return SKBitmap.Decode(path);
         }
     }
 }
