@@ -73,14 +73,17 @@ namespace Calnorex.Dorvenia.Repositories
             if (_userId != 0)
                 entities = entities.Where(x => x.UserId == _userId);
 
+            // The company list is read once: the query runs when the caller enumerates it, and the
+            // selection may have changed by then.
+            var companyIds = _companyIds;
             if (_selectedCompanyId != 0)
             {
                 var test = entities?.Where(x => x.Companies?.Any(y => y == _selectedCompanyId) ?? false);
                 return test;
             }
-            else if (_companyIds?.Any() ?? false)
+            else if (companyIds?.Any() ?? false)
             {
-                var result = entities?.Where(x => (x.Companies?.Any() ?? false) && x.Companies.Any(company => _companyIds.Contains(company)));
+                var result = entities?.Where(x => (x.Companies?.Any() ?? false) && x.Companies.Any(company => companyIds.Contains(company)));
                 return result;
             }
 
