@@ -98,16 +98,19 @@ namespace Calnorex.ApiServer
             CheckRequired(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
             CheckRequired(c.State.Data["ceretrace"]["etape2"].AsArray(), answers);
 
-            // Parcels typed on the device (a choice without id) become parcels of the user's first company.
+            // Parcels typed on the device (a choice without id, its value the JSON {name, id of the commune})
+            // become parcels of the user's first company.
             var parcelIds = c.State.Data["ceretrace"]["etape1"].AsArray().Where(p => (string)p["typeReferentiel"] == "parcelle").Select(p => p["idPropriete"].ToString()).ToList();
             foreach (var choice in answers.Where(a => parcelIds.Contains(a["idPropriete"]?.ToString())).SelectMany(a => a["choix"] as JsonArray ?? new JsonArray()))
             {
                 if (choice["idChoix"] == null && !string.IsNullOrWhiteSpace((string)choice["valeur"]))
                 {
                     var id = c.State.NewId();
+                    var typed = (string)choice["valeur"];
+                    var name = typed.TrimStart().StartsWith("{") ? (string)JsonNode.Parse(typed)["name"] : typed;
                     c.State.List("parcelles").Add(new JsonObject
                     {
-                        ["id"] = id, ["libelle"] = (string)choice["valeur"], ["libelleSecondaire"] = null, ["recolte"] = (long)year, ["idCulture"] = null,
+                        ["id"] = id, ["libelle"] = name, ["libelleSecondaire"] = null, ["recolte"] = (long)year, ["idCulture"] = null,
                         ["ordre"] = 99, ["supprimer"] = false, ["dateMaj"] = ApiState.Format(c.State.Now), ["idSociete"] = c.Societes[0]
                     });
                     choice["idChoix"] = id;

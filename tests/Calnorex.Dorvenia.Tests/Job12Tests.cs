@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.ViewModels;
+using Calnorex.ApiServer;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -76,6 +77,19 @@ namespace Calnorex.Dorvenia.Tests
             return step1;
         }
 
+        /// <summary>
+        /// Step 2: the weight and the site.
+        /// </summary>
+        private static async Task FillStep2(CeretraceStep2ViewModel step2)
+        {
+            // The page enables the finish once the second part fits on screen or is scrolled to its end.
+            await AppSession.Until(() => !step2.IsBusy && step2.CanValidate);
+            Field(step2, "poids").EntryValue = "25";
+            step2.OpenPickerCommand.Execute(new object[] { Field(step2, "site"), step2.Elements, null, step2 });
+            await Pick("Silo de Chartres");
+            await AppSession.Until(() => !step2.IsBusy);
+        }
+
         private static Model.EntityWrappers.FormViewWrapper Field(ViewModels.Base.ViewModelCeretraceBase vm, string id)
             => vm.Elements.First(x => x.Id.ToString() == id);
 
@@ -88,7 +102,7 @@ namespace Calnorex.Dorvenia.Tests
         {
             AppSession.Run(async () =>
             {
-                await AppSession.LogIn();
+                var app = await AppSession.LogIn();
                 var step1 = await OpenStep1();
                 Assert.Contains(AppSession.Printed, x => x.StartsWith("[popup] CeretraceDialog: Informations : | Récolte 2026"));
 
@@ -119,7 +133,46 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => AppSession.CurrentPage.BindingContext is CeretraceStep2ViewModel step && step.Elements != null, 30);
                 var step2 = (CeretraceStep2ViewModel)AppSession.CurrentPage.BindingContext;
                 Assert.Equal(new[] { "poids", "site", "commentaire" }, step2.Elements.Select(x => x.Id.ToString()));
-                foreach (var p in AppSession.Printed) System.Console.WriteLine(p);
+                var server = ApiServerHost.StateOf(AppSession.Server);
+                var sent = server.CeretraceForms.Count;
+                await FillStep2(step2);
+                step2.OnValidateCommand.Execute("false");
+                await Click<Views.Dialogs.CeretraceDialog>("OK");
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel, 30);
+
+                Assert.Equal(sent + 1, server.CeretraceForms.Count);
+                var form = server.CeretraceForms.Last()["proprietes"].AsArray().ToDictionary(x => (string)x["idPropriete"], x => x.ToJsonString());
+                Assert.Equal("{\"idPropriete\":\"culture\",\"valeur\":null,\"choix\":[{\"idChoix\":1,\"valeur\":\"Bl\\u00E9 tendre\"}]}", form["culture"]);
+                Assert.Contains("\"idChoix\":201", form["variete"]);
+                Assert.Contains("\"valeur\":\"2026-07-10 00:00:00\"", form["dateRecolte"]);
+                Assert.Contains("\"valeur\":\"25\"", form["poids"]);
+                Assert.Contains(AppSession.Printed, x => x.StartsWith("[popup] CeretraceDialog: Informations : | Votre bon de livraison n°"));
+                var parcels = app.Container.Resolve<Repositories.Interfaces.IReferenceAgriParcelleRepository>();
+                Assert.Contains(await parcels.GetItemsAsync(), x => x.FirstLabel == "Le Clos Neuf" && x.HarvestYear == 2026);
+            }, 120);
+        }
+
+        /// <summary>
+        /// J19: the menu entry and step 1's add-user command reach the add-user form, which loads
+        /// the server's fields.
+        /// </summary>
+        [Fact]
+        public void CeretraceUserFormIsReachedFromTheMenuAndStep1()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                await FromMenu("Ajouter un utilisateur cérétrace");
+                await AppSession.Until(() => (AppSession.CurrentPage.BindingContext as CeretraceAddUserViewModel)?.FormItems?.Any() == true);
+                ((CeretraceAddUserViewModel)AppSession.CurrentPage.BindingContext).OnCancelCommand.Execute();
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel);
+
+                var step1 = await OpenStep1();
+                Assert.True(step1.IsAddUserVisible);
+                step1.AddUserCommand.Execute();
+                await AppSession.Until(() => (AppSession.CurrentPage.BindingContext as CeretraceAddUserViewModel)?.FormItems?.Any() == true && !((ViewModelBase)AppSession.CurrentPage.BindingContext).IsBusy);
+                var form = (CeretraceAddUserViewModel)AppSession.CurrentPage.BindingContext;
+                Assert.Equal(new[] { "nom", "prenom", "email", "role" }, form.FormItems.Select(x => x.Id.ToString()));
             }, 120);
         }
     }

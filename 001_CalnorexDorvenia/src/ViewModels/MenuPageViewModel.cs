@@ -56,9 +56,8 @@ namespace Calnorex.Dorvenia.ViewModels
                 }
                 if (IsPermissionAllowed(PermissionCode.CeretraceUser))
                 {
-                    // Shares the Ceretrace page with the entry above; IsIndented draws it as a
-                    // child of that entry.
-                    _menuItems.Add(new MenuItem("Ajouter un utilisateur cérétrace", "adduser", NavigationPageEnum.Ceretrace, PermissionCode.CeretraceUser)
+                    // IsIndented draws it as a child of the entry above.
+                    _menuItems.Add(new MenuItem("Ajouter un utilisateur cérétrace", "adduser", NavigationPageEnum.CeretraceUser, PermissionCode.CeretraceUser)
                     {
                         IsIndented = true,
                     });

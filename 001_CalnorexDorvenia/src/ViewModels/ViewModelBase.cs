@@ -538,6 +538,10 @@ namespace Calnorex.Dorvenia.ViewModels
                             if (IsPermissionAllowed(PermissionCode.Ceretrace) && current != "BLFormStep1Page")
                                 await NavigationService.NavigateAsync("BLFormStep1Page");
                             break;
+                        case NavigationPageEnum.CeretraceUser:
+                            if (IsPermissionAllowed(PermissionCode.CeretraceUser) && current != "CeretraceFormUser")
+                                await NavigationService.NavigateAsync("CeretraceFormUser");
+                            break;
                         default:
                             break;
                     }

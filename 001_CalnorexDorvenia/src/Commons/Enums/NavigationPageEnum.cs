@@ -29,6 +29,7 @@ namespace Calnorex.Dorvenia.Commons.Enums
         Margin,
         AgriContract,
         Operation,
-        Ceretrace
+        Ceretrace,
+        CeretraceUser
     }
 }
