@@ -65,6 +65,22 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
+        /// Waits for the single-choice picker list and taps the row showing <paramref name="text"/>,
+        /// which closes the list.
+        /// </summary>
+        private static async Task Tap(string text)
+        {
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+            var dialog = PopupNavigation.Instance.PopupStack.Last();
+            var list = dialog.FindByName<CollectionView>("list");
+            var row = (View)list.ItemTemplate.CreateContent();
+            row.BindingContext = ((System.Collections.Generic.IEnumerable<Model.CustomObjects.PickerListItem>)list.ItemsSource).First(x => x.Text == text);
+            var grid = All(row).OfType<Grid>().First(x => x.GestureRecognizers.Any());
+            grid.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(grid);
+            await AppSession.Until(() => !PopupNavigation.Instance.PopupStack.Contains(dialog));
+        }
+
+        /// <summary>
         /// Opens step 1 from the menu and closes the server's dialog.
         /// </summary>
         private static async Task<CeretraceStep1ViewModel> OpenStep1()
@@ -92,6 +108,35 @@ namespace Calnorex.Dorvenia.Tests
 
         private static Model.EntityWrappers.FormViewWrapper Field(ViewModels.Base.ViewModelCeretraceBase vm, string id)
             => vm.Elements.First(x => x.Id.ToString() == id);
+
+        /// <summary>
+        /// Opens the add-user form from the menu and fills the user's names and e-mail.
+        /// </summary>
+        private static async Task<CeretraceAddUserViewModel> OpenUserForm(string mail)
+        {
+            await FromMenu("Ajouter un utilisateur cérétrace");
+            await AppSession.Until(() => AppSession.CurrentPage.BindingContext is CeretraceAddUserViewModel vm && vm.FormItems?.Any() == true && !vm.IsBusy);
+            var form = (CeretraceAddUserViewModel)AppSession.CurrentPage.BindingContext;
+            foreach (var (id, value) in new[] { ("nom", "Martin"), ("prenom", "Paul"), ("email", mail) })
+            {
+                form.FormItems.First(x => x.Id.ToString() == id).EntryValue = value;
+            }
+            return form;
+        }
+
+        /// <summary>
+        /// Validates the add-user form and answers the re-authentication sheet with
+        /// <paramref name="password"/>, or with the fingerprint when it is null.
+        /// </summary>
+        private static async Task Authenticate(CeretraceAddUserViewModel form, string password)
+        {
+            form.OnValidateCommand.Execute();
+            await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+            var sheet = PopupNavigation.Instance.PopupStack.Last();
+            sheet.FindByName<Entry>("EntryPassword").Text = password;
+            var target = password == null ? sheet.FindByName<View>("ImageFingerprint") : All(sheet).OfType<Views.CustomViews.ButtonView>().First();
+            target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
+        }
 
         /// <summary>
         /// J18: step 1 from the menu (culture picked, its varieties shown, a parcel added), an
@@ -153,6 +198,47 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
+        /// J18 deferred: step 2's finish failing on the server's side keeps the form, tells it will
+        /// be sent later and queues it on the data-transfer stack, which sends it.
+        /// </summary>
+        [Fact]
+        public void CeretraceStep2IsQueuedWhenTheSendFails()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var server = ApiServerHost.StateOf(AppSession.Server);
+                var step1 = await OpenStep1();
+                foreach (var (id, text) in new[] { ("culture", "Blé tendre"), ("parcelle", "Le Bois Joli") })
+                {
+                    step1.OpenPickerCommand.Execute(new object[] { Field(step1, id), step1.Elements, null, step1 });
+                    await Pick(text);
+                    await AppSession.Until(() => !step1.IsBusy);
+                }
+                Field(step1, "dateRecolte").Date = new DateTime(2026, 7, 12);
+                step1.OnValidateCommand.Execute("false");
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is CeretraceStep2ViewModel step && step.Elements != null, 30);
+                var step2 = (CeretraceStep2ViewModel)AppSession.CurrentPage.BindingContext;
+                await FillStep2(step2);
+                var sent = server.CeretraceForms.Count;
+                try
+                {
+                    server.FailNextPut = true;
+                    step2.OnValidateCommand.Execute("false");
+                    await Click<Dialogs.ErrorDialog>("Ok");
+                    Assert.Contains(AppSession.Printed, x => x.Contains("Votre formulaire a bien été pris en compte et sera envoyé ultérieurement."));
+                    await AppSession.Until(() => server.CeretraceForms.Count == sent + 1, 30);
+                    Assert.Contains("\"idChoix\":302", server.CeretraceForms.Last().ToJsonString());
+                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel, 30);
+                }
+                finally
+                {
+                    server.FailNextPut = false;
+                }
+            }, 120);
+        }
+
+        /// <summary>
         /// J19: the menu entry and step 1's add-user command reach the add-user form, which loads
         /// the server's fields.
         /// </summary>
@@ -173,6 +259,58 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => (AppSession.CurrentPage.BindingContext as CeretraceAddUserViewModel)?.FormItems?.Any() == true && !((ViewModelBase)AppSession.CurrentPage.BindingContext).IsBusy);
                 var form = (CeretraceAddUserViewModel)AppSession.CurrentPage.BindingContext;
                 Assert.Equal(new[] { "nom", "prenom", "email", "role" }, form.FormItems.Select(x => x.Id.ToString()));
+            }, 120);
+        }
+
+        /// <summary>
+        /// J19 send: the role picker starts on the server's default and lists its choices; a wrong
+        /// password is refused, the right one sends the user, stored by the server; with the
+        /// fingerprint and a failed send, the user is queued and then sent from the stack.
+        /// </summary>
+        [Fact]
+        public void CeretraceUserIsSentAfterReauthenticationOrQueued()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var server = ApiServerHost.StateOf(AppSession.Server);
+                var sent = server.CeretraceUsers.Count;
+                var form = await OpenUserForm("paul.martin@ferme-dupont.fr");
+                var role = form.FormItems.First(x => x.Id.ToString() == "role");
+                Assert.Equal(new[] { "Chauffeur" }, role.Items.Where(x => x.IsSelected).Select(x => x.Title));
+                form.OpenPickerCommand.Execute(new object[] { role });
+                await Tap("Salarié");
+                await AppSession.Until(() => !form.IsBusy);
+
+                await Authenticate(form, "mauvais");
+                await Click<Dialogs.ErrorDialog>("Ok");
+                Assert.Contains(AppSession.Printed, x => x.Contains("Le mot de passe est incorrect."));
+                await AppSession.Until(() => !form.IsBusy);
+                await Authenticate(form, "Ble2026!");
+                await Click<Dialogs.ErrorDialog>("Ok");
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel);
+                Assert.Equal(sent + 1, server.CeretraceUsers.Count);
+                Assert.Contains(AppSession.Printed, x => x.Contains("L'utilisateur Cérétrace Martin Paul a bien été ajouté."));
+                var body = server.CeretraceUsers.Last()["proprietes"].AsArray().ToDictionary(x => (string)x["idPropriete"], x => x.ToJsonString());
+                Assert.Contains("\"valeur\":\"paul.martin@ferme-dupont.fr\"", body["email"]);
+                Assert.Equal("{\"idPropriete\":\"role\",\"valeur\":null,\"typeValeur\":null,\"choix\":[{\"idChoix\":2,\"valeur\":null}]}", body["role"]);
+
+                try
+                {
+                    form = await OpenUserForm("luc.martin@ferme-dupont.fr");
+                    Plugin.Fingerprint.SimulatedSensor.Available = true;
+                    server.FailNextPut = true;
+                    await Authenticate(form, null);
+                    await Click<Dialogs.ErrorDialog>("Ok");
+                    await AppSession.Until(() => server.CeretraceUsers.Count == sent + 2, 30);
+                    Assert.Contains("luc.martin@ferme-dupont.fr", server.CeretraceUsers.Last().ToJsonString());
+                    Assert.Same(form, AppSession.CurrentPage.BindingContext);
+                }
+                finally
+                {
+                    Plugin.Fingerprint.SimulatedSensor.Available = false;
+                    server.FailNextPut = false;
+                }
             }, 120);
         }
     }

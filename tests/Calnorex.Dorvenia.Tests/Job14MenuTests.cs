@@ -23,7 +23,7 @@ namespace Calnorex.Dorvenia.Tests
         /// Each menu entry, tapped as the page binds it, opens its page; the last one logs out.
         /// </summary>
         [Theory]
-        [InlineData("jdupont", "Ble2026!", "Cotations=QuotationsPage|Saisir un cérétrace=CeretraceStep1Page|Ajouter un utilisateur cérétrace=CeretraceStep1Page|Mes données=MyDataPage|Contrats=ContractAgriPage|Livraisons=DeliveriesAgriPage|Opérations à terme=OperationPage|Synthèse|Les offres=OffersPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
+        [InlineData("jdupont", "Ble2026!", "Cotations=QuotationsPage|Saisir un cérétrace=CeretraceStep1Page|Ajouter un utilisateur cérétrace=CeretraceAddUserPage|Mes données=MyDataPage|Contrats=ContractAgriPage|Livraisons=DeliveriesAgriPage|Opérations à terme=OperationPage|Synthèse|Les offres=OffersPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
         [InlineData("mmartin", "Tc2026!", "Dossiers=FoldersPage|Cotations=QuotationsPage|Contrats=ContractPage|Livraisons=DeliveriesTCPage|Marges=MargePage|Feuille de prix=PricesPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
         public void MenuOpensThePagesTheModeAndRightsAllowThenLogsOut(string login, string password, string expected)
         {

@@ -73,7 +73,7 @@ namespace Calnorex.Dorvenia.Services
                     foreach (var element in downDto.FormElements.OrderBy(x => x.Position))
                     {
                         var formElementItems = element.Items?.Any() == true ? new ObservableCollection<FormViewItemWrapper>(element.Items.Select(x => {
-                            var item = new FormViewItemWrapper(x);
+                            var item = new FormViewItemWrapper(element.CalnorexId, x);
                             return item;
                         })) : new ObservableCollection<FormViewItemWrapper>();
                         // The short name is looked up once here and drives the picker flags;

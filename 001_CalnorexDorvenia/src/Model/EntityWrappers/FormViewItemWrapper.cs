@@ -2,6 +2,7 @@ using System;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.Entities;
 using Calnorex.Dorvenia.Model.Entities.Interfaces;
+using Calnorex.Dorvenia.Model.Entities.Interfaces.Base;
 using ReactiveUI;
 
 namespace Calnorex.Dorvenia.Model.EntityWrappers
@@ -35,6 +36,14 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             // their secondary flag cleared; the other public constructors leave both unset.
             Date = DateTime.Now;
             _canChangeSecondaryStatus = true;
+        }
+
+        /// <summary>
+        /// A choice of a form element as the server sent it, selected when it is the default.
+        /// </summary>
+        public FormViewItemWrapper(object parentId, IBaseFormElementItemEntity item) :
+            this(parentId, item.CalnorexId, item.Title, item.Description, item.ValueLabel, item.Value, item.Position, false, item.IsDefaultValue)
+        {
         }
 
         public FormViewItemWrapper(OfferFormElementEntity element, OfferFormElementItemEntity item) :
