@@ -313,5 +313,38 @@ namespace Calnorex.Dorvenia.Tests
                 }
             }, 120);
         }
+
+        /// <summary>
+        /// Form rules: the add-user form refuses an empty required entry before asking for the
+        /// password, flagging only that field; on step 1, another culture swaps which varieties its
+        /// child associations enable and which one is preselected.
+        /// </summary>
+        [Fact]
+        public void CeretraceFormRulesRequiredAndDependentFields()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var form = await OpenUserForm(string.Empty);
+                form.OnValidateCommand.Execute();
+                await Click<Dialogs.ErrorDialog>("Ok");
+                Assert.Contains(AppSession.Printed, x => x.Contains("Veuillez compléter l’ensemble des champs obligatoires."));
+                Assert.Equal(new[] { "email" }, form.FormItems.Where(x => x.IsMissing).Select(x => x.Id.ToString()));
+                Assert.DoesNotContain(PopupNavigation.Instance.PopupStack, x => x is Views.Dialogs.AuthenticationBottomSheetDialog);
+                form.OnCancelCommand.Execute();
+                await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel);
+
+                var step1 = await OpenStep1();
+                foreach (var (culture, variety) in new[] { ("Blé tendre", "Chevignon"), ("Colza", "DK Exstar") })
+                {
+                    step1.OpenPickerCommand.Execute(new object[] { Field(step1, "culture"), step1.Elements, null, step1 });
+                    await Tap(culture);
+                    await AppSession.Until(() => !step1.IsBusy && Field(step1, "variete").Items.Any(x => x.IsSelected && x.Title == variety));
+                }
+                var varieties = Field(step1, "variete").Items;
+                Assert.Equal(new[] { "DK Exstar" }, varieties.Where(x => x.IsSelected).Select(x => x.Title));
+                Assert.Equal(new[] { "Chevignon", "KWS Extase" }, varieties.Where(x => x.IsDisabled).Select(x => x.Title).OrderBy(x => x));
+            }, 120);
+        }
     }
 }
