@@ -47,7 +47,6 @@ namespace Calnorex.Dorvenia.Tests
                 }
                 Assert.Equal(string.Empty, Preferences.Get(PreferencesKey.Token, string.Empty));
                 Assert.Equal(string.Empty, Preferences.Get(PreferencesKey.RefreshToken, string.Empty));
-                await Clean();
             }, 120);
             Assert.Equal(expected, string.Join("|", opened));
         }
@@ -59,12 +58,13 @@ namespace Calnorex.Dorvenia.Tests
         [Fact]
         public void SettingsShowsVersionSharesTokenAndDeletesLocalData()
         {
-            Preferences.Set(PreferencesKey.Environment, "recette");
-            Preferences.Set(PreferencesKey.FcmToken, "fcm-jeton-42");
             try
             {
                 AppSession.Run(async () =>
                 {
+                    // Set once the session has chosen the app's data folder, where the preferences live.
+                    Preferences.Set(PreferencesKey.Environment, "recette");
+                    Preferences.Set(PreferencesKey.FcmToken, "fcm-jeton-42");
                     var app = await AppSession.LogIn("mmartin", "Tc2026!");
                     await OpenMenu();
                     ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Settings);
@@ -83,6 +83,10 @@ namespace Calnorex.Dorvenia.Tests
                     var database = app.Container.Resolve<IDatabaseService>();
                     Assert.Null(await database.GetUser());
                     Assert.False(database.IsTokenValide());
+
+                    // The next login on the wiped device gets the user and rights again.
+                    app = await AppSession.LogIn("mmartin", "Tc2026!");
+                    Assert.NotNull(await app.Container.Resolve<IDatabaseService>().GetUser());
                 }, 120);
             }
             finally
@@ -101,17 +105,6 @@ namespace Calnorex.Dorvenia.Tests
             ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Menu);
             await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is MenuPageViewModel m && m.Items != null && !m.IsBusy);
             return (MenuPageViewModel)AppSession.CurrentPage.BindingContext;
-        }
-
-        /// <summary>
-        /// Deletes the local data and the session, as settings do, so that the next test's login
-        /// starts from a fresh device.
-        /// </summary>
-        internal static async Task Clean()
-        {
-            var container = ((App)Application.Current).Container;
-            await container.Resolve<IDatabaseService>().CleanAll();
-            container.Resolve<Helpers.Interfaces.IPreferencesHelper>().DeleteToken();
         }
 
         /// <summary>

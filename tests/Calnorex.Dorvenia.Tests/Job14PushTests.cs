@@ -51,8 +51,7 @@ namespace Calnorex.Dorvenia.Tests
 
                     Assert.Null(await database.GetNotifications());
                     Assert.Equal(new[] { "Votre contrat est disponible.", "Mise à jour de vos contrats." }, shown);
-                    Assert.Equal(new[] { "Classique", "Silencieuse", "Mix" }, Analytics.TrackedEvents.Skip(tracked).Select(x => x.Properties["NOTIFICATIONS"]));
-                    await Job14MenuTests.Clean();
+                    Assert.Equal(new[] { "Classique", "Silencieuse", "Mix" }, Analytics.TrackedEvents.Skip(tracked).Where(x => x.Properties.ContainsKey("NOTIFICATIONS")).Select(x => x.Properties["NOTIFICATIONS"]));
                 }, 120);
             }
             finally

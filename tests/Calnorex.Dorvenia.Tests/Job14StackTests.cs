@@ -43,7 +43,6 @@ namespace Calnorex.Dorvenia.Tests
                 await Emptied(stack, 20);
                 Assert.Equal(new[] { 200, 100, 150 }, State.Subscriptions.Skip(sent).Select(x => (int)x["quantite"]));
                 Assert.Equal(new[] { Ok, Ok, Ok }, shown);
-                await Job14MenuTests.Clean();
             }));
         }
 
@@ -68,7 +67,6 @@ namespace Calnorex.Dorvenia.Tests
                 await Emptied(stack, 60);
                 Assert.Equal(new[] { 130 }, State.Subscriptions.Skip(sent).Select(x => (int)x["quantite"]));
                 Assert.Equal(new[] { Ok, "Souscription non envoyée" }, shown);
-                await Job14MenuTests.Clean();
             }, 120));
         }
 

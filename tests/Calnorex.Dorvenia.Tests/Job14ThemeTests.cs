@@ -35,7 +35,6 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => StatusBar() == statusBar);
                 Assert.Equal(primary, Hex("PrimaryColor"));
                 Assert.Equal(statusBar, Hex("PrimaryColorDark"));
-                await Job14MenuTests.Clean();
             }, 120);
         }
 
