@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Calnorex.ApiServer;
+using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model.CustomObjects;
 using Calnorex.Dorvenia.Repositories.Interfaces;
 using Calnorex.Dorvenia.Services.Interfaces;
@@ -52,6 +53,16 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Null(await database.GetNotifications());
                     Assert.Equal(new[] { "Votre contrat est disponible.", "Mise à jour de vos contrats." }, shown);
                     Assert.Equal(new[] { "Classique", "Silencieuse", "Mix" }, Analytics.TrackedEvents.Skip(tracked).Where(x => x.Properties.ContainsKey("NOTIFICATIONS")).Select(x => x.Properties["NOTIFICATIONS"]));
+
+                    // Logged out, a silent push is only stored; the next login loads its data.
+                    AddContract(state, 2093);
+                    app.Container.Resolve<IPreferencesHelper>().DeleteToken();
+                    await notifications.OnNotificationReceived(new NotificationResult(Data("contrats")));
+                    Assert.NotNull(await database.GetNotifications());
+                    Assert.DoesNotContain(2093L, (await database.GetContracts(2026)).Select(x => (long)x.CalnorexId));
+                    database = (await AppSession.LogIn()).Container.Resolve<IDatabaseService>();
+                    Assert.Null(await database.GetNotifications());
+                    Assert.Contains(2093L, (await database.GetContracts(2026)).Select(x => (long)x.CalnorexId));
                 }, 120);
             }
             finally
