@@ -23,7 +23,7 @@ namespace Calnorex.Dorvenia.Tests
         /// Each menu entry, tapped as the page binds it, opens its page; the last one logs out.
         /// </summary>
         [Theory]
-        [InlineData("jdupont", "Ble2026!", "Cotations=QuotationsPage|Saisir un cérétrace=CeretraceStep1Page|Ajouter un utilisateur cérétrace=CeretraceStep1Page|Mes données=MyDataPage|Contrats=ContractAgriPage|Livraisons=DeliveriesAgriPage|Opérations à terme=OperationPage|Synthèse|Les offres=OffersPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
+        [InlineData("jdupont", "Ble2026!", "Cotations=QuotationsPage|Saisir un cérétrace=CeretraceStep1Page|Ajouter un utilisateur cérétrace=CeretraceAddUserPage|Mes données=MyDataPage|Contrats=ContractAgriPage|Livraisons=DeliveriesAgriPage|Opérations à terme=OperationPage|Synthèse|Les offres=OffersPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
         [InlineData("mmartin", "Tc2026!", "Dossiers=FoldersPage|Cotations=QuotationsPage|Contrats=ContractPage|Livraisons=DeliveriesTCPage|Marges=MargePage|Feuille de prix=PricesPage|Actus=MarketInformationPage|Paramètres=SettingsPage|Déconnexion=AuthenticationPage")]
         public void MenuOpensThePagesTheModeAndRightsAllowThenLogsOut(string login, string password, string expected)
         {
@@ -47,7 +47,6 @@ namespace Calnorex.Dorvenia.Tests
                 }
                 Assert.Equal(string.Empty, Preferences.Get(PreferencesKey.Token, string.Empty));
                 Assert.Equal(string.Empty, Preferences.Get(PreferencesKey.RefreshToken, string.Empty));
-                await Clean();
             }, 120);
             Assert.Equal(expected, string.Join("|", opened));
         }
@@ -59,12 +58,13 @@ namespace Calnorex.Dorvenia.Tests
         [Fact]
         public void SettingsShowsVersionSharesTokenAndDeletesLocalData()
         {
-            Preferences.Set(PreferencesKey.Environment, "recette");
-            Preferences.Set(PreferencesKey.FcmToken, "fcm-jeton-42");
             try
             {
                 AppSession.Run(async () =>
                 {
+                    // Set once the session has chosen the app's data folder, where the preferences live.
+                    Preferences.Set(PreferencesKey.Environment, "recette");
+                    Preferences.Set(PreferencesKey.FcmToken, "fcm-jeton-42");
                     var app = await AppSession.LogIn("mmartin", "Tc2026!");
                     await OpenMenu();
                     ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Settings);
@@ -83,6 +83,10 @@ namespace Calnorex.Dorvenia.Tests
                     var database = app.Container.Resolve<IDatabaseService>();
                     Assert.Null(await database.GetUser());
                     Assert.False(database.IsTokenValide());
+
+                    // The next login on the wiped device gets the user and rights again.
+                    app = await AppSession.LogIn("mmartin", "Tc2026!");
+                    Assert.NotNull(await app.Container.Resolve<IDatabaseService>().GetUser());
                 }, 120);
             }
             finally
@@ -101,17 +105,6 @@ namespace Calnorex.Dorvenia.Tests
             ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Menu);
             await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is MenuPageViewModel m && m.Items != null && !m.IsBusy);
             return (MenuPageViewModel)AppSession.CurrentPage.BindingContext;
-        }
-
-        /// <summary>
-        /// Deletes the local data and the session, as settings do, so that the next test's login
-        /// starts from a fresh device.
-        /// </summary>
-        internal static async Task Clean()
-        {
-            var container = ((App)Application.Current).Container;
-            await container.Resolve<IDatabaseService>().CleanAll();
-            container.Resolve<Helpers.Interfaces.IPreferencesHelper>().DeleteToken();
         }
 
         /// <summary>
