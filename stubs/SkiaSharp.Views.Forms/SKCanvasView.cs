@@ -102,6 +102,17 @@ namespace SkiaSharp.Views.Forms
         }
 
         /// <summary>Paints again when layout gives the view a real size.</summary>
+        /// <summary>
+        /// Asks for all the room it is offered, as a native canvas view measures by default; with
+        /// no bound it asks for the default size.
+        /// </summary>
+        protected override SizeRequest OnMeasure(double widthConstraint, double heightConstraint)
+        {
+            return new SizeRequest(new Size(
+                double.IsInfinity(widthConstraint) ? DefaultWidth : widthConstraint,
+                double.IsInfinity(heightConstraint) ? DefaultHeight : heightConstraint));
+        }
+
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);

@@ -136,6 +136,16 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Equal(100f, view.XInsert);
                 TouchEffect.Raise((Element)view.Parent, new TouchActionEventArgs(1, TouchActionType.Moved, new TouchTrackingPoint(200, 50), true));
                 Assert.Equal(200f, view.XInsert);
+
+                // J29: the history is painted across the page: the series line, the area under it.
+                var line = (SKCanvasView)((Layout<View>)view.Content).Children[0];
+                HeadlessPlatform.ApplyLayout(page);
+                await AppSession.Until(() => line.LastSnapshot?.Width >= page.Width);
+                var drawn = Snapshot(line, "chart.png");
+                var column = Enumerable.Range(0, drawn.Height).Select(y => drawn.GetPixel(drawn.Width / 2, y)).ToList();
+                Assert.Equal(0, column[0].Alpha);
+                Assert.Contains(column, x => Near(((Color)Application.Current.Resources["PrimaryColor"]).ToSKColor(), x));
+                Assert.Contains(column, x => x.Alpha > 0 && x.Alpha < 255);
             }, 120);
         }
 
