@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.CustomObjects;
+using Calnorex.ApiServer;
 using Calnorex.Dorvenia.ViewModels;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -71,6 +72,9 @@ namespace Calnorex.Dorvenia.Tests
                 deliveries.OnSelectedItemCommand.Execute(wheat);
                 Assert.Equal(new[] { "Bon n°4002", "Bon n°4001" }, wheat.Select(x => x.FirstRowSecondLabel));
                 Assert.Equal(new[] { "15,0", "76", "1,0" }, wheat.First().QualityValues.Select(x => x.Text));
+                Assert.Equal(new[] { false, true }, wheat.Select(x => x.IsLastItem));
+                deliveries.OnSelectedItemCommand.Execute(wheat);
+                Assert.Equal((true, 0), (wheat.Key.IsCollapsed, wheat.Count));
 
                 var summary = await OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
                 await AppSession.Until(() => summary.Deliveries.Count == 2 && !summary.IsBusy);
@@ -147,8 +151,14 @@ namespace Calnorex.Dorvenia.Tests
                 var folders = (FoldersViewModel)tabs.CurrentPage.BindingContext;
                 await AppSession.Until(() => folders.Companies.Count == 3 && !folders.IsBusy);
 
-                // Search: a city word scores 3, a contact's name 2; the list keeps the matches.
-                foreach (var (text, found) in new[] { ("voves", "SCEA Les Grands Champs:3"), ("dupont", "EARL des Tilleuls:2 GAEC du Moulin:2") })
+                // Search: client number or name start 1, contact start 2, city start 3, name, contact,
+                // city contains 4, 5, 6, address 7; every word must match; best scores first.
+                foreach (var (text, found) in new[]
+                {
+                    ("voves", "SCEA Les Grands Champs:3"), ("dupont", "EARL des Tilleuls:2 GAEC du Moulin:2"), ("c000103", "SCEA Les Grands Champs:1"),
+                    ("du", "GAEC du Moulin:1 EARL des Tilleuls:2"), ("ulin", "GAEC du Moulin:4"), ("pont", "EARL des Tilleuls:5 GAEC du Moulin:5"),
+                    ("tres", "EARL des Tilleuls:6"), ("chemin", "SCEA Les Grands Champs:7"), ("dupont voves", ""),
+                })
                 {
                     folders.SearchText = text;
                     await AppSession.Until(() => string.Join(" ", folders.Companies.Select(x => x.CompanyName + ":" + x.Scoring)) == found);
@@ -166,12 +176,31 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
                 ClickInPopup("Oui");
                 await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
-                var preferences = (Helpers.Interfaces.IPreferencesHelper)app.Container.Resolve(typeof(Helpers.Interfaces.IPreferencesHelper));
+                var preferences = Preferences(app);
                 Assert.Equal((true, 101L, "101-102"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.UserCompanyIds));
 
                 ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
                 await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is FoldersViewModel, 40);
                 Assert.False(preferences.IsModeAgri);
+
+                // With changerAgri below Write, a tap on a folder asks nothing and opens nothing.
+                var right = ApiServerHost.StateOf(AppSession.Server).List("utilisateurs").First(x => (string)x["username"] == "mmartin")["droits"].AsArray().First(x => (string)x["code"] == "changerAgri");
+                right["niveauDroit"] = "1";
+                try
+                {
+                    app = await AppSession.LogIn("mmartin", "Tc2026!");
+                    tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                    await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is FoldersViewModel { IsBusy: false, Companies.Count: 3 }));
+                    folders = (FoldersViewModel)tabs.Children.First(x => x.BindingContext is FoldersViewModel).BindingContext;
+                    folders.OnSelectedItemCommand.Execute(folders.Companies.First(x => x.CompanyId == 103));
+                    await AppSession.Until(() => !folders.IsBusy);
+                    Assert.Empty(PopupNavigation.Instance.PopupStack);
+                    Assert.False(Preferences(app).IsModeAgri);
+                }
+                finally
+                {
+                    right["niveauDroit"] = "2";
+                }
             }, 120);
         }
 
@@ -181,27 +210,55 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 var app = await AppSession.LogIn("mmartin", "Tc2026!");
-                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
-                await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is PricesViewModel));
-                tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is PricesViewModel);
-                var prices = (PricesViewModel)tabs.CurrentPage.BindingContext;
-                await AppSession.Until(() => prices.Prices?.Count == 2 && !prices.IsBusy);
-                Assert.Equal("Prix indicatifs du 11/12/2026, susceptibles d'évoluer.", prices.Alert);
-                Assert.Equal(new[] { "Blé tendre:2", "Colza:0" }, prices.Prices.Select(x => x.Key.Title + ":" + x.Count));
+                var preferences = Preferences(app);
+                try
+                {
+                    // Deliveries of all clients, newest first; a tap opens the delivery's folder.
+                    var deliveries = await OpenFromMenu<DeliveriesTCPageViewModel>(NavigationPageEnum.TcDeliveries);
+                    await AppSession.Until(() => deliveries.DeliveryList.Count == 5 && !deliveries.IsBusy);
+                    Assert.Equal(new[] { 4005L, 4002, 4001, 4003, 4004 }, deliveries.DeliveryList.Select(x => x.Id));
+                    Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
+                    deliveries.OnSelectedItemCommand.Execute(deliveries.DeliveryList[0]);
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    ClickInPopup("Oui");
+                    await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
+                    Assert.Equal((true, 103L, 103L, "103"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.SelectedCompanyId, preferences.UserCompanyIds));
 
-                var marges = await OpenFromMenu<MargePageViewModel>(NavigationPageEnum.Margin);
-                await AppSession.Until(() => marges.Marges?.Count() == 3);
-                Assert.Equal(new[] { "Blé tendre", "dont contrats", "Colza" }, marges.Marges.Select(x => x.FirstLabel));
-                await ((NavigationPage)app.MainPage).PopAsync();
+                    // Back in TC mode the folders page loads first; a tap while it loads is dropped.
+                    ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is FoldersViewModel { IsBusy: false }, 40);
+                    var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                    tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is PricesViewModel);
+                    var prices = (PricesViewModel)tabs.CurrentPage.BindingContext;
+                    await AppSession.Until(() => prices.Prices?.Count == 2 && !prices.IsBusy);
+                    Assert.Equal("Prix indicatifs du 11/12/2026, susceptibles d'évoluer.", prices.Alert);
+                    Assert.Equal(new[] { "Blé tendre:2", "Colza:0" }, prices.Prices.Select(x => x.Key.Title + ":" + x.Count));
 
-                var contracts = await OpenFromMenu<ContractViewModel>(NavigationPageEnum.Contracts);
-                await AppSession.Until(() => contracts.Contracts?.Count == 4 && !contracts.IsBusy);
-                contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
-                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
-                ClickInPopup("Oui");
-                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is ContractAgriViewModel, 40);
-                Assert.EndsWith("selectedTab=MyData/AgriContractPage", AppSession.Printed.Last());
+                    var marges = await OpenFromMenu<MargePageViewModel>(NavigationPageEnum.Margin);
+                    await AppSession.Until(() => marges.Marges?.Count() == 3);
+                    Assert.Equal(new[] { "Blé tendre", "dont contrats", "Colza" }, marges.Marges.Select(x => x.FirstLabel));
+                    await ((NavigationPage)app.MainPage).PopAsync();
+
+                    // The contract opens in its folder: LoadingPage's deep link shows its bottom sheet.
+                    var contracts = await OpenFromMenu<ContractViewModel>(NavigationPageEnum.Contracts);
+                    await AppSession.Until(() => contracts.Contracts?.Count == 4 && !contracts.IsBusy);
+                    contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    ClickInPopup("Oui");
+                    await AppSession.Until(() => AppSession.WasPrinted("[popup] BottomSheetDialog: Blé tendre - Contrat n°2004"), 40);
+                    Assert.Contains(AppSession.Printed, x => x.EndsWith("selectedTab=MyData/AgriContractPage"));
+                    Assert.IsType<ContractAgriViewModel>(AppSession.CurrentPage.BindingContext);
+                }
+                finally
+                {
+                    await PopupNavigation.Instance.PopAllAsync();
+                }
             }, 120);
+        }
+
+        private static Helpers.Interfaces.IPreferencesHelper Preferences(App app)
+        {
+            return (Helpers.Interfaces.IPreferencesHelper)app.Container.Resolve(typeof(Helpers.Interfaces.IPreferencesHelper));
         }
     }
 }
