@@ -220,7 +220,7 @@ namespace Calnorex.ApiServer
             s.List("documents").Add(new JsonObject { ["id"] = id, ["typeDocument"] = "contrat", ["format"] = "pdf", ["titre"] = $"Contrat n°{id} - {detail["libelle"]} - {ApiCall.Fr(quantity)} t" });
         }
 
-        /// <summary>Removes a price objective from contracts, offers and operations (pre-validation), or confirms it.</summary>
+        /// <summary>Summarizes the removal of a price objective (pre-validation), or removes it from contracts, offers and operations (confirmation).</summary>
         private static object RemoveObjective(ApiCall c, long id, bool isValidation)
         {
             var s = c.State;
@@ -233,18 +233,21 @@ namespace Calnorex.ApiServer
                 if (objective != null)
                 {
                     c.CheckSocietes(new[] { (long)objective["idSociete"] });
-                    list.Remove(objective);
-                    holder["dateMaj"] = ApiState.Format(s.Now);
                     removed = objective;
+                    if (isValidation)
+                    {
+                        list.Remove(objective);
+                        holder["dateMaj"] = ApiState.Format(s.Now);
+                    }
                 }
-            }
-            if (isValidation)
-            {
-                return ApiRoutes.Message("L'objectif de prix a bien été supprimé.");
             }
             if (removed == null)
             {
                 throw new ApiError(404, "idObjectif", "Objectif de prix inconnu : " + id);
+            }
+            if (isValidation)
+            {
+                return ApiRoutes.Message("L'objectif de prix a bien été supprimé.");
             }
             return new JsonObject
             {

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.ViewModels;
+using Prism.Ioc;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -144,6 +145,59 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Contains(Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats"), x => (double)x["qteContrat"] == 100 && (long)x["idSociete"] == 101);
                 await PopupNavigation.Instance.PopAllAsync();
             }, 120);
+        }
+
+        [Fact]
+        public void J17RemoveAPriceObjectiveFromTheBottomSheet()
+        {
+            var contract = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats").Single(x => (long)x["item"]["id"] == 2001)["item"];
+            var objectives = contract["objectifsPrix"].DeepClone();
+            var updated = contract["dateMaj"].DeepClone();
+            AppSession.Run(async () =>
+            {
+                try
+                {
+                    await AppSession.LogIn();
+                    var contracts = await OpenContract2001Sheet();
+                    Assert.True(SheetItem(await Sheet()).CanDeleteObjectif);
+                    Tap(await Sheet(), x => x.CommandParameter is Model.Entities.Base.BaseObjectifEntity o && o.CalnorexId == 7002);
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Item != null && !s.IsBusy);
+                    var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                    Assert.Equal("Objectif 235 €/t - 100 t", summary.Item.FirstLabel);
+                    Assert.Single(contract["objectifsPrix"].AsArray());
+                    summary.OnValidateCommand.Execute();
+                    await EnterPassword("Ble2026!");
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext == contracts && !summary.IsBusy);
+                    Assert.Empty(contract["objectifsPrix"].AsArray());
+                    contracts.IsRefreshing = true;
+                    contracts.RefreshCommand.Execute();
+                    await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
+                    await OpenContract2001Sheet(contracts);
+                    Assert.Empty(SheetItem(await Sheet()).Objectifs);
+                }
+                finally
+                {
+                    contract["objectifsPrix"] = objectives;
+                    contract["dateMaj"] = updated;
+                    await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadContracts(2026, true);
+                    await PopupNavigation.Instance.PopAllAsync();
+                }
+            }, 120);
+        }
+
+        /// <summary>
+        /// Opens the contracts from the menu (or takes <paramref name="contracts"/>), expands blé tendre and opens contract 2001's bottom sheet.
+        /// </summary>
+        private static async Task<ContractAgriViewModel> OpenContract2001Sheet(ContractAgriViewModel contracts = null)
+        {
+            contracts ??= await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+            var ble = contracts.Contracts.First(x => x.Key.Title == "Blé tendre");
+            if (ble.Key.IsCollapsed)
+                contracts.OnSelectedItemCommand.Execute(ble);
+            await AppSession.Until(() => ble.Count > 0 && !contracts.IsBusy);
+            contracts.ManageContractCommand.Execute(ble.First(x => x.Label == "Contrat n°2001"));
+            await Sheet();
+            return contracts;
         }
 
         /// <summary>

@@ -42,6 +42,6 @@ namespace Calnorex.Dorvenia.Model.Entities
         /// Gets the entity converted to a BaseObjectifEntity.
         /// </summary>
         /// <returns>A base offer objectif.</returns>
-        public BaseObjectifEntity ConvertToOfferObjectif(bool isLastItem) => new BaseObjectifEntity(ContractDetailCalnorexId, CompanyId, Label, ExpirationDate, Position, isLastItem);
+        public BaseObjectifEntity ConvertToOfferObjectif(bool isLastItem) => new BaseObjectifEntity(ContractDetailCalnorexId, this, isLastItem);
     }
 }

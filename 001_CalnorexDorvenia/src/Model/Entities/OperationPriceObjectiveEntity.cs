@@ -32,12 +32,12 @@ namespace Calnorex.Dorvenia.Model.Entities
         #endregion Properties
 
         /// <summary>
-        /// The converted target takes ContractDetailCalnorexId as its identifier, not the target's
-        /// own CalnorexId.
+        /// The converted target keeps its own CalnorexId and takes ContractDetailCalnorexId as its
+        /// offer id.
         /// </summary>
         public BaseObjectifEntity ConvertToOfferObjectif(bool isLastItem)
         {
-            return new BaseObjectifEntity(ContractDetailCalnorexId, CompanyId, Label, ExpirationDate, Position, isLastItem);
+            return new BaseObjectifEntity(ContractDetailCalnorexId, this, isLastItem);
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Calnorex.Dorvenia.Views.CustomViews
 
         private void OnDeleteObjectif(object sender, EventArgs e)
         {
-            var objectif = (OfferObjectifEntity)((TappedEventArgs)e).Parameter;
+            var objectif = (Model.Entities.Base.BaseObjectifEntity)((TappedEventArgs)e).Parameter;
             TcsActionToDoOrObjectifToDelete?.TrySetResult(new BottomSheetResult(BottomSheetEnumResult.DeleteObjectif,
                 null, objectif));
             Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync();
