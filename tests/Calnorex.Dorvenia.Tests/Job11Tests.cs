@@ -148,6 +148,112 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
+        public void J16ByFingerprintTheNewContractIsListedAndAFailedConfirmationIsQueued()
+        {
+            var state = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server);
+            var contracts = state.Data["contrats"].ToJsonString();
+            var documents = state.Data["documents"].ToJsonString();
+            AppSession.Run(async () =>
+            {
+                try
+                {
+                    await AppSession.LogIn();
+                    Plugin.Fingerprint.SimulatedSensor.Available = true;
+                    await Summary(await OpenSubscription(1001, 101), "120");
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+                    var sheet = PopupNavigation.Instance.PopupStack.Last();
+                    sheet.GetType().GetMethod("OnFingerprint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
+                    await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
+                    var added = state.List("contrats").Last();
+                    await PopupNavigation.Instance.PopAllAsync();
+                    var list = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                    list.IsRefreshing = true;
+                    list.RefreshCommand.Execute();
+                    await AppSession.Until(() => !list.IsRefreshing && !list.IsBusy);
+                    var ble = list.Contracts.First(x => x.Key.Title == "Blé tendre");
+                    list.OnSelectedItemCommand.Execute(ble);
+                    await AppSession.Until(() => ble.Count > 0);
+                    Assert.Contains(ble, x => x.Label == (string)added["libelle"]);
+
+                    var summary = await Summary(await OpenSubscription(1001, 101), "130");
+                    var sent = state.Subscriptions.Count;
+                    var shown = Job14MenuTests.Shown();
+                    state.FailNextPut = true;
+                    await EnterPassword("Ble2026!");
+                    await AppSession.Until(() => state.Subscriptions.Skip(sent).Any(x => (double)x["quantite"] == 130) && shown.Count > 0);
+                    Assert.False(state.FailNextPut);
+                    Assert.Equal("Votre souscription a bien été enregistrée.", shown.Single());
+                }
+                finally
+                {
+                    Plugin.Fingerprint.SimulatedSensor.Available = false;
+                    lock (state)
+                    {
+                        state.FailNextPut = false;
+                        state.Data["contrats"] = System.Text.Json.Nodes.JsonNode.Parse(contracts);
+                        state.Data["documents"] = System.Text.Json.Nodes.JsonNode.Parse(documents);
+                    }
+                    await PopupNavigation.Instance.PopAllAsync();
+                }
+            }, 120);
+        }
+
+        [Fact]
+        public void J16QuantityPriceAndSurfaceRulesOfTheForm()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn();
+                var form = await OpenSubscription(1001, 101);
+                Assert.Equal("220", form.Item.Prices[0].FinalPrice);
+                form.FormItems.Single(x => x.IsRequired).Date = new DateTime(2027, 7, 15);
+                foreach (var (quantity, price, message) in new[]
+                {
+                    ("5", "225", "La quantité ne peut pas être inférieure à 10."),
+                    ("600", "225", "La quantité ne peut pas excéder 500."),
+                    ("100", "250", "Le montant saisi ne peut pas excéder 240 €/T."),
+                    ("102", "225", "La quantité doit être un multiple de 5 t."),
+                })
+                {
+                    form.Item.Quantity = quantity;
+                    form.Item.Prices[0].FinalPrice = price;
+                    form.OnValidateCommand.Execute();
+                    await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains(message)) && !form.IsBusy);
+                    Assert.Same(form, AppSession.CurrentPage.BindingContext);
+                    await PopupNavigation.Instance.PopAllAsync();
+                }
+
+                await AppSession.LogIn("pleroux", "Colza2026!");
+                var offers = await OpenOffers("Blé tendre");
+                offers.OnSelectedItemCommand.Execute(offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1002));
+                Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+                form = (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
+                form.Item.Surface = "2";
+                form.Item.Yield = "8";
+                Assert.Equal("Soit une quantité de 16T", form.Item.SurfaceYieldLabel);
+                form.OnValidateCommand.Execute();
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("La quantité ne peut pas être inférieure à 20.")) && !form.IsBusy);
+                await PopupNavigation.Instance.PopAllAsync();
+            }, 120);
+        }
+
+        /// <summary>
+        /// Fills <paramref name="form"/> with <paramref name="quantity"/> and a delivery date, validates, ticks the required box on the summary and validates it.
+        /// </summary>
+        private static async Task<OfferSubscriptionSummaryViewModel> Summary(OfferSubscriptionViewModel form, string quantity)
+        {
+            form.Item.Quantity = quantity;
+            form.FormItems.Single(x => x.IsRequired).Date = new DateTime(2027, 7, 15);
+            form.OnValidateCommand.Execute();
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Checkboxes != null && !s.IsBusy);
+            var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+            summary.Checkboxes.Single(x => x.Checkbox.IsRequired).IsChecked = true;
+            summary.OnValidateCommand.Execute();
+            return summary;
+        }
+
+        [Fact]
         public void J17RemoveAPriceObjectiveFromTheBottomSheet()
         {
             var contract = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats").Single(x => (long)x["item"]["id"] == 2001)["item"];

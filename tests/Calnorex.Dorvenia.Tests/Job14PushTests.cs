@@ -32,6 +32,9 @@ namespace Calnorex.Dorvenia.Tests
                 AppSession.Run(async () =>
                 {
                     var app = await AppSession.LogIn();
+                    // The home's own loads end before the push arrives (they share the SQLite tables).
+                    var tabs = (Xamarin.Forms.TabbedPage)((Xamarin.Forms.NavigationPage)app.MainPage).RootPage;
+                    await AppSession.Until(() => tabs.Children.All(x => !((ViewModels.ViewModelBase)x.BindingContext).IsBusy));
                     var notifications = app.Container.Resolve<INotificationService>();
                     var database = app.Container.Resolve<IDatabaseService>();
                     var shown = Job14MenuTests.Shown();
