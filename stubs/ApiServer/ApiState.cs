@@ -40,6 +40,11 @@ namespace Calnorex.ApiServer
         /// <summary>Added to the machine clock: a test moves it forward to make tokens expire.</summary>
         public TimeSpan ClockOffset { get; set; }
 
+        /// <summary>Requests being answered, and when the last answer went out: a test waits for the app to go quiet.</summary>
+        public int InFlight;
+
+        public DateTime LastAnswer { get; set; }
+
         /// <summary>When true, the next PUT answers 500 (then this goes back to false).</summary>
         public bool FailNextPut { get; set; }
 

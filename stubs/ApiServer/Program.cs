@@ -35,6 +35,20 @@ namespace Calnorex.ApiServer
             builder.WebHost.UseUrls(url);
             builder.Services.AddSingleton(ApiState.Load(dataFile));
             var app = builder.Build();
+            var state = app.Services.GetRequiredService<ApiState>();
+            app.Use(async (ctx, next) =>
+            {
+                System.Threading.Interlocked.Increment(ref state.InFlight);
+                try
+                {
+                    await next();
+                }
+                finally
+                {
+                    state.LastAnswer = DateTime.Now;
+                    System.Threading.Interlocked.Decrement(ref state.InFlight);
+                }
+            });
             ApiRoutes.Map(app);
             app.StartAsync().GetAwaiter().GetResult();
             return app;

@@ -105,6 +105,9 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static async Task<App> LogIn(string login = "jdupont", string password = "Ble2026!")
         {
+            // The previous test's app finishes what it was loading before this one starts.
+            var server = ApiServerHost.StateOf(_server);
+            await Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);
             Plugin.Fingerprint.SimulatedSensor.Available = false;
             var preferences = new Helpers.PreferencesHelper();
             if (preferences.UserLogin != login)
