@@ -59,8 +59,8 @@ namespace Xamarin.Essentials
     /// <summary>What the device is.</summary>
     public static class DeviceInfo
     {
-        /// <summary>Always Android: the app runs its Android parts.</summary>
-        public static DevicePlatform Platform => DevicePlatform.Android;
+        /// <summary>Android; a test may set another platform to take the app's other paths.</summary>
+        public static DevicePlatform Platform { get; set; } = DevicePlatform.Android;
 
         /// <summary>Always a phone.</summary>
         public static DeviceIdiom Idiom => DeviceIdiom.Phone;

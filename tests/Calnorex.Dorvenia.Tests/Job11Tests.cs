@@ -5,6 +5,7 @@ using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.ViewModels;
 using Prism.Ioc;
 using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
@@ -118,6 +119,23 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.Contains("[device] Launcher: file=", string.Join(" ", AppSession.Printed));
                 Assert.EndsWith("Contrat2001.pdf", AppSession.Printed.First(x => x.StartsWith("[device]")));
                 await PopupNavigation.Instance.PopAllAsync();
+
+                // Off Android the PDF opens in the app's reader, which shares it.
+                try
+                {
+                    DeviceInfo.Platform = DevicePlatform.iOS;
+                    contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
+                    Tap(await Sheet(), x => Equals(x.CommandParameter, 3L));
+                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is PdfReaderViewModel);
+                    var reader = (PdfReaderViewModel)AppSession.CurrentPage.BindingContext;
+                    Assert.EndsWith("Contrat2001.pdf", reader.FilePath);
+                    reader.ShareCommand.Execute();
+                    await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device] Share")));
+                }
+                finally
+                {
+                    DeviceInfo.Platform = DevicePlatform.Android;
+                }
             }, 120);
         }
 
