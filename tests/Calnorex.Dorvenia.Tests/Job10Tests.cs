@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Text.Json.Nodes;
 using Calnorex.ApiServer;
 using Calnorex.Dorvenia.Commons.Enums;
@@ -154,11 +155,7 @@ namespace Calnorex.Dorvenia.Tests
         {
             AppSession.Run(async () =>
             {
-                var app = await AppSession.LogIn();
-                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
-                tabs.CurrentPage = tabs.Children[2];
-                var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
-                await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+                var myData = await OpenMyData();
                 Assert.Equal(new[] { "Mes contrats 2026", "Mes livraisons 2026", "Synthèse 2026", "Opérations à terme 2026", "Marge 2025" }, myData.Cards.Select(x => x.Title));
                 var year = Preferences.Get("SelectedDefaultHarvestYear", 0);
                 try
@@ -188,11 +185,7 @@ namespace Calnorex.Dorvenia.Tests
         {
             AppSession.Run(async () =>
             {
-                var app = await AppSession.LogIn();
-                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
-                tabs.CurrentPage = tabs.Children[2];
-                var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
-                await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+                var myData = await OpenMyData();
                 myData.OnSelectedCardCommand.Execute(myData.Cards.First(x => x.Type == CardTypeEnum.Summary));
                 await AppSession.Until(() => AppSession.CurrentPage.BindingContext is DeliveriesSummaryViewModel vm && vm.Deliveries?.Count > 0 && !vm.IsBusy);
                 var summary = (DeliveriesSummaryViewModel)AppSession.CurrentPage.BindingContext;
@@ -213,6 +206,19 @@ namespace Calnorex.Dorvenia.Tests
                 Assert.True(Near(((Color)Application.Current.Resources["AverageBarYellowColor"]).ToSKColor(), At(180 + 90 * 0.71)));
                 Assert.True(Near(((Color)Application.Current.Resources["AverageBarFillingYellowColor"]).ToSKColor(), At(180 + 180 * 0.71 + 90 * 0.29)));
             }, 120);
+        }
+
+        /// <summary>
+        /// Logs in and shows the "Mes données" tab once its five cards are loaded.
+        /// </summary>
+        private static async Task<MyDataPageViewModel> OpenMyData()
+        {
+            var app = await AppSession.LogIn();
+            var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+            tabs.CurrentPage = tabs.Children[2];
+            var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
+            await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+            return myData;
         }
 
         private static bool Near(SKColor expected, SKColor actual)
