@@ -61,19 +61,25 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.LogIn();
                 var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
-                Assert.Equal(new[] { "18/07/2026", "12/07/2026", "05/07/2026" }, deliveries.Deliveries.Select(x => x.Key.Title));
-                Assert.Equal((3, 306.4), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
-                Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
+                var page = AppSession.CurrentPage;
+                string Shown() => string.Join("|", Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text));
+                // The totals, the quality headers, then the groups by date, latest first, the first one open.
+                Assert.StartsWith($"Toutes les exploitations|3 livraisons|{306.4} T|RÉCOLTE|2026|Grouper par culture :|Humidité|PS|Impuretés|"
+                    + "18/07/2026|140 T|1 BL|Blé tendre|-|Bon n°4002|140 t|Silo de Chartres||15,0|76|1,0|18/07/2026|"
+                    + $"12/07/2026|{72.4} T|1 BL|05/07/2026|94 T|1 BL|Dernière mise à jour", Shown());
 
-                deliveries.FilterByDate = false;
-                await AppSession.Until(() => deliveries.Deliveries.Any(x => x.Key.Title == "Colza"));
+                // Grouped by culture, every group starts closed; a tap on its header opens it, a second one closes it.
+                Descendants(page).OfType<Switch>().Single().IsToggled = true;
+                await AppSession.Until(() => deliveries.Deliveries.Any(x => x.Key.Title == "Colza") && !deliveries.IsBusy);
                 var wheat = deliveries.Deliveries.Single(x => x.Key.Title == "Blé tendre");
-                Assert.Equal((212.4, 2, 0), (wheat.Key.Weight, wheat.Key.CountOfDeliveries, wheat.Count));
-                deliveries.OnSelectedItemCommand.Execute(wheat);
-                Assert.Equal(new[] { "Bon n°4002", "Bon n°4001" }, wheat.Select(x => x.FirstRowSecondLabel));
-                Assert.Equal(new[] { "15,0", "76", "1,0" }, wheat.First().QualityValues.Select(x => x.Text));
+                var header = Descendants(page).OfType<Grid>().Single(x => x.BindingContext == wheat && x.GestureRecognizers.Any());
+                ((TapGestureRecognizer)header.GestureRecognizers[0]).SendTapped(header);
+                await AppSession.Until(() => wheat.Count == 2);
+                // Now each row shows its date too.
+                Assert.Contains($"|Blé tendre|{212.4} T|2 BL|Blé tendre|-|Bon n°4002|140 t|Silo de Chartres||{new DateTime(2026, 7, 18):d}|15,0|76|1,0|18/07/2026|"
+                    + $"Blé tendre|-|Bon n°4001|72,4 t|Silo de Chartres||{new DateTime(2026, 7, 12):d}|14,8|77|1,2|12/07/2026|Colza|94 T|1 BL|", Shown());
                 Assert.Equal(new[] { false, true }, wheat.Select(x => x.IsLastItem));
-                deliveries.OnSelectedItemCommand.Execute(wheat);
+                ((TapGestureRecognizer)header.GestureRecognizers[0]).SendTapped(header);
                 Assert.Equal((true, 0), (wheat.Key.IsCollapsed, wheat.Count));
 
                 var summary = await OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
@@ -123,6 +129,8 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.LogIn();
                 var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
+                var page = AppSession.CurrentPage;
+                Console.WriteLine("SHOWN: " + string.Join(" | ", Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text)));
                 Assert.Equal("Toutes les exploitations", deliveries.SubTitle);
                 foreach (var (farm, dates) in new[] { ("GAEC du Moulin", "05/07/2026"), ("Toutes les exploitations", "18/07/2026 12/07/2026 05/07/2026") })
                 {
