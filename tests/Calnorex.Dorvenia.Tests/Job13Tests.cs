@@ -5,6 +5,7 @@ using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Model.CustomObjects;
 using Calnorex.ApiServer;
 using Calnorex.Dorvenia.ViewModels;
+using Calnorex.Dorvenia.Views.CustomViews;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -48,6 +49,11 @@ namespace Calnorex.Dorvenia.Tests
             ((IButtonController)popup.LogicalChildren.OfType<Element>().SelectMany(Descendants).OfType<Button>().First(x => x.Text == text)).SendClicked();
         }
 
+        private static void Tap(View view)
+        {
+            ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
+        }
+
         private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
         {
             return new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
@@ -73,13 +79,13 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => deliveries.Deliveries.Any(x => x.Key.Title == "Colza") && !deliveries.IsBusy);
                 var wheat = deliveries.Deliveries.Single(x => x.Key.Title == "Blé tendre");
                 var header = Descendants(page).OfType<Grid>().Single(x => x.BindingContext == wheat && x.GestureRecognizers.Any());
-                ((TapGestureRecognizer)header.GestureRecognizers[0]).SendTapped(header);
+                Tap(header);
                 await AppSession.Until(() => wheat.Count == 2);
                 // Now each row shows its date too.
                 Assert.Contains($"|Blé tendre|{212.4} T|2 BL|Blé tendre|-|Bon n°4002|140 t|Silo de Chartres||{new DateTime(2026, 7, 18):d}|15,0|76|1,0|18/07/2026|"
                     + $"Blé tendre|-|Bon n°4001|72,4 t|Silo de Chartres||{new DateTime(2026, 7, 12):d}|14,8|77|1,2|12/07/2026|Colza|94 T|1 BL|", Shown());
                 Assert.Equal(new[] { false, true }, wheat.Select(x => x.IsLastItem));
-                ((TapGestureRecognizer)header.GestureRecognizers[0]).SendTapped(header);
+                Tap(header);
                 Assert.Equal((true, 0), (wheat.Key.IsCollapsed, wheat.Count));
 
                 var summary = await OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
@@ -129,19 +135,22 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.LogIn();
                 var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
+                // The header's farm picker and the year selector of the page.
                 var page = AppSession.CurrentPage;
-                Console.WriteLine("SHOWN: " + string.Join(" | ", Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text)));
-                Assert.Equal("Toutes les exploitations", deliveries.SubTitle);
+                var farms = Descendants(page).OfType<MultiFarmingSubTitleView>().Single();
+                var farmName = Descendants(farms).OfType<Label>().Single();
+                Assert.Equal((true, "Toutes les exploitations"), (farms.Content.IsVisible, farmName.Text));
                 foreach (var (farm, dates) in new[] { ("GAEC du Moulin", "05/07/2026"), ("Toutes les exploitations", "18/07/2026 12/07/2026 05/07/2026") })
                 {
-                    deliveries.OnSelectedCompanyCommand.Execute();
+                    Tap(Descendants(farms).OfType<View>().First(x => x.GestureRecognizers.Any()));
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
                     TapInPopup(x => x is PickerListItem item && item.Text == farm);
                     await AppSession.Until(() => string.Join(" ", deliveries.Deliveries.Select(x => x.Key.Title)) == dates);
-                    Assert.Equal(farm, deliveries.SubTitle);
+                    Assert.Equal(farm, farmName.Text);
                 }
 
-                deliveries.Year = 2025;
+                // The year selector's left arrow: the year before.
+                Tap(Descendants(Descendants(page).OfType<HarvestYearSelectorView>().Single()).OfType<View>().First(x => x.GestureRecognizers.Any()));
                 await AppSession.Until(() => deliveries.Deliveries.FirstOrDefault()?.Key.Title == "01/07/2025");
                 Assert.Equal((1, 80d), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
             }, 120);
