@@ -23,7 +23,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var vm = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                var vm = await OpenContracts();
                 Assert.True(vm.DisplayDirection);
                 Assert.Equal(new[] { "Blé tendre", "Colza" }, vm.Contracts.Select(x => x.Key.Title));
                 Assert.All(vm.Contracts, x => Assert.True(x.Key.IsCollapsed && x.Count == 0));
@@ -51,7 +51,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                var contracts = await OpenContracts();
                 var item = contracts.Contracts.SelectMany(x => x).FirstOrDefault();
                 contracts.OnSelectedItemCommand.Execute(contracts.Contracts[0]);
                 await AppSession.Until(() => contracts.Contracts[0].Count > 0);
@@ -110,7 +110,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                var contracts = await OpenContracts();
                 contracts.OnSelectedItemCommand.Execute(contracts.Contracts[0]);
                 await AppSession.Until(() => contracts.Contracts[0].Count > 0);
                 contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
@@ -310,11 +310,24 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
+        /// Opens the contracts from the menu and pulls to refresh: the list is then the server's,
+        /// whatever a farm chosen earlier left in the local data.
+        /// </summary>
+        private static async Task<ContractAgriViewModel> OpenContracts()
+        {
+            var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+            contracts.IsRefreshing = true;
+            contracts.RefreshCommand.Execute();
+            await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
+            return contracts;
+        }
+
+        /// <summary>
         /// Opens the contracts from the menu (or takes <paramref name="contracts"/>), expands blé tendre and opens contract 2001's bottom sheet.
         /// </summary>
         private static async Task<ContractAgriViewModel> OpenContract2001Sheet(ContractAgriViewModel contracts = null)
         {
-            contracts ??= await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+            contracts ??= await OpenContracts();
             var ble = contracts.Contracts.First(x => x.Key.Title == "Blé tendre");
             if (ble.Key.IsCollapsed)
                 contracts.OnSelectedItemCommand.Execute(ble);

@@ -309,6 +309,9 @@ namespace Calnorex.Dorvenia.Services
                             _preferencesHelper.SetTC();
                         } else {
                             _preferencesHelper.SetAgri();
+                            // A log out empties the company list; the user's stored companies give
+                            // it back.
+                            await SetUserCompaniesPreferences();
                         }
                         // The role lives in preferences, not on the row. This update writes the
                         // user row back without changing it.
