@@ -43,12 +43,15 @@ namespace Calnorex.Dorvenia.Tests
             public SQLiteCipherKeyType KeyType => SQLiteCipherKeyType.PassPhrase;
         }
 
-        private class NullLogger : IPuxLogger
+        private class CountingLogger : IPuxLogger
         {
+            public int Errors;
+
+
             public void Debug(string info = null, Exception ex = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) { }
             public void Info(string info = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) { }
             public void Warning(string info = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) { }
-            public void Error(string info = "", Exception ex = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) { }
+            public void Error(string info = "", Exception ex = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) => System.Threading.Interlocked.Increment(ref Errors);
             public void Fatal(string info = null, Exception ex = null, string callingMethod = "", string callerFilePath = "", int callerLineNumber = -1, params object[] parameters) { }
         }
 
@@ -56,7 +59,7 @@ namespace Calnorex.Dorvenia.Tests
         public async Task RepositoryStoresReadsUpdatesAndDeletesRows()
         {
             var file = new TempFile();
-            var repository = new RowRepository(new SQLiteDataAccessor<Row>(new NullLogger(), file, file));
+            var repository = new RowRepository(new SQLiteDataAccessor<Row>(new CountingLogger(), file, file));
 
             Assert.True(await repository.InsertItemsAsync(new[] { new Row { Id = 1, Name = "blé" }, new Row { Id = 2, Name = "orge" } }));
             Assert.Equal("orge", (await repository.GetItemsAsync(x => x.Name.StartsWith("o"))).Single().Name);
@@ -71,12 +74,29 @@ namespace Calnorex.Dorvenia.Tests
         public async Task WritesThatBreakTheTableAnswerFalse()
         {
             var file = new TempFile();
-            var repository = new RowRepository(new SQLiteDataAccessor<Row>(new NullLogger(), file, file));
+            var repository = new RowRepository(new SQLiteDataAccessor<Row>(new CountingLogger(), file, file));
             Assert.True(await repository.InsertItemAsync(new Row { Id = 1, Name = "blé" }));
 
             Assert.False(await repository.InsertItemAsync(new Row { Id = 1, Name = "maïs" }));
             Assert.False(await repository.UpdateItemAsync(new Row { Id = 9, Name = "maïs" }));
             Assert.Equal("blé", (await repository.GetItemAsync(1)).Name);
+        }
+
+        [Fact]
+        public async Task ATableEmptiedWhileItIsReadAndWrittenFailsNoCall()
+        {
+            var file = new TempFile();
+            var logger = new CountingLogger();
+            var repository = new RowRepository(new SQLiteDataAccessor<Row>(logger, file, file));
+
+            // As a sync empties a table (drop and create again) while a page reads it and another load writes.
+            await Task.WhenAll(Enumerable.Range(0, 300).Select(i => Task.Run(() => (i % 3) switch
+            {
+                0 => repository.DropAsync(recreate: true),
+                1 => repository.InsertOrReplaceItemAsync(new Row { Id = i, Name = "blé" }),
+                _ => repository.GetItemsAsync().ContinueWith(_ => true),
+            })));
+            Assert.Equal(0, logger.Errors);
         }
     }
 }

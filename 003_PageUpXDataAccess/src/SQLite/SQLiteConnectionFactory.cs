@@ -67,7 +67,9 @@ namespace PageUpX.DataAccess.SQLite.Connection
                 System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
                 object key = keySetter == null ? null
                     : keySetter.KeyType == SQLiteCipherKeyType.ByteKey ? keySetter.ByteKey : (object)keySetter.PassPhraseKey;
-                var flags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.SharedCache | SQLiteOpenFlags.FullMutex;
+                // Without FullMutex, sqlite-net runs one call at a time on the connection, so a
+                // table is never dropped under another call's statement.
+                var flags = SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create;
                 return new SQLiteAsyncConnection(new SQLiteConnectionString(path, flags, true, key));
             });
         }

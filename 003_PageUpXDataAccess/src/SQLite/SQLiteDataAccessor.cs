@@ -70,12 +70,19 @@ namespace PageUpX.DataAccess.SQLite
             return Write(connection => connection.RunInTransactionAsync(c => list.ForEach(x => action(c, x))), operation);
         }
 
-        public override async Task<bool> DropAsync(bool recreate = false)
-        {
-            var dropped = await Write(connection => connection.DropTableAsync<TEntity>(), nameof(DropAsync));
-            _tables.TryRemove(_fileLocator.FullPath + "|" + typeof(TEntity).FullName, out _);
-            return recreate ? dropped && await Write(_ => Task.CompletedTask, nameof(DropAsync)) : dropped;
-        }
+        /// <summary>
+        /// One call on the connection, so that no other call runs between the drop and the new
+        /// table: with <paramref name="recreate"/> no reader finds the table missing.
+        /// </summary>
+        public override Task<bool> DropAsync(bool recreate = false)
+            => Write(connection => connection.RunInTransactionAsync(c =>
+            {
+                c.DropTable<TEntity>();
+                if (recreate)
+                    c.CreateTable<TEntity>();
+                else
+                    _tables.TryRemove(_fileLocator.FullPath + "|" + typeof(TEntity).FullName, out _);
+            }), nameof(DropAsync));
 
         public override async Task<IEnumerable<TEntity>> GetItemsAsync(Expression<Func<TEntity, bool>> filter = null)
         {
