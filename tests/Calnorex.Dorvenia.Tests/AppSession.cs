@@ -38,10 +38,20 @@ namespace Calnorex.Dorvenia.Tests
             }
         }
 
+        private static readonly List<string> _printed = new List<string>();
+
         /// <summary>
-        /// What the host printed: pages, popups, device requests.
+        /// What the host printed: pages, popups, device requests; a copy, since the app prints from
+        /// other threads too.
         /// </summary>
-        public static List<string> Printed { get; } = new List<string>();
+        public static List<string> Printed
+        {
+            get
+            {
+                lock (_printed)
+                    return _printed.ToList();
+            }
+        }
 
         public static string ServerUrl { get; private set; }
 
@@ -91,11 +101,11 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static App Start()
         {
-            lock (Printed)
-                Printed.Clear();
+            lock (_printed)
+                _printed.Clear();
             if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                 _ = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false);
-            return Host.Program.Start(ServerUrl, x => { lock (Printed) Printed.Add(x); });
+            return Host.Program.Start(ServerUrl, x => { lock (_printed) _printed.Add(x); });
         }
 
         /// <summary>
@@ -141,8 +151,7 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static bool WasPrinted(string start)
         {
-            lock (Printed)
-                return Printed.Any(x => x.StartsWith(start));
+            return Printed.Any(x => x.StartsWith(start));
         }
 
         /// <summary>
