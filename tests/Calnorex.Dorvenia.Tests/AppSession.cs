@@ -147,6 +147,12 @@ namespace Calnorex.Dorvenia.Tests
         private static IEnumerable<string> Labels(Element e) => (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Labels));
 
         /// <summary>
+        /// <paramref name="element"/> and every element under it in its logical tree.
+        /// </summary>
+        public static IEnumerable<Element> Descendants(Element element)
+            => new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
+
+        /// <summary>
         /// Whether the host printed a line starting with <paramref name="start"/>.
         /// </summary>
         public static bool WasPrinted(string start)

@@ -195,7 +195,7 @@ namespace Calnorex.Dorvenia.Tests
                 cell.BindingContext = summary.Deliveries[0];
                 list.AddLogicalChild(cell);
                 HeadlessPlatform.ApplyLayout(cell, list.Width, 2000);
-                var gauge = (SKCanvasView)((Layout<View>)Descendants(cell).OfType<BarView>().Single().Content).Children[0];
+                var gauge = (SKCanvasView)((Layout<View>)AppSession.Descendants(cell).OfType<BarView>().Single().Content).Children[0];
                 await AppSession.Until(() => gauge.LastSnapshot != null);
                 var bars = Snapshot(gauge, "bars.png");
                 SKColor At(double degrees)
@@ -223,9 +223,6 @@ namespace Calnorex.Dorvenia.Tests
 
         private static bool Near(SKColor expected, SKColor actual)
             => Math.Abs(expected.Alpha - actual.Alpha) + Math.Abs(expected.Red - actual.Red) + Math.Abs(expected.Green - actual.Green) + Math.Abs(expected.Blue - actual.Blue) < 8;
-
-        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element root)
-            => ((IElementController)root).LogicalChildren.SelectMany(x => Descendants(x).Prepend(x));
 
         /// <summary>
         /// Saves the last picture of <paramref name="canvas"/> as a PNG in the temp folder and decodes it back.

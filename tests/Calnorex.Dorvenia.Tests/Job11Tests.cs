@@ -344,7 +344,7 @@ namespace Calnorex.Dorvenia.Tests
         {
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
             var sheet = PopupNavigation.Instance.PopupStack.Last();
-            Views(sheet).OfType<Entry>().First().Text = password;
+            AppSession.Descendants(sheet).OfType<View>().OfType<Entry>().First().Text = password;
             sheet.GetType().GetMethod("OnValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
         }
 
@@ -390,14 +390,14 @@ namespace Calnorex.Dorvenia.Tests
         /// The item the bottom sheet shows.
         /// </summary>
         internal static Model.EntityWrappers.OfferGroupItemEntityWrapper SheetItem(Page sheet)
-            => Views(sheet).OfType<Views.CustomViews.BottomSheetView>().Single().SelectedItem;
+            => AppSession.Descendants(sheet).OfType<View>().OfType<Views.CustomViews.BottomSheetView>().Single().SelectedItem;
 
         /// <summary>
         /// Taps the first view under <paramref name="root"/> whose tap recognizer matches.
         /// </summary>
         internal static void Tap(Element root, Func<TapGestureRecognizer, bool> match)
         {
-            var view = Views(root).First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(match));
+            var view = AppSession.Descendants(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(match));
             var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().First(match);
             typeof(TapGestureRecognizer).GetMethod("SendTapped", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(tap, new object[] { view });
@@ -407,22 +407,19 @@ namespace Calnorex.Dorvenia.Tests
         /// The items of the first collection view under <paramref name="root"/>.
         /// </summary>
         internal static T[] Items<T>(Element root)
-            => ((System.Collections.IEnumerable)Views(root).OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
+            => ((System.Collections.IEnumerable)AppSession.Descendants(root).OfType<View>().OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
 
         /// <summary>
         /// Taps <paramref name="item"/> in the first collection view under <paramref name="root"/>, as its template shows it.
         /// </summary>
         internal static void TapItem(Element root, object item)
         {
-            var list = Views(root).OfType<CollectionView>().First();
+            var list = AppSession.Descendants(root).OfType<View>().OfType<CollectionView>().First();
             var view = (View)list.ItemTemplate.CreateContent();
             view.BindingContext = item;
             list.AddLogicalChild(view);
             Tap(view, x => Equals(x.CommandParameter, item));
         }
-
-        private static System.Collections.Generic.IEnumerable<View> Views(Element root)
-            => (root is View v ? new[] { v } : new View[0]).Concat(((IElementController)root).LogicalChildren.SelectMany(Views));
 
         /// <summary>
         /// Opens the menu from the home page's title bar, then the entry for <paramref name="page"/>.

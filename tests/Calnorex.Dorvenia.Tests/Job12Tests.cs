@@ -36,19 +36,13 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// The views under <paramref name="element"/> in its logical tree.
-        /// </summary>
-        private static System.Collections.Generic.IEnumerable<Element> All(Element element)
-            => ((IElementController)element).LogicalChildren.SelectMany(x => new[] { x }.Concat(All(x)));
-
-        /// <summary>
         /// Waits for a popup of type <typeparamref name="T"/> and clicks its button showing <paramref name="text"/>.
         /// </summary>
         private static async Task<T> Click<T>(string text) where T : Rg.Plugins.Popup.Pages.PopupPage
         {
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is T);
             var popup = (T)PopupNavigation.Instance.PopupStack.Last();
-            ((IButtonController)All(popup).OfType<Button>().First(x => x.Text == text)).SendClicked();
+            ((IButtonController)AppSession.Descendants(popup).OfType<Button>().First(x => x.Text == text)).SendClicked();
             await AppSession.Until(() => !PopupNavigation.Instance.PopupStack.Contains(popup));
             return popup;
         }
@@ -75,7 +69,7 @@ namespace Calnorex.Dorvenia.Tests
             var list = dialog.FindByName<CollectionView>("list");
             var row = (View)list.ItemTemplate.CreateContent();
             row.BindingContext = ((System.Collections.Generic.IEnumerable<Model.CustomObjects.PickerListItem>)list.ItemsSource).First(x => x.Text == text);
-            var grid = All(row).OfType<Grid>().First(x => x.GestureRecognizers.Any());
+            var grid = AppSession.Descendants(row).OfType<Grid>().First(x => x.GestureRecognizers.Any());
             grid.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(grid);
             await AppSession.Until(() => !PopupNavigation.Instance.PopupStack.Contains(dialog));
         }
@@ -134,7 +128,7 @@ namespace Calnorex.Dorvenia.Tests
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
             var sheet = PopupNavigation.Instance.PopupStack.Last();
             sheet.FindByName<Entry>("EntryPassword").Text = password;
-            var target = password == null ? sheet.FindByName<View>("ImageFingerprint") : All(sheet).OfType<Views.CustomViews.ButtonView>().First();
+            var target = password == null ? sheet.FindByName<View>("ImageFingerprint") : AppSession.Descendants(sheet).OfType<Views.CustomViews.ButtonView>().First();
             target.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(target);
         }
 
@@ -166,7 +160,7 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Dialogs.ParcelleDialog);
                 var dialog = PopupNavigation.Instance.PopupStack.Last();
                 dialog.FindByName<Entry>("ParcelleEntry").Text = "Le Clos Neuf";
-                var tap = All(dialog).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Select(g => (v, g))).First();
+                var tap = AppSession.Descendants(dialog).OfType<View>().SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Select(g => (v, g))).First();
                 tap.g.SendTapped(tap.v);
                 await Pick("Chartres");
                 await Click<Dialogs.ParcelleDialog>("Valider");

@@ -35,7 +35,7 @@ namespace Calnorex.Dorvenia.Tests
         private static void TapInPopup(Func<object, bool> row)
         {
             var popup = PopupNavigation.Instance.PopupStack.Last();
-            var view = popup.LogicalChildren.OfType<Element>().SelectMany(Descendants).OfType<View>()
+            var view = AppSession.Descendants(popup).OfType<View>()
                 .First(x => x.BindingContext != null && row(x.BindingContext) && x.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         }
@@ -46,17 +46,12 @@ namespace Calnorex.Dorvenia.Tests
         private static void ClickInPopup(string text)
         {
             var popup = PopupNavigation.Instance.PopupStack.Last();
-            ((IButtonController)popup.LogicalChildren.OfType<Element>().SelectMany(Descendants).OfType<Button>().First(x => x.Text == text)).SendClicked();
+            ((IButtonController)AppSession.Descendants(popup).OfType<Button>().First(x => x.Text == text)).SendClicked();
         }
 
         private static void Tap(View view)
         {
             ((TapGestureRecognizer)view.GestureRecognizers[0]).SendTapped(view);
-        }
-
-        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element element)
-        {
-            return new[] { element }.Concat(element.LogicalChildren.SelectMany(Descendants));
         }
 
         [Fact]
@@ -68,17 +63,17 @@ namespace Calnorex.Dorvenia.Tests
                 var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
                 var page = AppSession.CurrentPage;
-                string Shown() => string.Join("|", Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text));
+                string Shown() => string.Join("|", AppSession.Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text));
                 // The totals, the quality headers, then the groups by date, latest first, the first one open.
                 Assert.StartsWith($"Toutes les exploitations|3 livraisons|{306.4} T|RÉCOLTE|2026|Grouper par culture :|Humidité|PS|Impuretés|"
                     + "18/07/2026|140 T|1 BL|Blé tendre|-|Bon n°4002|140 t|Silo de Chartres||15,0|76|1,0|18/07/2026|"
                     + $"12/07/2026|{72.4} T|1 BL|05/07/2026|94 T|1 BL|Dernière mise à jour", Shown());
 
                 // Grouped by culture, every group starts closed; a tap on its header opens it, a second one closes it.
-                Descendants(page).OfType<Switch>().Single().IsToggled = true;
+                AppSession.Descendants(page).OfType<Switch>().Single().IsToggled = true;
                 await AppSession.Until(() => deliveries.Deliveries.Any(x => x.Key.Title == "Colza") && !deliveries.IsBusy);
                 var wheat = deliveries.Deliveries.Single(x => x.Key.Title == "Blé tendre");
-                var header = Descendants(page).OfType<Grid>().Single(x => x.BindingContext == wheat && x.GestureRecognizers.Any());
+                var header = AppSession.Descendants(page).OfType<Grid>().Single(x => x.BindingContext == wheat && x.GestureRecognizers.Any());
                 Tap(header);
                 await AppSession.Until(() => wheat.Count == 2);
                 // Now each row shows its date too.
@@ -137,12 +132,12 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
                 // The header's farm picker and the year selector of the page.
                 var page = AppSession.CurrentPage;
-                var farms = Descendants(page).OfType<MultiFarmingSubTitleView>().Single();
-                var farmName = Descendants(farms).OfType<Label>().Single();
+                var farms = AppSession.Descendants(page).OfType<MultiFarmingSubTitleView>().Single();
+                var farmName = AppSession.Descendants(farms).OfType<Label>().Single();
                 Assert.Equal((true, "Toutes les exploitations"), (farms.Content.IsVisible, farmName.Text));
                 foreach (var (farm, dates) in new[] { ("GAEC du Moulin", "05/07/2026"), ("Toutes les exploitations", "18/07/2026 12/07/2026 05/07/2026") })
                 {
-                    Tap(Descendants(farms).OfType<View>().First(x => x.GestureRecognizers.Any()));
+                    Tap(AppSession.Descendants(farms).OfType<View>().First(x => x.GestureRecognizers.Any()));
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
                     TapInPopup(x => x is PickerListItem item && item.Text == farm);
                     await AppSession.Until(() => string.Join(" ", deliveries.Deliveries.Select(x => x.Key.Title)) == dates);
@@ -150,7 +145,7 @@ namespace Calnorex.Dorvenia.Tests
                 }
 
                 // The year selector's left arrow: the year before.
-                Tap(Descendants(Descendants(page).OfType<HarvestYearSelectorView>().Single()).OfType<View>().First(x => x.GestureRecognizers.Any()));
+                Tap(AppSession.Descendants(AppSession.Descendants(page).OfType<HarvestYearSelectorView>().Single()).OfType<View>().First(x => x.GestureRecognizers.Any()));
                 await AppSession.Until(() => deliveries.Deliveries.FirstOrDefault()?.Key.Title == "01/07/2025");
                 Assert.Equal((1, 80d), (deliveries.CountOfDeliveries, deliveries.WeightOfDeliveries));
             }, 120);
