@@ -147,6 +147,19 @@ namespace Calnorex.Dorvenia.Tests
         private static IEnumerable<string> Labels(Element e) => (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Labels));
 
         /// <summary>
+        /// Opens the menu from the page on top, then the entry for <paramref name="page"/>; returns
+        /// the view model of the page it opens once it is <paramref name="ready"/> and not busy.
+        /// </summary>
+        public static async Task<T> OpenFromMenu<T>(Commons.Enums.NavigationPageEnum page, Func<T, bool> ready = null) where T : class
+        {
+            ((ViewModels.ViewModelBase)CurrentPage.BindingContext).OnNavigateCommand.Execute(Commons.Enums.NavigationPageEnum.Menu);
+            await Until(() => CurrentPage?.BindingContext is ViewModels.MenuPageViewModel menu && menu.Items != null && !menu.IsBusy);
+            ((ViewModels.ViewModelBase)CurrentPage.BindingContext).OnNavigateCommand.Execute(page);
+            await Until(() => CurrentPage?.BindingContext is T vm && (ready == null || ready(vm)) && !((ViewModels.ViewModelBase)(object)vm).IsBusy);
+            return (T)CurrentPage.BindingContext;
+        }
+
+        /// <summary>
         /// <paramref name="element"/> and every element under it in its logical tree.
         /// </summary>
         public static IEnumerable<Element> Descendants(Element element)

@@ -184,7 +184,7 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
                     var added = state.List("contrats").Last();
                     await PopupNavigation.Instance.PopAllAsync();
-                    var list = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+                    var list = await AppSession.OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
                     list.IsRefreshing = true;
                     list.RefreshCommand.Execute();
                     await AppSession.Until(() => !list.IsRefreshing && !list.IsBusy);
@@ -315,7 +315,7 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         private static async Task<ContractAgriViewModel> OpenContracts()
         {
-            var contracts = await OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
+            var contracts = await AppSession.OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
             contracts.IsRefreshing = true;
             contracts.RefreshCommand.Execute();
             await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
@@ -419,18 +419,6 @@ namespace Calnorex.Dorvenia.Tests
             view.BindingContext = item;
             list.AddLogicalChild(view);
             Tap(view, x => Equals(x.CommandParameter, item));
-        }
-
-        /// <summary>
-        /// Opens the menu from the home page's title bar, then the entry for <paramref name="page"/>.
-        /// </summary>
-        internal static async Task<T> OpenFromMenu<T>(NavigationPageEnum page, Func<T, bool> ready) where T : class
-        {
-            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(NavigationPageEnum.Menu);
-            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is MenuPageViewModel menu && menu.Items != null && !menu.IsBusy);
-            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(page);
-            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is T vm && ready(vm) && !((ViewModelBase)(object)vm).IsBusy);
-            return (T)AppSession.CurrentPage.BindingContext;
         }
     }
 }

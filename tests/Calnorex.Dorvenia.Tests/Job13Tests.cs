@@ -19,17 +19,6 @@ namespace Calnorex.Dorvenia.Tests
     public class Job13Tests
     {
         /// <summary>
-        /// Taps <paramref name="destination"/> in the menu of the page on top; returns the view
-        /// model of the page it opens once that page is shown.
-        /// </summary>
-        private static async Task<T> OpenFromMenu<T>(NavigationPageEnum destination) where T : class
-        {
-            ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnNavigateCommand.Execute(destination);
-            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is T);
-            return (T)AppSession.CurrentPage.BindingContext;
-        }
-
-        /// <summary>
         /// Taps the row of the popup on top whose binding context satisfies <paramref name="row"/>.
         /// </summary>
         private static void TapInPopup(Func<object, bool> row)
@@ -60,7 +49,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
+                var deliveries = await AppSession.OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
                 var page = AppSession.CurrentPage;
                 string Shown() => string.Join("|", AppSession.Descendants(page).OfType<Label>().Where(x => x.IsVisible).Select(x => x.Text));
@@ -83,7 +72,7 @@ namespace Calnorex.Dorvenia.Tests
                 Tap(header);
                 Assert.Equal((true, 0), (wheat.Key.IsCollapsed, wheat.Count));
 
-                var summary = await OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
+                var summary = await AppSession.OpenFromMenu<DeliveriesSummaryViewModel>(NavigationPageEnum.DeliveriesSummary);
                 await AppSession.Until(() => summary.Deliveries.Count == 2 && !summary.IsBusy);
                 var rapeseed = summary.Deliveries.Single(x => x.Name == "Colza");
                 Assert.Equal((94d, 26d, 10d, 16d, 468d, 78d), (rapeseed.Delivered, rapeseed.ToDeliver, rapeseed.Deposit, rapeseed.ToSell, rapeseed.PotentialAverage, rapeseed.CaSecur));
@@ -98,7 +87,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var operations = await OpenFromMenu<OperationViewModel>(NavigationPageEnum.Operation);
+                var operations = await AppSession.OpenFromMenu<OperationViewModel>(NavigationPageEnum.Operation);
                 await AppSession.Until(() => operations.Operations?.FirstOrDefault()?.Key.IsCollapsed == false);
                 Assert.Equal(("3 opération(s) à terme", "Plus-value réelle : 1250,00 €"), (operations.OperationHeader.Title, operations.OperationHeader.Subtitle));
                 Assert.Equal(new[] { "Blé tendre", "Colza" }, operations.Operations.Select(x => x.Key.Title));
@@ -128,7 +117,7 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var deliveries = await OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
+                var deliveries = await AppSession.OpenFromMenu<DeliveriesAgriPageViewModel>(NavigationPageEnum.Deliveries);
                 await AppSession.Until(() => deliveries.Deliveries?.FirstOrDefault()?.Key.IsCollapsed == false);
                 // The header's farm picker and the year selector of the page.
                 var page = AppSession.CurrentPage;
@@ -226,7 +215,7 @@ namespace Calnorex.Dorvenia.Tests
                 try
                 {
                     // Deliveries of all clients, newest first; a tap opens the delivery's folder.
-                    var deliveries = await OpenFromMenu<DeliveriesTCPageViewModel>(NavigationPageEnum.TcDeliveries);
+                    var deliveries = await AppSession.OpenFromMenu<DeliveriesTCPageViewModel>(NavigationPageEnum.TcDeliveries);
                     await AppSession.Until(() => deliveries.DeliveryList.Count == 5 && !deliveries.IsBusy);
                     Assert.Equal(new[] { 4005L, 4002, 4001, 4003, 4004 }, deliveries.DeliveryList.Select(x => x.Id));
                     Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
@@ -246,13 +235,13 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Equal("Prix indicatifs du 11/12/2026, susceptibles d'évoluer.", prices.Alert);
                     Assert.Equal(new[] { "Blé tendre:2", "Colza:0" }, prices.Prices.Select(x => x.Key.Title + ":" + x.Count));
 
-                    var marges = await OpenFromMenu<MargePageViewModel>(NavigationPageEnum.Margin);
+                    var marges = await AppSession.OpenFromMenu<MargePageViewModel>(NavigationPageEnum.Margin);
                     await AppSession.Until(() => marges.Marges?.Count() == 3);
                     Assert.Equal(new[] { "Blé tendre", "dont contrats", "Colza" }, marges.Marges.Select(x => x.FirstLabel));
                     await ((NavigationPage)app.MainPage).PopAsync();
 
                     // The contract opens in its folder: LoadingPage's deep link shows its bottom sheet.
-                    var contracts = await OpenFromMenu<ContractViewModel>(NavigationPageEnum.Contracts);
+                    var contracts = await AppSession.OpenFromMenu<ContractViewModel>(NavigationPageEnum.Contracts);
                     await AppSession.Until(() => contracts.Contracts?.Count == 4 && !contracts.IsBusy);
                     contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
