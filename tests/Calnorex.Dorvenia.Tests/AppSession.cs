@@ -129,19 +129,31 @@ namespace Calnorex.Dorvenia.Tests
                 preferences.SelectedCompanyName = string.Empty;
                 preferences.UserCompanyIds = string.Empty;
             }
-            lock (_monitors)
-                _monitors.Clear();
-            var app = Start();
-            await Until(() => CurrentPage?.BindingContext is ViewModels.AuthenticationPageViewModel);
-            var viewModel = (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
-            // The page first fills the form from the stored user; the user types after that.
-            var pageWork = Monitors;
-            await Until(() => pageWork.All(x => x.IsCompleted));
+            var viewModel = await StartOnLoginPage();
             viewModel.Login = login;
             viewModel.Password = password;
             viewModel.LoginCommand.Execute();
+            var app = (App)Application.Current;
             await Until(() => (app.MainPage as NavigationPage)?.RootPage is TabbedPage && WasPrinted("[page] /NavigationPage/MyTabbedPage"), 60);
             return app;
+        }
+
+        /// <summary>
+        /// Starts the app once the previous test's app finished what it was loading; returns the
+        /// login page's view model once the page filled the form from the stored user, as it does
+        /// before the user types.
+        /// </summary>
+        public static async Task<ViewModels.AuthenticationPageViewModel> StartOnLoginPage()
+        {
+            var server = ApiServerHost.StateOf(_server);
+            await Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);
+            lock (_monitors)
+                _monitors.Clear();
+            Start();
+            await Until(() => CurrentPage?.BindingContext is ViewModels.AuthenticationPageViewModel);
+            var pageWork = Monitors;
+            await Until(() => pageWork.All(x => x.IsCompleted));
+            return (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
         }
 
         private static IEnumerable<string> Labels(Element e) => (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Labels));

@@ -38,16 +38,7 @@ namespace Calnorex.Dorvenia.Tests
         private static async Task<AuthenticationPageViewModel> LoginPage()
         {
             SimulatedSensor.Available = false;
-            AppSession.Start();
-            await AppSession.Until(() => AppSession.CurrentPage is AuthenticationPage);
-            var viewModel = (AuthenticationPageViewModel)AppSession.CurrentPage.BindingContext;
-            var preferences = Resolve<IPreferencesHelper>();
-            if (!string.IsNullOrWhiteSpace((await Resolve<IDatabaseService>().GetUser())?.Username))
-            {
-                // The page fills the form from the stored user before anyone types.
-                await AppSession.Until(() => viewModel.Login == preferences.UserLogin && (preferences.IsUserTC || !string.IsNullOrEmpty(viewModel.Password)));
-            }
-            return viewModel;
+            return await AppSession.StartOnLoginPage();
         }
 
         /// <summary>
