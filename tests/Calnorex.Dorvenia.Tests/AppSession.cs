@@ -115,9 +115,7 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static async Task<App> LogIn(string login = "jdupont", string password = "Ble2026!")
         {
-            // The previous test's app finishes what it was loading before this one starts.
-            var server = ApiServerHost.StateOf(_server);
-            await Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);
+            await PreviousAppQuiet();
             Plugin.Fingerprint.SimulatedSensor.Available = false;
             var preferences = new Helpers.PreferencesHelper();
             if (preferences.UserLogin != login)
@@ -145,8 +143,7 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static async Task<ViewModels.AuthenticationPageViewModel> StartOnLoginPage()
         {
-            var server = ApiServerHost.StateOf(_server);
-            await Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);
+            await PreviousAppQuiet();
             lock (_monitors)
                 _monitors.Clear();
             Start();
@@ -154,6 +151,15 @@ namespace Calnorex.Dorvenia.Tests
             var pageWork = Monitors;
             await Until(() => pageWork.All(x => x.IsCompleted));
             return (ViewModels.AuthenticationPageViewModel)CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Waits until the previous test's app finished what it was loading from the API stand-in.
+        /// </summary>
+        private static Task PreviousAppQuiet()
+        {
+            var server = ApiServerHost.StateOf(_server);
+            return Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);
         }
 
         private static IEnumerable<string> Labels(Element e) => (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Labels));

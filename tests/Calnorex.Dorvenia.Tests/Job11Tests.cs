@@ -184,10 +184,7 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
                     var added = state.List("contrats").Last();
                     await PopupNavigation.Instance.PopAllAsync();
-                    var list = await AppSession.OpenFromMenu<ContractAgriViewModel>(NavigationPageEnum.AgriContract, x => x.Contracts?.Count > 0);
-                    list.IsRefreshing = true;
-                    list.RefreshCommand.Execute();
-                    await AppSession.Until(() => !list.IsRefreshing && !list.IsBusy);
+                    var list = await OpenContracts();
                     var ble = list.Contracts.First(x => x.Key.Title == "Blé tendre");
                     list.OnSelectedItemCommand.Execute(ble);
                     await AppSession.Until(() => ble.Count > 0);
@@ -344,7 +341,7 @@ namespace Calnorex.Dorvenia.Tests
         {
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
             var sheet = PopupNavigation.Instance.PopupStack.Last();
-            AppSession.Descendants(sheet).OfType<View>().OfType<Entry>().First().Text = password;
+            AppSession.Descendants(sheet).OfType<Entry>().First().Text = password;
             sheet.GetType().GetMethod("OnValidate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
         }
 
@@ -390,7 +387,7 @@ namespace Calnorex.Dorvenia.Tests
         /// The item the bottom sheet shows.
         /// </summary>
         internal static Model.EntityWrappers.OfferGroupItemEntityWrapper SheetItem(Page sheet)
-            => AppSession.Descendants(sheet).OfType<View>().OfType<Views.CustomViews.BottomSheetView>().Single().SelectedItem;
+            => AppSession.Descendants(sheet).OfType<Views.CustomViews.BottomSheetView>().Single().SelectedItem;
 
         /// <summary>
         /// Taps the first view under <paramref name="root"/> whose tap recognizer matches.
@@ -407,14 +404,14 @@ namespace Calnorex.Dorvenia.Tests
         /// The items of the first collection view under <paramref name="root"/>.
         /// </summary>
         internal static T[] Items<T>(Element root)
-            => ((System.Collections.IEnumerable)AppSession.Descendants(root).OfType<View>().OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
+            => ((System.Collections.IEnumerable)AppSession.Descendants(root).OfType<CollectionView>().First().ItemsSource).Cast<T>().ToArray();
 
         /// <summary>
         /// Taps <paramref name="item"/> in the first collection view under <paramref name="root"/>, as its template shows it.
         /// </summary>
         internal static void TapItem(Element root, object item)
         {
-            var list = AppSession.Descendants(root).OfType<View>().OfType<CollectionView>().First();
+            var list = AppSession.Descendants(root).OfType<CollectionView>().First();
             var view = (View)list.ItemTemplate.CreateContent();
             view.BindingContext = item;
             list.AddLogicalChild(view);

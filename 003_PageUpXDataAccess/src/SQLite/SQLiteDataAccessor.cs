@@ -32,19 +32,24 @@ namespace PageUpX.DataAccess.SQLite
         }
 
         /// <summary>
+        /// Where the entity's table is noted as made in this file.
+        /// </summary>
+        private string TableKey => _fileLocator.FullPath + "|" + typeof(TEntity).FullName;
+
+        /// <summary>
         /// The connection, once the entity's table exists in the file.
         /// </summary>
         private async Task<SQLiteAsyncConnection> Connection()
         {
             var connection = SQLiteConnectionFactory.Get(_fileLocator, _keySetter);
-            var table = _tables.GetOrAdd(_fileLocator.FullPath + "|" + typeof(TEntity).FullName, _ => connection.CreateTableAsync<TEntity>());
+            var table = _tables.GetOrAdd(TableKey, _ => connection.CreateTableAsync<TEntity>());
             try
             {
                 await table;
             }
             catch
             {
-                _tables.TryRemove(_fileLocator.FullPath + "|" + typeof(TEntity).FullName, out _);
+                _tables.TryRemove(TableKey, out _);
                 throw;
             }
             return connection;
@@ -81,7 +86,7 @@ namespace PageUpX.DataAccess.SQLite
                 if (recreate)
                     c.CreateTable<TEntity>();
                 else
-                    _tables.TryRemove(_fileLocator.FullPath + "|" + typeof(TEntity).FullName, out _);
+                    _tables.TryRemove(TableKey, out _);
             }), nameof(DropAsync));
 
         public override async Task<IEnumerable<TEntity>> GetItemsAsync(Expression<Func<TEntity, bool>> filter = null)
