@@ -19,11 +19,15 @@ namespace Calnorex.Stubs.FormsPlatform
         private readonly AutoResetEvent _signal = new AutoResetEvent(false);
         private readonly Thread _thread;
 
-        /// <summary>Creates the queue and binds it to the calling thread, which becomes the main thread.</summary>
+        /// <summary>
+        /// Creates the queue and binds it to the calling thread, which becomes the main thread with this
+        /// queue's context installed, as Android's main looper has its context before the app is created.
+        /// </summary>
         public HeadlessMainThread()
         {
             _thread = Thread.CurrentThread;
             SynchronizationContext = new HeadlessSynchronizationContext(this);
+            SynchronizationContext.SetSynchronizationContext(SynchronizationContext);
         }
 
         /// <summary>The context that posts continuations onto this queue.</summary>

@@ -79,12 +79,21 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         public static void Run(Func<Task> work, int seconds = 60)
         {
+            OnMainThread(() => HeadlessPlatform.Run(work, TimeSpan.FromSeconds(seconds)));
+        }
+
+        /// <summary>
+        /// Runs <paramref name="action"/> on the app's main thread as the host's own code runs
+        /// there, outside any work that a test pumps.
+        /// </summary>
+        public static void OnMainThread(Action action)
+        {
             var done = new TaskCompletionSource<bool>();
             _mainThread.Add(() =>
             {
                 try
                 {
-                    HeadlessPlatform.Run(work, TimeSpan.FromSeconds(seconds));
+                    action();
                     done.SetResult(true);
                 }
                 catch (Exception ex)
@@ -156,7 +165,7 @@ namespace Calnorex.Dorvenia.Tests
         /// <summary>
         /// Waits until the previous test's app finished what it was loading from the API stand-in.
         /// </summary>
-        private static Task PreviousAppQuiet()
+        public static Task PreviousAppQuiet()
         {
             var server = ApiServerHost.StateOf(_server);
             return Until(() => server.InFlight == 0 && DateTime.Now - server.LastAnswer > TimeSpan.FromMilliseconds(500), 30);

@@ -90,6 +90,35 @@ namespace Calnorex.Dorvenia.Tests
             }, 120);
         }
 
+        /// <summary>
+        /// Started again as the host starts it, the app asks for the stored user's fingerprint
+        /// and logs in with the stored password, which a TC user's form never shows.
+        /// </summary>
+        [Fact]
+        public void J3_AfterARestartTheFingerprintLogsTheStoredUserIn()
+        {
+            AppSession.Run(async () =>
+            {
+                await AppSession.LogIn("mmartin", "Tc2026!");
+                await AppSession.PreviousAppQuiet();
+            }, 120);
+            SimulatedSensor.Available = true;
+            try
+            {
+                AppSession.OnMainThread(() => AppSession.Start());
+                AppSession.Run(async () =>
+                {
+                    await AppSession.Until(() => Tabs() != null && AppSession.WasPrinted("[page] /NavigationPage/MyTabbedPage"), 60);
+                    Assert.Contains(Tabs().Children, x => x is Views.ClientPages.Dorvenia.FoldersPage);
+                    await AppSession.PreviousAppQuiet();
+                }, 120);
+            }
+            finally
+            {
+                SimulatedSensor.Available = false;
+            }
+        }
+
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]
