@@ -21,17 +21,17 @@ namespace Calnorex.Dorvenia.Host
     {
         /// <summary>
         /// Arguments: [server URL] [seconds to run]; the server URL may also come from
-        /// DORVENIA_SERVER_URL (default http://127.0.0.1:5080). Without a duration it runs until
-        /// stopped.
+        /// DORVENIA_SERVER_URL (without either, the stored one, else http://127.0.0.1:5080). Without
+        /// a duration it runs until stopped.
         /// </summary>
         public static void Main(string[] args)
         {
             var serverUrl = args.FirstOrDefault(x => x.StartsWith("http"))
-                ?? Environment.GetEnvironmentVariable("DORVENIA_SERVER_URL") ?? "http://127.0.0.1:5080";
+                ?? Environment.GetEnvironmentVariable("DORVENIA_SERVER_URL");
             var seconds = args.Select(x => int.TryParse(x, out var s) ? s : 0).FirstOrDefault(x => x > 0);
 
             var app = Start(serverUrl, Console.WriteLine);
-            Console.WriteLine($"Calnorex Dorvenia started on {serverUrl}; data in {FileSystem.AppDataDirectory}");
+            Console.WriteLine($"Calnorex Dorvenia started on {Preferences.Get(PreferencesKey.ServerUrl, string.Empty)}; data in {FileSystem.AppDataDirectory}");
             var end = seconds > 0 ? DateTime.Now.AddSeconds(seconds) : DateTime.MaxValue;
             while (DateTime.Now < end)
                 HeadlessPlatform.Pump(TimeSpan.FromMilliseconds(200));
@@ -39,13 +39,15 @@ namespace Calnorex.Dorvenia.Host
         }
 
         /// <summary>
-        /// Sets the platform up, points the app at <paramref name="serverUrl"/>, creates and starts
-        /// the app; <paramref name="print"/> receives what the app shows.
+        /// Sets the platform up, points the app at <paramref name="serverUrl"/> when one is given (else
+        /// the app keeps the server it stored, or gets http://127.0.0.1:5080 the first time), creates
+        /// and starts the app; <paramref name="print"/> receives what the app shows.
         /// </summary>
         public static App Start(string serverUrl, Action<string> print)
         {
             HeadlessPlatform.Init();
-            Preferences.Set(PreferencesKey.ServerUrl, serverUrl);
+            if (serverUrl != null || Preferences.Get(PreferencesKey.ServerUrl, (string)null) == null)
+                Preferences.Set(PreferencesKey.ServerUrl, serverUrl ?? "http://127.0.0.1:5080");
 
             PrismApplication.Navigated += (s, e) => print(e.Success ? $"[page] {e.Path}" : $"[page] {e.Uri} failed: {e.Exception?.Message}");
             PopupNavigation.Instance.Pushed += (s, popup) => print($"[popup] {popup.GetType().Name}: {string.Join(" | ", Texts(popup))}");

@@ -106,15 +106,16 @@ namespace Calnorex.Dorvenia.Tests
 
         /// <summary>
         /// Starts a new App as the host does; the popups a previous test left open are closed, as
-        /// a new start of the app would.
+        /// a new start of the app would. With <paramref name="keepServer"/>, no server URL is given,
+        /// as to a host started without one.
         /// </summary>
-        public static App Start()
+        public static App Start(bool keepServer = false)
         {
             lock (_printed)
                 _printed.Clear();
             if (Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.Count > 0)
                 _ = Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAllAsync(false);
-            return Host.Program.Start(ServerUrl, x => { lock (_printed) _printed.Add(x); });
+            return Host.Program.Start(keepServer ? null : ServerUrl, x => { lock (_printed) _printed.Add(x); });
         }
 
         /// <summary>

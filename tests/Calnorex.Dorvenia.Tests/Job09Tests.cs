@@ -119,6 +119,44 @@ namespace Calnorex.Dorvenia.Tests
             }
         }
 
+        /// <summary>
+        /// Five taps on the logo open the scanner; a QR code naming a server and an environment,
+        /// once confirmed, switches to them, and the next start, given no server, keeps both.
+        /// </summary>
+        [Fact]
+        public void J5_TheEnvironmentAQrCodeChoseStaysAtTheNextStart()
+        {
+            var serverUrl = AppSession.ServerUrl.Replace("127.0.0.1", "localhost");
+            var code = new BarcodeWriterPixelData { Format = BarcodeFormat.QR_CODE, Options = { Width = 300, Height = 300 } }
+                .Write($"{{\"serverUrl\":\"{serverUrl}\",\"environment\":\"recette\"}}");
+            var png = SKImage.FromPixelCopy(new SKImageInfo(code.Width, code.Height, SKColorType.Bgra8888), code.Pixels).Encode().ToArray();
+            try
+            {
+                AppSession.Run(async () =>
+                {
+                    var login = await LoginPage();
+                    var logo = Job14MenuTests.Taps(AppSession.CurrentPage).First(x => x.Command == login.GoToQrCodeCommand);
+                    for (var i = 0; i < 5; i++)
+                        logo.Command.Execute(null);
+                    await AppSession.Until(() => AppSession.CurrentPage is QrcodePage);
+                    Assert.NotNull(SimulatedCamera.Show(png));
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any(x => x is ConfirmDialog));
+                    Tap(PopupNavigation.Instance.PopupStack.OfType<ConfirmDialog>().Single().FindByName<Button>("AcceptButton"));
+                    await AppSession.Until(() => AppSession.WasPrinted("[popup] ErrorDialog") && AppSession.CurrentPage is AuthenticationPage);
+                    await ClosePopups();
+
+                    AppSession.Start(keepServer: true);
+                    await AppSession.Until(() => AppSession.CurrentPage is AuthenticationPage page && AppSession.Descendants(page).OfType<Label>().Any(x => x.Text == "(recette)"));
+                    Assert.Equal(serverUrl, Resolve<IPreferencesHelper>().ServerUrl);
+                });
+            }
+            finally
+            {
+                Preferences.Set(Commons.PreferencesKey.Environment, Commons.Settings.Environment);
+                Preferences.Set(Commons.PreferencesKey.ServerUrl, AppSession.ServerUrl);
+            }
+        }
+
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]

@@ -118,7 +118,7 @@ namespace Calnorex.Dorvenia.Tests
             return shown;
         }
 
-        private static IEnumerable<TapGestureRecognizer> Taps(Element element)
+        internal static IEnumerable<TapGestureRecognizer> Taps(Element element)
             => (element is View view ? view.GestureRecognizers.OfType<TapGestureRecognizer>() : Enumerable.Empty<TapGestureRecognizer>())
                 .Concat(element.LogicalChildren.SelectMany(Taps));
     }
