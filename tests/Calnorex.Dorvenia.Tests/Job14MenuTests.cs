@@ -53,7 +53,7 @@ namespace Calnorex.Dorvenia.Tests
 
         /// <summary>
         /// Settings shows the version with the environment and the push token, shares the token,
-        /// and deletes all local data, which signs out.
+        /// mails a log with the database, and deletes all local data, which signs out.
         /// </summary>
         [Fact]
         public void SettingsShowsVersionSharesTokenAndDeletesLocalData()
@@ -76,6 +76,17 @@ namespace Calnorex.Dorvenia.Tests
 
                     settings.SendFcmTokenCommand.Execute();
                     await AppSession.Until(() => DeviceRecorder.Requests.Any(x => x.Kind == "Share" && x.Details.Contains("fcm-jeton-42")));
+
+                    // J6: a log file ticked and sent goes by mail with the database file.
+                    await AppSession.Until(() => !settings.IsBusy);
+                    var row = Taps(AppSession.CurrentPage).First(x => x.Command == settings.OnSelectItemCommand);
+                    row.Command.Execute(row.CommandParameter);
+                    await AppSession.Until(() => !settings.IsBusy);
+                    Taps(AppSession.CurrentPage).First(x => x.Command == settings.SendLogsCommand).Command.Execute(null);
+                    await AppSession.Until(() => DeviceRecorder.Requests.Any(x => x.Kind == "Email"));
+                    var mail = (EmailMessage)DeviceRecorder.Requests.Last(x => x.Kind == "Email").Data;
+                    var databaseFile = app.Container.Resolve<PageUpX.DataAccess.FileLocator.IDbFileLocator>().FullPath;
+                    Assert.Equal(new[] { ((Model.CustomObjects.PickerListItem)row.CommandParameter).SubTitle, databaseFile }, mail.Attachments.Select(x => x.FullPath));
 
                     await AppSession.Until(() => !settings.IsBusy);
                     settings.CleanCommand.Execute();

@@ -11,6 +11,7 @@ namespace Calnorex.Dorvenia.Services
             DbFileName = Xamarin.Essentials.AppInfo.PackageName + "_"+ Xamarin.Essentials.AppInfo.BuildString + ".db";
             DirectoryPath = Xamarin.Essentials.FileSystem.AppDataDirectory;
             FullPath = System.IO.Path.Combine(this.DirectoryPath, this.DbFileName);
+            Xamarin.Essentials.Preferences.Set(Commons.PreferencesKey.DatabaseName, DbFileName);
         }
         public string DbFileName { get; }
         public string DirectoryPath { get; }
