@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Commons.Enums;
@@ -62,11 +63,7 @@ namespace Calnorex.Dorvenia.Tests
                 Tap(sheet, x => x.CommandParameter == null);
                 await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
 
-                var offers = await OpenOffers("Blé tendre");
-                var offer = offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1001);
-                offers.OnSelectedItemCommand.Execute(offer);
-                Assert.Equal(new[] { "Vendre", "Fixer un objectif de prix" }, SheetItem(await Sheet()).Actions.Select(x => x.Name));
-                Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+                Tap(await TapOffer(await OpenOffers("Blé tendre"), 1001), x => Equals(x.CommandParameter, 1L));
                 await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
                 var picker = PopupNavigation.Instance.PopupStack.Last();
                 Assert.Contains("[popup] PickerListDialog: Sélectionner une exploitation", AppSession.Printed);
@@ -84,24 +81,60 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 await AppSession.LogIn();
-                var tabs = (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
-                tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
-                var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
-                await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
-                Assert.Equal(new[] { "Blé tendre", "Colza" }, vm.Cultures.Select(x => x.Title));
-                Assert.True(vm.IsDirectionVisible);
                 var offers = await OpenOffers("Blé tendre");
+                var tab = (OffersViewModel)((TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage).CurrentPage.BindingContext;
+                Assert.Equal(new[] { "Blé tendre", "Colza" }, tab.Cultures.Select(x => x.Title));
+                Assert.True(tab.IsDirectionVisible);
                 var group = offers.Offers.Single();
-                Assert.Equal("Prix ferme", group.Key.Title);
-                for (var i = 0; i < 3; i++)
+                // The header shows the group's title and count of offers; a tap on it opens the group, showing each offer's title, quantity and price, or closes it.
+                for (var i = 0; i < 2; i++)
                 {
-                    Assert.Equal(group.Key.IsCollapsed ? new long[0] : new long[] { 1001 }, group.Select(x => x.Id));
+                    Assert.Equal("Prix ferme|1" + (group.Key.IsCollapsed ? "" : "|Blé tendre - livraison juillet|10 à 500 t|227,00 €/t"), Shown(OfferViews()));
                     var collapsed = group.Key.IsCollapsed;
-                    offers.OnExpandCommand.Execute(group);
-                    Assert.NotEqual(collapsed, group.Key.IsCollapsed);
+                    Tap(OfferViews()[0], x => true);
+                    await AppSession.Until(() => group.Key.IsCollapsed != collapsed && !offers.IsBusy);
                 }
+
+                // A tap on the offer's row opens its bottom sheet with its actions (J13).
+                Assert.Equal("Blé tendre - livraison juillet|227,00 €/t|10 à 500 t|Objectifs|Objectif 240 €/t - 50 t|Vendre|Fixer un objectif de prix", Shown(await TapOffer(offers, 1001)));
                 await PopupNavigation.Instance.PopAllAsync();
             }, 120);
+        }
+
+        /// <summary>
+        /// Opens the group of offer <paramref name="id"/> on the offers page with a tap on its header if it is closed, then taps the offer's row; returns its bottom sheet.
+        /// </summary>
+        internal static async Task<Views.Dialogs.BottomSheetDialog> TapOffer(OffersByCerealsViewModel offers, long id)
+        {
+            var group = offers.Offers.First(x => x.Key.Items.Any(o => o.Id == id));
+            if (group.Key.IsCollapsed)
+                Tap(OfferViews().First(x => x.BindingContext == group), x => true);
+            await AppSession.Until(() => group.Count > 0 && !offers.IsBusy);
+            Tap(OfferViews().First(x => x.BindingContext is Model.EntityWrappers.OfferGroupItemEntityWrapper o && o.Id == id), x => true);
+            return await Sheet();
+        }
+
+        /// <summary>
+        /// The views of the offers page's grouped list, as its renderer makes them: each group's header, then its offers.
+        /// </summary>
+        internal static View[] OfferViews()
+        {
+            var list = AppSession.Descendants(AppSession.CurrentPage).OfType<CollectionView>().Single();
+            return ((IEnumerable<object>)list.ItemsSource).SelectMany(g => new[] { g }.Concat((IEnumerable<object>)g)).Select(x =>
+            {
+                var view = (View)((DataTemplateSelector)(x is IEnumerable<object> ? list.GroupHeaderTemplate : list.ItemTemplate)).SelectTemplate(x, list).CreateContent();
+                view.BindingContext = x;
+                return view;
+            }).ToArray();
+        }
+
+        /// <summary>
+        /// The texts of the visible labels under <paramref name="views"/>.
+        /// </summary>
+        internal static string Shown(params Element[] views)
+        {
+            IEnumerable<string> Texts(Element e) => e is VisualElement v && !v.IsVisible ? new string[0] : (e is Label l ? new[] { l.Text } : new string[0]).Concat(e.LogicalChildren.SelectMany(Texts));
+            return string.Join("|", views.SelectMany(Texts));
         }
 
         [Fact]
@@ -239,9 +272,7 @@ namespace Calnorex.Dorvenia.Tests
                 }
 
                 await AppSession.LogIn("pleroux", "Colza2026!");
-                var offers = await OpenOffers("Blé tendre");
-                offers.OnSelectedItemCommand.Execute(offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1002));
-                Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+                Tap(await TapOffer(await OpenOffers("Blé tendre"), 1002), x => Equals(x.CommandParameter, 1L));
                 await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
                 form = (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
                 form.Item.Surface = "2";
@@ -350,9 +381,7 @@ namespace Calnorex.Dorvenia.Tests
         /// </summary>
         internal static async Task<OfferSubscriptionViewModel> OpenSubscription(long offerId, long companyId)
         {
-            var offers = await OpenOffers("Blé tendre");
-            offers.OnSelectedItemCommand.Execute(offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == offerId));
-            Tap(await Sheet(), x => Equals(x.CommandParameter, 1L));
+            Tap(await TapOffer(await OpenOffers("Blé tendre"), offerId), x => Equals(x.CommandParameter, 1L));
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
             var picker = PopupNavigation.Instance.PopupStack.Last();
             TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == companyId));
@@ -369,7 +398,7 @@ namespace Calnorex.Dorvenia.Tests
             tabs.CurrentPage = tabs.Children.Single(x => x.BindingContext is OffersViewModel);
             var vm = (OffersViewModel)tabs.CurrentPage.BindingContext;
             await AppSession.Until(() => vm.Cultures.Count > 0 && !vm.IsBusy);
-            vm.OnSelectedItemCommand.Execute(vm.Cultures.First(x => x.Title == culture));
+            TapItem(tabs.CurrentPage, vm.Cultures.First(x => x.Title == culture));
             await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OffersByCerealsViewModel o && o.Offers.Count > 0 && !o.IsBusy);
             return (OffersByCerealsViewModel)AppSession.CurrentPage.BindingContext;
         }

@@ -299,7 +299,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 			{
 				ContractTemplate = contractTemplate,
 				DepotTemplate = depotTemplate,
-				OfferTemplate = offerTemplate,
+				OfferTemplate = new DataTemplate(CreateOfferItemView),
 				OpeTermeTemplate = opeTermeTemplate
 			};
 			resources.Add("DataTemplateSelector", dataTemplateSelector);
@@ -308,7 +308,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 			{
 				ContractTemplate = contractGroupHeaderTemplate,
 				DepotTemplate = depotGroupHeaderTemplate,
-				OfferTemplate = offerGroupHeaderTemplate,
+				OfferTemplate = new DataTemplate(LoadGroupHeaderTemplate),
 				OpeTermeTemplate = opeTermeGroupHeaderTemplate
 			};
 			resources.Add("GroupHeaderDataTemplateSelector", groupHeaderDataTemplateSelector);
