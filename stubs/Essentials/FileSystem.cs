@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials FileSystem and AppInfo/VersionTracking: the app folders live under
+// Stand-in for Xamarin.Essentials FileSystem and AppInfo: the app folders live under
 // DORVENIA_APPDATA (default ~/.local/share/calnorex-dorvenia); the version comes from DORVENIA_APP_VERSION.
 using System;
 using System.IO;
@@ -48,12 +48,5 @@ namespace Xamarin.Essentials
 
         /// <summary>The build number.</summary>
         public static string BuildString => "1";
-    }
-
-    /// <summary>Version tracking; only the current version is asked for.</summary>
-    public static class VersionTracking
-    {
-        /// <summary>The running version (AppInfo.VersionString).</summary>
-        public static string CurrentVersion => AppInfo.VersionString;
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for Xamarin.Essentials Permissions: every permission is granted unless a test (or
-// DORVENIA_PERMISSIONS=denied) says otherwise; asking is recorded in DeviceRecorder.
+// Stand-in for Xamarin.Essentials Permissions: every permission is granted unless
+// DORVENIA_PERMISSIONS=denied says otherwise; asking is recorded in DeviceRecorder.
 using System;
-using System.Collections.Concurrent;
 using System.Threading.Tasks;
 
 namespace Xamarin.Essentials
@@ -19,8 +18,6 @@ namespace Xamarin.Essentials
     /// <summary>Runtime permissions of the simulated device.</summary>
     public static class Permissions
     {
-        private static readonly ConcurrentDictionary<Type, PermissionStatus> _simulated = new ConcurrentDictionary<Type, PermissionStatus>();
-
         /// <summary>Base of every permission kind.</summary>
         public abstract class BasePermission
         {
@@ -31,19 +28,7 @@ namespace Xamarin.Essentials
         {
         }
 
-        /// <summary>Forces the status of one permission kind (e.g. Denied for Camera).</summary>
-        public static void SetSimulatedStatus<TPermission>(PermissionStatus status) where TPermission : BasePermission
-        {
-            _simulated[typeof(TPermission)] = status;
-        }
-
-        /// <summary>Drops every forced status.</summary>
-        public static void ResetSimulatedStatus()
-        {
-            _simulated.Clear();
-        }
-
-        /// <summary>The current status: forced value, else Denied when DORVENIA_PERMISSIONS=denied, else Granted.</summary>
+        /// <summary>The current status: Denied when DORVENIA_PERMISSIONS=denied, else Granted.</summary>
         public static Task<PermissionStatus> CheckStatusAsync<TPermission>() where TPermission : BasePermission, new()
         {
             return Task.FromResult(StatusOf(typeof(TPermission)));
@@ -59,10 +44,6 @@ namespace Xamarin.Essentials
 
         private static PermissionStatus StatusOf(Type permission)
         {
-            if (_simulated.TryGetValue(permission, out var status))
-            {
-                return status;
-            }
             return string.Equals(Environment.GetEnvironmentVariable("DORVENIA_PERMISSIONS"), "denied", StringComparison.OrdinalIgnoreCase)
                 ? PermissionStatus.Denied
                 : PermissionStatus.Granted;

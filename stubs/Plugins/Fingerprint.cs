@@ -1,7 +1,6 @@
 // Stand-in for Plugin.Fingerprint (not served here): a simulated sensor, available and accepting unless
 // SimulatedSensor says otherwise (or DORVENIA_FINGERPRINT=unavailable|reject).
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Fingerprint.Abstractions;
@@ -64,10 +63,9 @@ namespace Plugin.Fingerprint.Abstractions
 
 namespace Plugin.Fingerprint
 {
-    /// <summary>Test hook: the simulated sensor's state and the prompts it has shown.</summary>
+    /// <summary>Test hook: the simulated sensor's state.</summary>
     public static class SimulatedSensor
     {
-        private static readonly List<AuthenticationRequestConfiguration> _prompts = new List<AuthenticationRequestConfiguration>();
         private static bool? _available;
         private static bool? _accepts;
 
@@ -91,42 +89,6 @@ namespace Plugin.Fingerprint
         /// <summary>Time a user takes to touch the sensor (default: none).</summary>
         public static TimeSpan TouchDelay { get; set; } = TimeSpan.Zero;
 
-        /// <summary>The prompts shown so far.</summary>
-        public static IReadOnlyList<AuthenticationRequestConfiguration> Prompts
-        {
-            get
-            {
-                lock (_prompts)
-                {
-                    return _prompts.ToArray();
-                }
-            }
-        }
-
-        /// <summary>Raised when a prompt is shown.</summary>
-        public static event EventHandler<AuthenticationRequestConfiguration> Prompted;
-
-        /// <summary>Back to the defaults, prompts forgotten.</summary>
-        public static void Reset()
-        {
-            _available = null;
-            _accepts = null;
-            HasDeviceCredential = true;
-            TouchDelay = TimeSpan.Zero;
-            lock (_prompts)
-            {
-                _prompts.Clear();
-            }
-        }
-
-        internal static void AddPrompt(AuthenticationRequestConfiguration config)
-        {
-            lock (_prompts)
-            {
-                _prompts.Add(config);
-            }
-            Prompted?.Invoke(null, config);
-        }
     }
 
     /// <summary>Entry point of the plugin.</summary>
@@ -153,7 +115,6 @@ namespace Plugin.Fingerprint
                 {
                     return new FingerprintAuthenticationResult { Status = FingerprintAuthenticationResultStatus.NotAvailable, ErrorMessage = "No fingerprint sensor is available." };
                 }
-                SimulatedSensor.AddPrompt(authRequestConfig);
                 try
                 {
                     if (SimulatedSensor.TouchDelay > TimeSpan.Zero)

@@ -1,6 +1,5 @@
 // Stand-in for Rg.Plugins.Popup (not served here): the popup page base class that the app's dialogs derive
 // from, with the properties their XAML sets and the background-click hook they override.
-using System;
 using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -28,9 +27,6 @@ namespace Rg.Plugins.Popup.Pages
             BackgroundColor = Color.FromRgba(0, 0, 0, 0.5);
         }
 
-        /// <summary>Raised when the background around the content is clicked.</summary>
-        public event EventHandler BackgroundClicked;
-
         /// <summary>Whether a click on the background closes the popup.</summary>
         public bool CloseWhenBackgroundIsClicked
         {
@@ -50,23 +46,6 @@ namespace Rg.Plugins.Popup.Pages
         {
             get => (ScaleAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
-        }
-
-        /// <summary>
-        /// What the platform calls on a background click: raises <see cref="BackgroundClicked"/>, asks
-        /// <see cref="OnBackgroundClicked"/>, and removes the popup from the stack when it answers true.
-        /// Returns whether the popup was closed.
-        /// </summary>
-        public bool SendBackgroundClick()
-        {
-            BackgroundClicked?.Invoke(this, EventArgs.Empty);
-            var close = OnBackgroundClicked();
-            if (close)
-            {
-                PopupNavigation.Instance.RemovePageAsync(this, true);
-            }
-
-            return close;
         }
 
         /// <summary>Called on a background click; returning true closes the popup. The base answers <see cref="CloseWhenBackgroundIsClicked"/>.</summary>

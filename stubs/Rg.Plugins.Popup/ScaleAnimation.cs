@@ -37,12 +37,6 @@ namespace Rg.Plugins.Popup.Animations
         /// <summary>Where the content leaves to when hidden.</summary>
         public MoveAnimationOptions PositionOut { get; set; } = MoveAnimationOptions.Center;
 
-        /// <summary>Starting scale when shown.</summary>
-        public double ScaleIn { get; set; } = 0.8;
-
-        /// <summary>Final scale when hidden.</summary>
-        public double ScaleOut { get; set; } = 0.8;
-
         /// <summary>Show duration in milliseconds.</summary>
         public uint DurationIn { get; set; } = 200;
 

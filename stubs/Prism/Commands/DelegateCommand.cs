@@ -1,6 +1,5 @@
 // Stand-in for Prism (Prism.Core/Prism.Forms, not served here): ICommand implementations over delegates.
 using System;
-using System.Threading;
 using System.Windows.Input;
 using Prism.Navigation;
 
@@ -9,28 +8,8 @@ namespace Prism.Commands
     /// <summary>Shared part of the delegate commands: the CanExecuteChanged event.</summary>
     public abstract class DelegateCommandBase : ICommand
     {
-        private readonly SynchronizationContext _context = SynchronizationContext.Current;
-
         /// <inheritdoc/>
         public event EventHandler CanExecuteChanged;
-
-        /// <summary>Raises <see cref="CanExecuteChanged"/> (on the creating thread's context, if any).</summary>
-        public void RaiseCanExecuteChanged()
-        {
-            var handler = CanExecuteChanged;
-            if (handler == null)
-            {
-                return;
-            }
-            if (_context != null && _context != SynchronizationContext.Current)
-            {
-                _context.Post(_ => handler(this, EventArgs.Empty), null);
-            }
-            else
-            {
-                handler(this, EventArgs.Empty);
-            }
-        }
 
         void ICommand.Execute(object parameter) => ExecuteUntyped(parameter);
 
