@@ -4,7 +4,7 @@ namespace PageUpX.Core.IoC
 {
     /// <summary>
     /// Registers types under an interface or as themselves, transient or singleton, and builds
-    /// them with constructor injection.
+    /// them.
     /// </summary>
     public interface IPuxIoCContainer
     {

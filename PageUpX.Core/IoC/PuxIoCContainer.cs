@@ -1,80 +1,34 @@
-// Part of PageUpX.Core, the maker's framework that is missing from the repository: a small
-// container with constructor injection.
+// Part of PageUpX.Core, the maker's framework that is missing from the repository: the container
+// behind Pux.IoC, with what 003's register helpers and data accessors call.
 using System;
-using System.Collections.Generic;
-using System.Linq;
+using System.Collections.Concurrent;
 
 namespace PageUpX.Core.IoC
 {
     /// <summary>
-    /// Builds registered types through their public constructor with the most parameters that it
-    /// can fill; singletons are built once.
+    /// Builds the type registered for a type through its parameterless constructor, as 003's
+    /// accessors resolve their DTOs; a singleton is built once.
     /// </summary>
     public class PuxIoCContainer : IPuxIoCContainer
     {
-        private readonly Dictionary<Type, (Type implementation, bool singleton)> _registrations = new Dictionary<Type, (Type, bool)>();
-        private readonly Dictionary<Type, object> _singletons = new Dictionary<Type, object>();
-        private readonly object _lock = new object();
+        private readonly ConcurrentDictionary<Type, Func<object>> _factories = new ConcurrentDictionary<Type, Func<object>>();
 
         public void Register<TInterface, TImplementation>() where TImplementation : class, TInterface
-            => Add(typeof(TInterface), typeof(TImplementation), false);
+            => _factories[typeof(TInterface)] = () => Activator.CreateInstance<TImplementation>();
 
         public void RegisterSingleton<TInterface, TImplementation>() where TImplementation : class, TInterface
-            => Add(typeof(TInterface), typeof(TImplementation), true);
+        {
+            var instance = new Lazy<TImplementation>(Activator.CreateInstance<TImplementation>);
+            _factories[typeof(TInterface)] = () => instance.Value;
+        }
 
         public void RegisterConcreteType<TImplementation>() where TImplementation : class
-            => Add(typeof(TImplementation), typeof(TImplementation), false);
+            => Register<TImplementation, TImplementation>();
 
         public void RegisterConcreteTypeSingleton<TImplementation>() where TImplementation : class
-            => Add(typeof(TImplementation), typeof(TImplementation), true);
+            => RegisterSingleton<TImplementation, TImplementation>();
 
-        public T Resolve<T>() => (T)Resolve(typeof(T));
-
-        /// <summary>
-        /// Builds the type registered for <paramref name="type"/>, or the type itself when it is a
-        /// concrete class; throws when nothing can be built.
-        /// </summary>
-        public object Resolve(Type type)
-        {
-            lock (_lock)
-            {
-                if (_registrations.TryGetValue(type, out var registration))
-                {
-                    if (!registration.singleton)
-                        return Build(registration.implementation);
-                    if (!_singletons.TryGetValue(type, out var instance))
-                        _singletons[type] = instance = Build(registration.implementation);
-                    return instance;
-                }
-                if (type.IsClass && !type.IsAbstract)
-                    return Build(type);
-                throw new InvalidOperationException($"No registration for {type.FullName}.");
-            }
-        }
-
-        private void Add(Type service, Type implementation, bool singleton)
-        {
-            lock (_lock)
-            {
-                _registrations[service] = (implementation, singleton);
-                _singletons.Remove(service);
-            }
-        }
-
-        private object Build(Type type)
-        {
-            var constructor = type.GetConstructors()
-                .OrderByDescending(x => x.GetParameters().Length)
-                .FirstOrDefault(x => x.GetParameters().All(CanFill))
-                ?? throw new InvalidOperationException($"No constructor of {type.FullName} can be filled.");
-            var arguments = constructor.GetParameters()
-                .Select(x => _registrations.ContainsKey(x.ParameterType) || !x.HasDefaultValue ? Resolve(x.ParameterType) : x.DefaultValue)
-                .ToArray();
-            return constructor.Invoke(arguments);
-        }
-
-        private bool CanFill(System.Reflection.ParameterInfo parameter)
-            => parameter.HasDefaultValue || _registrations.ContainsKey(parameter.ParameterType)
-               || (parameter.ParameterType.IsClass && !parameter.ParameterType.IsAbstract && parameter.ParameterType != typeof(string));
+        public T Resolve<T>()
+            => _factories.TryGetValue(typeof(T), out var factory) ? (T)factory() : throw new InvalidOperationException($"No registration for {typeof(T).FullName}.");
     }
 }
