@@ -1,4 +1,5 @@
 using Calnorex.Dorvenia.ViewModels;
+using Calnorex.Dorvenia.Views.CustomViews;
 using Prism;
 using Xamarin.Forms;
 
@@ -68,7 +69,8 @@ namespace Calnorex.Dorvenia
 
         /// <summary>
         /// Contract, delivery, summary, operation and margin card (CardEntityWrapper): type image,
-        /// title and the card's label rows; a tap opens the card's page.
+        /// title and the card's label rows (CreateThreeColumnRowTemplate, moved from App.2); a tap
+        /// opens the card's page.
         /// </summary>
         private sealed class SummaryContractDeliveryTemplate
         {
@@ -88,16 +90,7 @@ namespace Calnorex.Dorvenia
 
                 var labels = new StackLayout { Spacing = 2d };
                 labels.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("Labels"));
-                BindableLayout.SetItemTemplate(labels, new DataTemplate(() =>
-                {
-                    var first = new Label { HorizontalOptions = LayoutOptions.StartAndExpand };
-                    first.SetBinding(Label.TextProperty, new Binding("FirstProperty"));
-                    var second = new Label { FontAttributes = FontAttributes.Bold };
-                    second.SetBinding(Label.TextProperty, new Binding("SecondProperty"));
-                    var third = new Label();
-                    third.SetBinding(Label.TextProperty, new Binding("ThirdProperty"));
-                    return new StackLayout { Orientation = StackOrientation.Horizontal, Children = { first, second, third } };
-                }));
+                BindableLayout.SetItemTemplate(labels, root.CreateThreeColumnRowTemplate());
 
                 var tap = new TapGestureRecognizer();
                 tap.SetBinding(TapGestureRecognizer.CommandProperty,
@@ -122,6 +115,73 @@ namespace Calnorex.Dorvenia
                 frame.GestureRecognizers.Add(tap);
                 return new StackLayout { Children = { frame } };
             }
+        }
+
+        private DataTemplate CreateThreeColumnRowTemplate()
+        {
+            return new DataTemplate(() =>
+            {
+                var firstLabel = new Label
+                {
+                    FontAttributes = FontAttributes.Bold,
+                    HorizontalOptions = LayoutOptions.Start,
+                    HorizontalTextAlignment = TextAlignment.Start
+                };
+                Grid.SetColumn(firstLabel, 0);
+                firstLabel.SetBinding(Label.TextProperty, "FirstProperty");
+
+                var secondLabel = new Label
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    HorizontalTextAlignment = TextAlignment.Start,
+                    LineBreakMode = LineBreakMode.TailTruncation
+                };
+                Grid.SetColumn(secondLabel, 1);
+                secondLabel.SetBinding(Label.TextProperty, "SecondProperty");
+
+                var thirdLabel = new Label
+                {
+                    HorizontalOptions = LayoutOptions.EndAndExpand,
+                    HorizontalTextAlignment = TextAlignment.End
+                };
+                Grid.SetColumn(thirdLabel, 2);
+                thirdLabel.SetBinding(Label.TextProperty, "ThirdProperty");
+
+                // The first column is fixed at 60 units, the third sizes to its text, and the
+                // middle takes the remaining width, truncating its tail when space runs short.
+                var grid = new Grid
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Padding = new Thickness(0, 5),
+                    ColumnDefinitions =
+                    {
+                        new ColumnDefinition { Width = new GridLength(60) },
+                        new ColumnDefinition { Width = GridLength.Star },
+                        new ColumnDefinition { Width = GridLength.Auto }
+                    }
+                };
+                grid.Children.Add(firstLabel);
+                grid.Children.Add(secondLabel);
+                grid.Children.Add(thirdLabel);
+
+                var separator = new SeparatorView();
+                // The separator hides on the last row: IsLastItem true is inverted to IsVisible
+                // false. The converter is read from Resources when the template is inflated, so
+                // "ReverseBoolConverter" must already be defined by then or the lookup throws.
+                separator.SetBinding(
+                    VisualElement.IsVisibleProperty,
+                    new Binding("IsLastItem", converter: (IValueConverter)Resources["ReverseBoolConverter"]));
+
+                return new StackLayout
+                {
+                    HorizontalOptions = LayoutOptions.FillAndExpand,
+                    Children =
+                    {
+                        grid,
+                        separator
+                    }
+                };
+            });
         }
     }
 }
