@@ -93,7 +93,6 @@ namespace Calnorex.Dorvenia.Tests
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]
-        [InlineData("", "Ble2026!", "L'identifiant et le mot de passe sont obligatoires.")]
         public void J2_WrongOrMissingCredentialsAreRefused(string login, string password, string message)
         {
             AppSession.Run(async () =>

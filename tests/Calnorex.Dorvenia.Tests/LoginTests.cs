@@ -1,4 +1,3 @@
-using System.Linq;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.ViewModels;
 using Calnorex.Dorvenia.Views.CommonPages;
@@ -9,22 +8,11 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J2: log in, first sync, tabbed home.
+    /// J2: a user logs in again after a log out.
     /// </summary>
     [Collection("App")]
     public class LoginTests
     {
-        [Fact]
-        public void AgriUserLogsInAndReachesTheTabsItsRightsAllow()
-        {
-            AppSession.Run(async () =>
-            {
-                var app = await AppSession.LogIn();
-                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
-                Assert.Equal(new[] { "HomePage", "MarketInformationPage", "MyDataPage", "OffersPage" }, tabs.Children.Select(x => x.GetType().Name));
-            }, 120);
-        }
-
         [Fact]
         public void AfterLoggingOutTheUserLogsBackInToTheirFarmsData()
         {

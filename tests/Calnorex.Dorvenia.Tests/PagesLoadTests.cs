@@ -1,75 +1,63 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
-using Prism.Ioc;
-using Prism.Navigation;
-using Rg.Plugins.Popup.Pages;
+using System.Windows.Input;
+using Calnorex.Dorvenia.ViewModels;
+using Calnorex.Dorvenia.Views.ClientPages.Dorvenia;
+using Calnorex.Dorvenia.Views.CommonPages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
 
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// Every page the app navigates to, and every dialog, loads its XAML and resources with its
-    /// view model.
+    /// The pages and dialogs that no job test opens load with their view model, opened as the app
+    /// opens them: login recovery and the QR code page from the login page, the market news
+    /// image page off Android.
     /// </summary>
     [Collection("App")]
     public class PagesLoadTests
     {
-        /// <summary>
-        /// LoadingPage is left to the login test: it starts the sync and navigates on its own.
-        /// </summary>
-        private static readonly string[] _pages =
-        {
-            "AuthenticationPage", "QrcodePage", "HomePage", "MenuPage", "FoldersPage", "CotationsPage",
-            "AgriQuotationDetails", "MarketInformations", "Prices", "MargePage", "Contracts", "AgriContractPage", "Deliveries",
-            "TcDeliveries", "DeliveriesSummary", "OperationPage", "MyData", "OffersPage", "OffersByCerealsPage",
-            "OfferSubscriptionPage", "OfferSubscriptionSummaryPage", "BLFormStep1Page", "BLFormStep2Page", "CeretraceFormUser",
-            "PdfReader", "ImagePage", "SettingsPage",
-            "MyTabbedPage?createTab=HomePage&createTab=MarketInformations&createTab=MyData&createTab=OffersPage&createTab=FoldersPage&createTab=Prices"
-        };
-
         [Fact]
-        public void EveryPageAndDialogLoads()
+        public void LoginRecoveryQrCodeAndImagePagesOpen()
         {
-            var failed = new List<string>();
             AppSession.Run(async () =>
             {
-                var app = AppSession.Start();
-                await AppSession.Until(() => app.MainPage is NavigationPage);
-                var navigation = (INavigationService)app.GetType().GetProperty("NavigationService", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(app);
-                foreach (var name in _pages)
-                {
-                    var result = await navigation.NavigateAsync("/NavigationPage/" + name);
-                    if (!result.Success || AppSession.CurrentPage?.BindingContext == null)
-                        failed.Add($"{name}: {result.Exception?.GetBaseException().Message ?? "no view model"}");
-                }
+                var login = await AppSession.StartOnLoginPage();
+                Tap(login.ForgotLoginCommand);
+                await AppSession.Until(() => AppSession.WasPrinted("[popup] LoginRecoveryDialog"));
+                await PopupNavigation.Instance.PopAllAsync();
 
-                foreach (var type in typeof(App).Assembly.GetTypes().Where(x => !x.IsAbstract && typeof(PopupPage).IsAssignableFrom(x)))
+                for (var i = 0; i < 5; i++)
+                    Tap(login.GoToQrCodeCommand);
+                await AppSession.Until(() => AppSession.CurrentPage is QrcodePage { BindingContext: QrcodePageViewModel });
+
+                var app = await AppSession.LogIn();
+                var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
+                tabs.CurrentPage = tabs.Children[1];
+                var market = (MarketInformationViewModel)tabs.Children[1].BindingContext;
+                await AppSession.Until(() => market.Cards?.Count == 3);
+                try
                 {
-                    try
-                    {
-                        var constructor = type.GetConstructors().First();
-                        constructor.Invoke(constructor.GetParameters().Select(x => Argument(app, x.ParameterType)).ToArray());
-                    }
-                    catch (Exception ex)
-                    {
-                        failed.Add($"{type.Name}: {ex.GetBaseException().Message}");
-                    }
+                    DeviceInfo.Platform = DevicePlatform.iOS;
+                    market.OnZoomCommand.Execute(market.Cards[0]);
+                    await AppSession.Until(() => AppSession.CurrentPage is ImagePage { BindingContext: ImageViewModel image } && image.Image != null);
+                    Assert.EndsWith("Image501.png", ((ImageViewModel)AppSession.CurrentPage.BindingContext).Image);
                 }
-            });
-            Assert.Empty(failed);
+                finally
+                {
+                    DeviceInfo.Platform = DevicePlatform.Android;
+                }
+            }, 120);
         }
 
-        private static object Argument(App app, Type type)
+        /// <summary>
+        /// Taps the view of the page on top whose tap recognizer runs <paramref name="command"/>.
+        /// </summary>
+        private static void Tap(ICommand command)
         {
-            if (type == typeof(string))
-                return "Texte";
-            if (type.IsInterface && type.Namespace.StartsWith("Calnorex"))
-                return app.Container.Resolve(type);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
-                return Activator.CreateInstance(typeof(List<>).MakeGenericType(type.GetGenericArguments()));
-            return type.IsValueType ? Activator.CreateInstance(type) : null;
+            var view = AppSession.Descendants(AppSession.CurrentPage).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(x => x.Command == command));
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First(x => x.Command == command).SendTapped(view);
         }
     }
 }
