@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): one request as the route handlers read it,
+// with its caller, body, paging and filters.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the route table, the JSON envelope, the token
+// check, and the log in, token refresh, password reset, update check, rights and update-dates routes.
 using System;
 using System.Collections.Generic;
 using System.IO;

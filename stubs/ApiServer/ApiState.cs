@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): its data (data.json) and what it stores while
+// running: tokens, subscriptions, Cérétrace forms and users.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the Cérétrace routes (forms of steps 1 and 2,
+// users).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): /api/Documents, each file made on request (a
+// one-page PDF, a PNG of one colour).
 using System;
 using System.IO;
 using System.IO.Compression;

@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the read-only lists (references, companies,
+// cards, home, quotations, contracts, deliveries, summaries, futures operations, price sheet, margins).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the offers (list, details, subscription and
+// price objectives).
 using System;
 using System.Collections.Generic;
 using System.Linq;

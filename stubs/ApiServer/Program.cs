@@ -1,5 +1,5 @@
 // Stand-in for the grain cooperative's mobile HTTP API (the Calnorex Dorvenia app's server),
-// which can't be had here. It serves the routes the app calls (notes/jobs.md §5) with the same
+// which can't be had here. It serves the routes the app calls (README names them) with the same
 // JSON envelope and field names, from data.json, and does the real work: passwords and tokens,
 // paging and filtering by company / harvest year / date, offer checks and prices, stored
 // subscriptions and Cérétrace forms.
