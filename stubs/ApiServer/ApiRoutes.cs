@@ -200,7 +200,7 @@ namespace Calnorex.ApiServer
                 ("operations", s.List("operations").Where(c.InScope).Select(x => x["item"])),
                 ("synthese", s.List("syntheses").Where(c.InScope)),
                 ("mesdonnees", Cards("mesDonnees")),
-                ("actus", Cards("actus"))
+                ("actus", Cards("actus").Concat(Cards("carrousel")))
             };
             if (c.IsTC)
             {

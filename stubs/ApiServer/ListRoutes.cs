@@ -104,7 +104,7 @@ namespace Calnorex.ApiServer
         private static object Cards(ApiCall c)
         {
             var type = c.Q("typeCarte");
-            var rows = Zone(c, "actus").Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
+            var rows = Zone(c, "actus").Concat(Zone(c, "carrousel")).Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
             return new JsonObject { ["truncate"] = c.Truncate, ["dateMaj"] = ApiState.Format(c.State.Now), ["cartes"] = c.Paged(rows), ["limite"] = c.Limite };
         }
 

@@ -51,6 +51,8 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Equal(new object[] { Color.FromHex("#E10A1A"), Color.FromHex("#14961A"), Color.FromHex("#21AAE8") },
                         new[] { "Blé Mars 27", "Colza Févr. 27", "Blé Mai 27" }.Select(x => colour.Convert(home.QuotationList.First(q => q.ShortLabel == x).Variation, typeof(Color), null, null)));
                     Assert.Equal(new object[] { "trending_down", "trending_up", "trending_flat" }, new[] { -1.75, 3.25, 0d }.Select(x => image.Convert(x, typeof(string), null, null)));
+                    var strip = tabs.Children[0].FindByName<FlexLayout>("CollectionCotation").Children;
+                    Assert.Equal(new[] { "ble", "colza", "Defaut", "ble" }, strip.Take(4).Select(x => ((FileImageSource)AppSession.Descendants(x).OfType<Image>().First().Source).File));
 
                     // Pull to refresh reloads from the server.
                     state.List("cartes").Add(extra);
@@ -70,7 +72,8 @@ namespace Calnorex.Dorvenia.Tests
                     home.GoToMarketInformationPageCommand.Execute();
                     await AppSession.Until(() => tabs.CurrentPage == tabs.Children[1]);
                     var market = (MarketInformationViewModel)tabs.Children[1].BindingContext;
-                    await AppSession.Until(() => market.Cards.Count > 0);
+                    await AppSession.Until(() => market.Cards.Any(x => x.IsExpanded));
+                    Assert.Equal("Assemblée générale", market.Cards.Single(x => x.IsExpanded).Title);
                 }
                 finally
                 {
@@ -88,10 +91,10 @@ namespace Calnorex.Dorvenia.Tests
                 var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
                 tabs.CurrentPage = tabs.Children[1];
                 var market = (MarketInformationViewModel)tabs.Children[1].BindingContext;
-                await AppSession.Until(() => market.Cards?.Count == 3);
+                await AppSession.Until(() => market.Cards?.Count == 5);
 
-                // Newest first, the expired note hidden.
-                Assert.Equal(new[] { "Blé : marché ferme", "Colza : hausse", "Orge : rapport mensuel" }, market.Cards.Select(x => x.Title));
+                // Newest first, the carousel's news among them, the expired ones hidden.
+                Assert.Equal(new[] { "Blé : marché ferme", "Colza : hausse", "Orge : rapport mensuel", "Assemblée générale", "Moisson 2026 : bilan" }, market.Cards.Select(x => x.Title));
                 market.OnSelectedItemCommand.Execute(market.Cards[0]);
                 Assert.True(market.Cards[0].IsExpanded);
 
@@ -156,22 +159,22 @@ namespace Calnorex.Dorvenia.Tests
             AppSession.Run(async () =>
             {
                 var myData = await OpenMyData();
-                Assert.Equal(new[] { "Mes contrats 2026", "Mes livraisons 2026", "Synthèse 2026", "Opérations à terme 2026", "Marge 2025" }, myData.Cards.Select(x => x.Title));
+                // Margins are the traders': no margin card for a farmer.
+                Assert.Equal(new[] { "Mes contrats 2026", "Mes livraisons 2026", "Synthèse 2026", "Opérations à terme 2026" }, myData.Cards.Select(x => x.Title));
                 var year = Preferences.Get("SelectedDefaultHarvestYear", 0);
                 try
                 {
-                    // Another year chosen elsewhere: the cards still open on their own year (margins have none).
+                    // Another year chosen elsewhere: the cards still open on their own year.
                     Preferences.Set("SelectedDefaultHarvestYear", 2024);
                     var opened = new System.Collections.Generic.List<string>();
                     foreach (var card in myData.Cards.ToList())
                     {
-                        var expected = card.Type == CardTypeEnum.Marging ? 2024 : card.HarvestYear;
                         myData.OnSelectedCardCommand.Execute(card);
-                        await AppSession.Until(() => AppSession.CurrentPage.BindingContext is ViewModelRefreshingCollectionBase page && page != myData && page.Year == expected && !page.IsBusy);
+                        await AppSession.Until(() => AppSession.CurrentPage.BindingContext is ViewModelRefreshingCollectionBase page && page != myData && page.Year == card.HarvestYear && !page.IsBusy);
                         opened.Add(AppSession.CurrentPage.GetType().Name);
                         await AppSession.CurrentPage.Navigation.PopAsync();
                     }
-                    Assert.Equal(new[] { "ContractAgriPage", "DeliveriesAgriPage", "DeliveriesSummaryPage", "OperationPage", "MargePage" }, opened);
+                    Assert.Equal(new[] { "ContractAgriPage", "DeliveriesAgriPage", "DeliveriesSummaryPage", "OperationPage" }, opened);
                 }
                 finally
                 {
@@ -203,13 +206,13 @@ namespace Calnorex.Dorvenia.Tests
                     var a = degrees * Math.PI / 180;
                     return bars.GetPixel((int)(bars.Width / 2 + (bars.Width - 50) / 2 * Math.Cos(a)), (int)(bars.Height + 12.5 + (bars.Height - 12.5) * Math.Sin(a)));
                 }
-                Assert.True(Near(((Color)Application.Current.Resources["AverageBarYellowColor"]).ToSKColor(), At(180 + 90 * 0.71)));
-                Assert.True(Near(((Color)Application.Current.Resources["AverageBarFillingYellowColor"]).ToSKColor(), At(180 + 180 * 0.71 + 90 * 0.29)));
+                Assert.True(Near(((Color)Application.Current.Resources["AverageBarGreenColor"]).ToSKColor(), At(180 + 90 * 0.71)));
+                Assert.True(Near(((Color)Application.Current.Resources["AverageBarFillingGreenColor"]).ToSKColor(), At(180 + 180 * 0.71 + 90 * 0.29)));
             }, 120);
         }
 
         /// <summary>
-        /// Logs in and shows the "Mes données" tab once its five cards are loaded.
+        /// Logs in and shows the "Mes données" tab once its four cards are loaded.
         /// </summary>
         private static async Task<MyDataPageViewModel> OpenMyData()
         {
@@ -217,7 +220,7 @@ namespace Calnorex.Dorvenia.Tests
             var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
             tabs.CurrentPage = tabs.Children[2];
             var myData = (MyDataPageViewModel)tabs.Children[2].BindingContext;
-            await AppSession.Until(() => myData.Cards?.Count == 5 && !myData.IsBusy);
+            await AppSession.Until(() => myData.Cards?.Count == 4 && !myData.IsBusy);
             return myData;
         }
 
