@@ -142,13 +142,14 @@ namespace Calnorex.ApiServer
 
         private static object ResetPassword(ApiCall c)
         {
-            var mail = c.Q("identifiant")?.Trim();
-            var user = c.State.List("utilisateurs").FirstOrDefault(u => !string.IsNullOrEmpty(mail) && string.Equals((string)u["email"], mail, StringComparison.OrdinalIgnoreCase));
+            var identifiant = c.Q("identifiant")?.Trim();
+            var user = c.State.List("utilisateurs").FirstOrDefault(u => !string.IsNullOrEmpty(identifiant)
+                && (string.Equals((string)u["email"], identifiant, StringComparison.OrdinalIgnoreCase) || string.Equals((string)u["username"], identifiant, StringComparison.OrdinalIgnoreCase)));
             if (user == null)
             {
-                throw new ApiError(400, "identifiant", "Aucun compte ne correspond à cette adresse e-mail.");
+                throw new ApiError(400, "identifiant", "Aucun compte ne correspond à cet identifiant ou à cette adresse e-mail.");
             }
-            c.Informations = new Dictionary<string, string> { ["identifiant"] = "Un e-mail de réinitialisation a été envoyé à " + mail + "." };
+            c.Informations = new Dictionary<string, string> { ["identifiant"] = "Un e-mail de réinitialisation a été envoyé à " + user["email"] + "." };
             return null;
         }
 

@@ -29,6 +29,11 @@ namespace Calnorex.ApiServer
         {
             var data = c.State.Data["ceretrace"];
             var properties = data[step].DeepClone().AsArray();
+            // A date's default is today: the app sends the default of a date the user keeps.
+            foreach (var property in properties.Where(p => (int?)p["idTypePropriete"] == 5 && p["valeurDefaut"] == null))
+            {
+                property["valeurDefaut"] = c.State.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            }
             foreach (var property in properties.Where(p => (string)p["typeReferentiel"] == "parcelle"))
             {
                 property["choix"] = new JsonArray(c.State.List("parcelles").Where(p => c.InScope(p) && (long?)p["recolte"] == year && (bool?)p["supprimer"] != true)

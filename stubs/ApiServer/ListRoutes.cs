@@ -37,7 +37,7 @@ namespace Calnorex.ApiServer
             get("Contrat", c => Contracts(c, c.State.List("contrats").Where(r => c.InScope(r) && c.InYear(r) && c.IsNewer(r["item"]))), false);
             get("Contrat/TC", c => Contracts(c, c.State.List("contrats").Where(r => c.InScope(r) && c.IsNewer(r["item"]))), true);
             get("Livraison", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.InYear(r) && c.IsNewer(r))), false);
-            get("Livraison/TC", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.IsNewer(r))), true);
+            get("Livraison/TC", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.IsNewer(r)).Select(r => ForTrader(c, r))), true);
             get("synthese", c => new JsonObject
             {
                 ["truncate"] = true,
@@ -208,6 +208,15 @@ namespace Calnorex.ApiServer
             ["liste"] = c.Paged(rows.OrderByDescending(r => ApiState.Date(r, "date"))),
             ["limite"] = c.Limite
         };
+
+        /// <summary>A delivery as a trader's list shows it: the client's name first, then the culture and the note.</summary>
+        private static JsonNode ForTrader(ApiCall c, JsonNode row)
+        {
+            var copy = row.DeepClone();
+            copy["libelle1a"] = (string)c.State.List("societes").First(s => (long)s["id"] == (long)row["idSociete"])["libelle"];
+            copy["libelle1b"] = $"{row["libelle1a"]} - {row["libelle1b"]}";
+            return copy;
+        }
 
         private static object Operations(ApiCall c)
         {

@@ -90,6 +90,23 @@ namespace Calnorex.Dorvenia.Tests
             }, 120);
         }
 
+        [Fact]
+        public void J4_PasswordRecoveryTakesTheLogin()
+        {
+            AppSession.Run(async () =>
+            {
+                await LoginPage();
+                var link = (View)AppSession.Descendants(AppSession.CurrentPage).OfType<Label>().Single(x => x.Text == "Mot de passe oublié ?").Parent;
+                ((TapGestureRecognizer)link.GestureRecognizers[0]).SendTapped(link);
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is LoginRecoveryDialog);
+                var dialog = PopupNavigation.Instance.PopupStack.Last();
+                dialog.FindByName<Entry>("MailEntry").Text = "jdupont";
+                Tap(dialog.FindByName<Button>("AcceptButton"));
+                await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[popup] ErrorDialog: Succès")));
+                await ClosePopups();
+            });
+        }
+
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]

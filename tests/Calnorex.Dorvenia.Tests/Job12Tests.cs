@@ -209,7 +209,8 @@ namespace Calnorex.Dorvenia.Tests
                     await Pick(text);
                     await AppSession.Until(() => !step1.IsBusy);
                 }
-                Field(step1, "dateRecolte").Date = new DateTime(2026, 7, 12);
+                // The harvest date kept as shown: today.
+                Assert.Equal(DateTime.Today, Field(step1, "dateRecolte").Date);
                 step1.OnValidateCommand.Execute("false");
                 await AppSession.Until(() => AppSession.CurrentPage.BindingContext is CeretraceStep2ViewModel step && step.Elements != null, 30);
                 var step2 = (CeretraceStep2ViewModel)AppSession.CurrentPage.BindingContext;
@@ -223,6 +224,7 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Contains(AppSession.Printed, x => x.Contains("Votre formulaire a bien été pris en compte et sera envoyé ultérieurement."));
                     await AppSession.Until(() => server.CeretraceForms.Count == sent + 1, 30);
                     Assert.Contains("\"idChoix\":302", server.CeretraceForms.Last().ToJsonString());
+                    Assert.Contains($"\"valeur\":\"{DateTime.Today:yyyy-MM-dd} 00:00:00\"", server.CeretraceForms.Last().ToJsonString());
                     await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel, 30);
                 }
                 finally

@@ -225,9 +225,10 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
                     deliveries.OnSelectedItemCommand.Execute(deliveries.DeliveryList[0]);
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    Assert.Contains("Ouvrir le dossier SCEA Les Grands Champs ?", AppSession.Printed.Last());
                     ClickInPopup("Oui");
                     await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
-                    Assert.Equal((true, 103L, 103L, "103"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.SelectedCompanyId, preferences.UserCompanyIds));
+                    Assert.Equal((true, 103L, 103L, "103", "SCEA Les Grands Champs"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.SelectedCompanyId, preferences.UserCompanyIds, preferences.SelectedCompanyName));
 
                     // Back in TC mode the folders page loads first; a tap while it loads is dropped.
                     ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
