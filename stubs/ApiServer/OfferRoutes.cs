@@ -9,7 +9,8 @@ namespace Calnorex.ApiServer
 {
     /// <summary>
     /// Offers: list, details, pre-validation (quantity checks and final prices), confirmation
-    /// (stores a subscription and adds a contract) and removal of a price objective.
+    /// (stores a subscription and adds a contract, or a contract's price objective) and removal
+    /// of a price objective.
     /// </summary>
     public static class OfferRoutes
     {
@@ -142,12 +143,14 @@ namespace Calnorex.ApiServer
             var sent = c.B("prix") as JsonArray ?? new JsonArray();
             foreach (var price in detail["prix"].AsArray().OrderBy(p => (int)p["ordreTri"]))
             {
-                var basePrice = (double?)sent.FirstOrDefault(p => (long)p["idPrix"] == (long)price["idOffre"])?["valeurPrixBase"] ?? (double?)price["valeurPrixBase"] ?? 0;
+                var asked = sent.FirstOrDefault(p => (long)p["idPrix"] == (long)price["idOffre"]);
+                var net = (double?)asked?["valeurPrixNet"];
+                var basePrice = net ?? (double?)asked?["valeurPrixBase"] ?? (double?)price["valeurPrixBase"] ?? 0;
                 if (basePrice < (double?)price["valeurPrixBaseMini"] || basePrice > (double?)price["valeurPrixBaseMaxi"])
                 {
                     errors["prix" + price["idOffre"]] = $"{price["libellePrixBase"]} : le prix doit être entre {ApiCall.Fr((double)price["valeurPrixBaseMini"])} et {ApiCall.Fr((double)price["valeurPrixBaseMaxi"])} €/t.";
                 }
-                var final = basePrice + ((double?)price["valeurVariationPrix"] ?? 0);
+                var final = net ?? basePrice + ((double?)price["valeurVariationPrix"] ?? 0);
                 prices.Add($"{price["libellePrixFinal"]} : {ApiCall.Fr(final, "0.00")} €/t");
             }
             if (errors.Count > 0)
@@ -189,7 +192,22 @@ namespace Calnorex.ApiServer
                 throw new ApiError(400, errors);
             }
             c.State.Subscriptions.Add(c.Body.DeepClone());
-            AddContract(c, detail, company, quantity.Value, prices.FirstOrDefault());
+            // A price objective set on a contract is listed on it; an offer subscribed makes a contract.
+            var contract = c.State.List("contrats").Select(x => x["item"]).FirstOrDefault(x => (long)x["id"] == (long)detail["id"] && (long)x["idType"] == (long)detail["idType"]);
+            if (contract == null)
+            {
+                AddContract(c, detail, company, quantity.Value, prices.FirstOrDefault());
+            }
+            else
+            {
+                var objectives = contract["objectifsPrix"].AsArray();
+                objectives.Add(new JsonObject
+                {
+                    ["id"] = c.State.NewId(), ["idSociete"] = company, ["libelle"] = $"{prices.FirstOrDefault()} - {ApiCall.Fr(quantity.Value)} t",
+                    ["datePeremption"] = contract["datePeremption"].DeepClone(), ["ordre"] = objectives.Count + 1
+                });
+                contract["dateMaj"] = ApiState.Format(c.State.Now);
+            }
             return ApiRoutes.Message((string)validation["notifOK"] ?? "Votre souscription a bien été enregistrée.");
         }
 

@@ -59,8 +59,11 @@ namespace Calnorex.Dorvenia.Tests
                 var sheet = await Sheet();
                 Assert.Equal(new[] { "Fixer un objectif de prix", "Voir le contrat", "Voir les livraisons" }, SheetItem(sheet).Actions.Select(x => x.Name));
                 Assert.Equal("Objectif 235 €/t - 100 t", SheetItem(sheet).Objectifs.Single().Label);
-                Tap(sheet, x => x.CommandParameter == null);
-                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Count == 0);
+                // A price objective on the contract: its form opens on the objective's price.
+                Tap(sheet, x => Equals(x.CommandParameter, 2L));
+                await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+                Assert.Equal("235", ((OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext).Item.Prices[0].FinalPrice);
+                await AppSession.CurrentPage.Navigation.PopAsync();
 
                 var offers = await OpenOffers("Blé tendre");
                 var offer = offers.Offers.SelectMany(x => x.Key.Items).First(x => x.Id == 1001);
@@ -152,6 +155,7 @@ namespace Calnorex.Dorvenia.Tests
                 form.OnValidateCommand.Execute();
                 await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Checkboxes != null && !s.IsBusy);
                 var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                Assert.Contains(AppSession.Descendants(AppSession.CurrentPage).OfType<Label>(), x => x.Text == "Prix net : 225,00 €/t");
                 summary.OnShowContractCommand.Execute();
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.StartsWith("[device]")) && !summary.IsBusy);
                 summary.OnValidateCommand.Execute();
