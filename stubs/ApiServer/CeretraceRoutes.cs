@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the Cérétrace routes (forms of steps 1 and 2,
+// users).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,6 +29,11 @@ namespace Calnorex.ApiServer
         {
             var data = c.State.Data["ceretrace"];
             var properties = data[step].DeepClone().AsArray();
+            // A date's default is today: the app sends the default of a date the user keeps.
+            foreach (var property in properties.Where(p => (int?)p["idTypePropriete"] == 5 && p["valeurDefaut"] == null))
+            {
+                property["valeurDefaut"] = c.State.Now.Date.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            }
             foreach (var property in properties.Where(p => (string)p["typeReferentiel"] == "parcelle"))
             {
                 property["choix"] = new JsonArray(c.State.List("parcelles").Where(p => c.InScope(p) && (long?)p["recolte"] == year && (bool?)p["supprimer"] != true)

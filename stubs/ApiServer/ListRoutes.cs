@@ -1,3 +1,5 @@
+// Stand-in for the cooperative's mobile API (see Program.cs): the read-only lists (references, companies,
+// cards, home, quotations, contracts, deliveries, summaries, futures operations, price sheet, margins).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,7 +37,7 @@ namespace Calnorex.ApiServer
             get("Contrat", c => Contracts(c, c.State.List("contrats").Where(r => c.InScope(r) && c.InYear(r) && c.IsNewer(r["item"]))), false);
             get("Contrat/TC", c => Contracts(c, c.State.List("contrats").Where(r => c.InScope(r) && c.IsNewer(r["item"]))), true);
             get("Livraison", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.InYear(r) && c.IsNewer(r))), false);
-            get("Livraison/TC", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.IsNewer(r))), true);
+            get("Livraison/TC", c => Deliveries(c, c.State.List("livraisons").Where(r => c.InScope(r) && c.IsNewer(r)).Select(r => ForTrader(c, r))), true);
             get("synthese", c => new JsonObject
             {
                 ["truncate"] = true,
@@ -102,7 +104,7 @@ namespace Calnorex.ApiServer
         private static object Cards(ApiCall c)
         {
             var type = c.Q("typeCarte");
-            var rows = Zone(c, "actus").Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
+            var rows = Zone(c, "actus").Concat(Zone(c, "carrousel")).Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
             return new JsonObject { ["truncate"] = c.Truncate, ["dateMaj"] = ApiState.Format(c.State.Now), ["cartes"] = c.Paged(rows), ["limite"] = c.Limite };
         }
 
@@ -206,6 +208,15 @@ namespace Calnorex.ApiServer
             ["liste"] = c.Paged(rows.OrderByDescending(r => ApiState.Date(r, "date"))),
             ["limite"] = c.Limite
         };
+
+        /// <summary>A delivery as a trader's list shows it: the client's name first, then the culture and the note.</summary>
+        private static JsonNode ForTrader(ApiCall c, JsonNode row)
+        {
+            var copy = row.DeepClone();
+            copy["libelle1a"] = (string)c.State.List("societes").First(s => (long)s["id"] == (long)row["idSociete"])["libelle"];
+            copy["libelle1b"] = $"{row["libelle1a"]} - {row["libelle1b"]}";
+            return copy;
+        }
 
         private static object Operations(ApiCall c)
         {

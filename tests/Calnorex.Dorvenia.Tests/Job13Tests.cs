@@ -148,6 +148,10 @@ namespace Calnorex.Dorvenia.Tests
                 var app = await AppSession.LogIn("mmartin", "Tc2026!");
                 var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
                 await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is FoldersViewModel));
+                // The home's generic cards of all the trader's clients, each in its own place.
+                var home = (HomePageViewModel)tabs.Children[0].BindingContext;
+                await AppSession.Until(() => home.GenericList.Count == 4);
+                Assert.Equal(new[] { "Offres en cours", "Blé tendre livré", "Contrats colza", "Blé tendre soldé" }, home.GenericList.Select(x => x.Title));
                 tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is FoldersViewModel);
                 var folders = (FoldersViewModel)tabs.CurrentPage.BindingContext;
                 await AppSession.Until(() => folders.Companies.Count == 3 && !folders.IsBusy);
@@ -221,9 +225,10 @@ namespace Calnorex.Dorvenia.Tests
                     Assert.Equal(new[] { "Humidité", "PS", "Impuretés" }, deliveries.Headers.Select(x => x.Text));
                     deliveries.OnSelectedItemCommand.Execute(deliveries.DeliveryList[0]);
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    Assert.Contains("Ouvrir le dossier SCEA Les Grands Champs ?", AppSession.Printed.Last());
                     ClickInPopup("Oui");
                     await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
-                    Assert.Equal((true, 103L, 103L, "103"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.SelectedCompanyId, preferences.UserCompanyIds));
+                    Assert.Equal((true, 103L, 103L, "103", "SCEA Les Grands Champs"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.SelectedCompanyId, preferences.UserCompanyIds, preferences.SelectedCompanyName));
 
                     // Back in TC mode the folders page loads first; a tap while it loads is dropped.
                     ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
