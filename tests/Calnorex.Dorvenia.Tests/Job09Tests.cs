@@ -174,6 +174,44 @@ namespace Calnorex.Dorvenia.Tests
             });
         }
 
+        /// <summary>
+        /// With local data wiped, the log in runs the full sync, whose page's bar ends full; at the
+        /// next log in, the sync loads again what the server dates newer than what is stored.
+        /// </summary>
+        [Fact]
+        public void J7_FullSyncShowsItsProgressThenALaterLogInLoadsWhatIsNewer()
+        {
+            var wheat = State.List("referentiels").First(x => (long)x["id"] == 1 && (string)x["type"] == "culture");
+            var dated = (string)wheat["dateMaj"];
+            AppSession.Run(async () =>
+            {
+                try
+                {
+                    new Helpers.PreferencesHelper().Sync = true;
+                    var login = AppSession.LogIn();
+                    await AppSession.Until(() => AppSession.CurrentPage is Views.ClientPages.Dorvenia.LoadingPage, 60);
+                    var bar = AppSession.Descendants(AppSession.CurrentPage).OfType<ProgressBar>().Single();
+                    await login;
+                    Assert.True(bar.IsVisible && bar.Progress == 1);
+
+                    var loaded = await Resolve<IDatabaseService>().GetReferencesLastUpdateDate(ReferenceType.Culture);
+                    lock (State)
+                        wheat["dateMaj"] = DateTime.Now.AddSeconds(1).ToString("s");
+                    await AppSession.LogIn();
+                    Assert.False(Resolve<IPreferencesHelper>().Sync);
+                    var database = Resolve<IDatabaseService>();
+                    for (var i = 0; i < 100 && await database.GetReferencesLastUpdateDate(ReferenceType.Culture) <= loaded; i++)
+                        await Task.Delay(100);
+                    Assert.True(await database.GetReferencesLastUpdateDate(ReferenceType.Culture) > loaded);
+                }
+                finally
+                {
+                    lock (State)
+                        wheat["dateMaj"] = dated;
+                }
+            }, 120);
+        }
+
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]
