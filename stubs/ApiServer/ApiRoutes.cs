@@ -201,7 +201,7 @@ namespace Calnorex.ApiServer
                 ("operations", s.List("operations").Where(c.InScope).Select(x => x["item"])),
                 ("synthese", s.List("syntheses").Where(c.InScope)),
                 ("mesdonnees", Cards("mesDonnees")),
-                ("actus", Cards("actus").Concat(Cards("carrousel")))
+                ("actus", ListRoutes.News(c))
             };
             if (c.IsTC)
             {

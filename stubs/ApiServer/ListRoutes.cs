@@ -101,10 +101,13 @@ namespace Calnorex.ApiServer
         private static IEnumerable<JsonNode> Zone(ApiCall c, string zone) =>
             c.State.List("cartes").Where(r => (string)r["zone"] == zone && c.InScope(r)).OrderBy(r => (int)r["ordreCarte"]);
 
+        /// <summary>The market news: the news cards and the carousel's, which are news too.</summary>
+        internal static IEnumerable<JsonNode> News(ApiCall c) => Zone(c, "actus").Concat(Zone(c, "carrousel"));
+
         private static object Cards(ApiCall c)
         {
             var type = c.Q("typeCarte");
-            var rows = Zone(c, "actus").Concat(Zone(c, "carrousel")).Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
+            var rows = News(c).Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
             return new JsonObject { ["truncate"] = c.Truncate, ["dateMaj"] = ApiState.Format(c.State.Now), ["cartes"] = c.Paged(rows), ["limite"] = c.Limite };
         }
 
