@@ -175,6 +175,14 @@ namespace Calnorex.Dorvenia.Tests
                 var server = ApiServerHost.StateOf(AppSession.Server);
                 var sent = server.CeretraceForms.Count;
                 await FillStep2(step2);
+                // A weight over the field's maximum is refused by the server, the field named.
+                Field(step2, "poids").EntryValue = "75";
+                step2.OnValidateCommand.Execute("false");
+                await Click<Views.Dialogs.CeretraceDialog>("OK");
+                Assert.Contains(AppSession.Printed, x => x.StartsWith("[popup] CeretraceDialog:") && x.Contains("Le champ « Poids livré (t) » doit être entre 0 et 60."));
+                await AppSession.Until(() => !step2.IsBusy);
+                Assert.Equal(sent, server.CeretraceForms.Count);
+                Field(step2, "poids").EntryValue = "25";
                 step2.OnValidateCommand.Execute("false");
                 await Click<Views.Dialogs.CeretraceDialog>("OK");
                 await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel, 30);
@@ -193,7 +201,8 @@ namespace Calnorex.Dorvenia.Tests
 
         /// <summary>
         /// J18 deferred: step 2's finish failing on the server's side keeps the form, tells it will
-        /// be sent later and queues it on the data-transfer stack, which sends it.
+        /// be sent later and queues it on the data-transfer stack, which sends it and notifies the
+        /// server's message.
         /// </summary>
         [Fact]
         public void CeretraceStep2IsQueuedWhenTheSendFails()
@@ -216,6 +225,7 @@ namespace Calnorex.Dorvenia.Tests
                 var step2 = (CeretraceStep2ViewModel)AppSession.CurrentPage.BindingContext;
                 await FillStep2(step2);
                 var sent = server.CeretraceForms.Count;
+                var shown = Job14MenuTests.Shown();
                 try
                 {
                     server.FailNextPut = true;
@@ -223,6 +233,8 @@ namespace Calnorex.Dorvenia.Tests
                     await Click<Dialogs.ErrorDialog>("Ok");
                     Assert.Contains(AppSession.Printed, x => x.Contains("Votre formulaire a bien été pris en compte et sera envoyé ultérieurement."));
                     await AppSession.Until(() => server.CeretraceForms.Count == sent + 1, 30);
+                    await AppSession.Until(() => shown.Count == 1);
+                    Assert.Equal($"Votre bon de livraison n°{sent + 1} (récolte 2026) a bien été enregistré.", shown[0]);
                     Assert.Contains("\"idChoix\":302", server.CeretraceForms.Last().ToJsonString());
                     Assert.Contains($"\"valeur\":\"{DateTime.Today:yyyy-MM-dd} 00:00:00\"", server.CeretraceForms.Last().ToJsonString());
                     await AppSession.Until(() => AppSession.CurrentPage.BindingContext is MenuPageViewModel, 30);

@@ -62,7 +62,8 @@ namespace Calnorex.Dorvenia.Helpers
         }
 
         /// <summary>
-        /// On success the result is the body as sent; a JSON string ("\"Votre…\"") is unquoted.
+        /// On success the result is the body as sent; a JSON string ("\"Votre…\"") is unquoted, and
+        /// an envelope gives its messages, its informations' text as the result.
         /// </summary>
         public async Task<DataResult<string>> SendClientAsync(string route, string alias, DataSyncHttpMethod httpMethod, string jsonContent = null, CancellationToken cancellationToken = default(CancellationToken))
         {
@@ -77,6 +78,12 @@ namespace Calnorex.Dorvenia.Helpers
                 var body = await answer.Response.Content.ReadAsStringAsync().ConfigureAwait(false);
                 if (body.StartsWith("\""))
                     body = JsonConvert.DeserializeObject<string>(body);
+                else if (body.StartsWith("{"))
+                {
+                    var envelope = JsonConvert.DeserializeObject<BaseDto<object>>(body);
+                    var text = envelope?.Informations == null ? null : string.Join(Environment.NewLine, envelope.Informations.Values);
+                    return new DataResult<string>(ApiResult.Success, text, envelope?.Errors, envelope?.Warnings, envelope?.Informations);
+                }
                 return new DataResult<string>(ApiResult.Success, body);
             }
         }
