@@ -68,17 +68,22 @@ namespace Calnorex.ApiServer
             return form;
         }
 
-        /// <summary>400 listing the required properties of the form left empty in the answers.</summary>
+        /// <summary>400 listing the required properties of the form left empty in the answers, and the numbers out of their property's range.</summary>
         private static void CheckRequired(JsonArray form, JsonArray answers)
         {
             var errors = new Dictionary<string, string>();
-            foreach (var property in form.Where(p => (bool?)p["saisieObligatoire"] == true))
+            foreach (var property in form)
             {
                 var answer = answers.FirstOrDefault(a => a?["idPropriete"]?.ToString() == property["idPropriete"].ToString());
                 var choices = answer?["choix"] as JsonArray;
-                if (string.IsNullOrWhiteSpace((string)answer?["valeur"]) && !(choices?.Any(x => x?["idChoix"] != null || !string.IsNullOrWhiteSpace((string)x?["valeur"])) == true))
+                var value = (string)answer?["valeur"];
+                if ((bool?)property["saisieObligatoire"] == true && string.IsNullOrWhiteSpace(value) && !(choices?.Any(x => x?["idChoix"] != null || !string.IsNullOrWhiteSpace((string)x?["valeur"])) == true))
                 {
                     errors[property["idPropriete"].ToString()] = $"Le champ « {property["libellePropriete"]} » est obligatoire.";
+                }
+                else if (Number(value) is double number && (number < Number(property["valeurMin"]?.ToString()) || number > Number(property["valeurMax"]?.ToString())))
+                {
+                    errors[property["idPropriete"].ToString()] = $"Le champ « {property["libellePropriete"]} » doit être entre {property["valeurMin"]} et {property["valeurMax"]}.";
                 }
             }
             if (errors.Count > 0)
@@ -86,6 +91,10 @@ namespace Calnorex.ApiServer
                 throw new ApiError(400, errors);
             }
         }
+
+        /// <summary>A number typed with a comma or a dot; null when the text is none.</summary>
+        private static double? Number(string text) =>
+            double.TryParse(text?.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var number) ? number : null;
 
         private static object Put(ApiCall c)
         {

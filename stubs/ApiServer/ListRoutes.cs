@@ -157,7 +157,8 @@ namespace Calnorex.ApiServer
                 ["generique"] = new JsonObject
                 {
                     ["titre"] = (string)generic["titre"],
-                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(c.InScope).Select(x => x.DeepClone()).ToArray())
+                    // The offers card opens the offers in agri mode only: a trader's home doesn't get it.
+                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(x => c.InScope(x) && !(c.IsTC && (string)x["type"] == "offres")).Select(x => x.DeepClone()).ToArray())
                 }
             };
         }

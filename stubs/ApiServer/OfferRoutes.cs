@@ -144,13 +144,17 @@ namespace Calnorex.ApiServer
             foreach (var price in detail["prix"].AsArray().OrderBy(p => (int)p["ordreTri"]))
             {
                 var asked = sent.FirstOrDefault(p => (long)p["idPrix"] == (long)price["idOffre"]);
-                var net = (double?)asked?["valeurPrixNet"];
-                var basePrice = net ?? (double?)asked?["valeurPrixBase"] ?? (double?)price["valeurPrixBase"] ?? 0;
-                if (basePrice < (double?)price["valeurPrixBaseMini"] || basePrice > (double?)price["valeurPrixBaseMaxi"])
+                var basePrice = (double?)asked?["valeurPrixBase"] ?? (double?)price["valeurPrixBase"] ?? 0;
+                // The form sends its net price pre-filled with base + options: one the user changed is taken as is, in the range moved by the options.
+                var calculated = (double?)asked?["valeurPrixNetCalcule"] ?? basePrice;
+                var net = (double?)asked?["valeurPrixNet"] is double typed && Math.Abs(typed - calculated) > 1e-6 ? typed : (double?)null;
+                var mini = (double?)price["valeurPrixBaseMini"] + calculated - basePrice;
+                var maxi = (double?)price["valeurPrixBaseMaxi"] + calculated - basePrice;
+                if (net < mini || net > maxi)
                 {
-                    errors["prix" + price["idOffre"]] = $"{price["libellePrixBase"]} : le prix doit être entre {ApiCall.Fr((double)price["valeurPrixBaseMini"])} et {ApiCall.Fr((double)price["valeurPrixBaseMaxi"])} €/t.";
+                    errors["prix" + price["idOffre"]] = $"{price["libellePrixFinal"]} : le prix doit être entre {ApiCall.Fr(mini ?? 0)} et {ApiCall.Fr(maxi ?? 0)} €/t.";
                 }
-                var final = net ?? basePrice + ((double?)price["valeurVariationPrix"] ?? 0);
+                var final = net ?? calculated + ((double?)price["valeurVariationPrix"] ?? 0);
                 prices.Add($"{price["libellePrixFinal"]} : {ApiCall.Fr(final, "0.00")} €/t");
             }
             if (errors.Count > 0)
@@ -201,6 +205,12 @@ namespace Calnorex.ApiServer
             else
             {
                 var objectives = contract["objectifsPrix"].AsArray();
+                // A holder that lists an objective offers to remove it.
+                var actions = contract["actionsDisponibles"].AsArray();
+                if (Ref(c.State, "action", "SUPOBJ") is long remove && !actions.Any(x => (long)x == remove))
+                {
+                    actions.Add(remove);
+                }
                 objectives.Add(new JsonObject
                 {
                     ["id"] = c.State.NewId(), ["idSociete"] = company, ["libelle"] = $"{prices.FirstOrDefault()} - {ApiCall.Fr(quantity.Value)} t",
@@ -211,24 +221,27 @@ namespace Calnorex.ApiServer
             return ApiRoutes.Message((string)validation["notifOK"] ?? "Votre souscription a bien été enregistrée.");
         }
 
+        /// <summary>The id of the reference of <paramref name="type"/> whose short name is <paramref name="code"/>.</summary>
+        private static long? Ref(ApiState s, string type, string code) =>
+            (long?)s.List("referentiels").FirstOrDefault(r => (string)r["type"] == type && (string)r["libelleCourt"] == code)?["id"];
+
         /// <summary>Adds the contract a confirmed subscription creates (and its PDF).</summary>
         private static void AddContract(ApiCall c, JsonNode detail, long company, double quantity, string price)
         {
             var s = c.State;
             var culture = s.Data["offres"]["cultures"].AsArray()
                 .First(x => x["groupes"].AsArray().Any(g => g["items"].AsArray().Any(i => (long)i["id"] == (long)detail["id"])));
-            long? Ref(string type, string code) => (long?)s.List("referentiels").FirstOrDefault(r => (string)r["type"] == type && (string)r["libelleCourt"] == code)?["id"];
             var id = s.NewId();
             var now = ApiState.Format(s.Now);
             s.List("contrats").Add(new JsonObject
             {
                 ["item"] = new JsonObject
                 {
-                    ["id"] = id, ["idType"] = Ref("typeOffre", "C") ?? (long)detail["idType"], ["idSociete"] = company,
+                    ["id"] = id, ["idType"] = Ref(s, "typeOffre", "C") ?? (long)detail["idType"], ["idSociete"] = company,
                     ["libellePrincipal"] = (string)detail["libelle"], ["libelleQuantite"] = $"{ApiCall.Fr(quantity)} t",
                     ["libellePrix"] = price, ["libelleAlerte"] = null, ["libelleCommentaire"] = "Souscrit depuis l'application",
                     ["ordre"] = 0, ["datePeremption"] = ApiState.Format(s.Now.AddYears(1)), ["dateMaj"] = now, ["supprimer"] = false,
-                    ["actionsDisponibles"] = new JsonArray(new[] { Ref("action", "DOC") }.Where(x => x != null).Select(x => (JsonNode)x.Value).ToArray()), ["idListeSociete"] = new JsonArray(company), ["objectifsPrix"] = new JsonArray()
+                    ["actionsDisponibles"] = new JsonArray(new[] { Ref(s, "action", "DOC") }.Where(x => x != null).Select(x => (JsonNode)x.Value).ToArray()), ["idListeSociete"] = new JsonArray(company), ["objectifsPrix"] = new JsonArray()
                 },
                 ["idCulture"] = culture["id"].DeepClone(), ["idSociete"] = company, ["recolte"] = culture["recolte"].DeepClone(),
                 ["qteContrat"] = quantity, ["qteLivree"] = 0, ["qteRAL"] = quantity,

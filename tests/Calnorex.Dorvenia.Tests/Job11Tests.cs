@@ -216,6 +216,8 @@ namespace Calnorex.Dorvenia.Tests
                     Plugin.Fingerprint.SimulatedSensor.Available = true;
                     await Summary(await OpenSubscription(1001, 101), "120");
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+                    // The price left as the form filled it: base price and the offer's fees and bonuses.
+                    Assert.Contains(AppSession.Descendants(AppSession.CurrentPage).OfType<Label>(), x => x.Text == "Prix net : 227,00 €/t");
                     var sheet = PopupNavigation.Instance.PopupStack.Last();
                     sheet.GetType().GetMethod("OnFingerprint", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(sheet, new object[] { null, EventArgs.Empty });
                     await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
@@ -303,22 +305,49 @@ namespace Calnorex.Dorvenia.Tests
             return summary;
         }
 
+        /// <summary>
+        /// J17: an objective just set on contract 2002 shows its delete icon; contract 2001's
+        /// objective is removed from the bottom sheet after the password.
+        /// </summary>
         [Fact]
         public void J17RemoveAPriceObjectiveFromTheBottomSheet()
         {
-            var contract = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats").Single(x => (long)x["item"]["id"] == 2001)["item"];
-            var objectives = contract["objectifsPrix"].DeepClone();
-            var updated = contract["dateMaj"].DeepClone();
+            var state = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server);
+            var saved = state.Data["contrats"].ToJsonString();
+            var contract = state.List("contrats").Single(x => (long)x["item"]["id"] == 2001)["item"];
             AppSession.Run(async () =>
             {
                 try
                 {
                     await AppSession.LogIn();
-                    var contracts = await OpenContract2001Sheet();
+                    var contracts = await OpenContractSheet("Colza", 2002);
+                    Assert.Empty(SheetItem(await Sheet()).Objectifs);
+                    Tap(await Sheet(), x => Equals(x.CommandParameter, 2L));
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+                    var form = (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
+                    form.Item.Quantity = "20";
+                    form.Item.Prices[0].FinalPrice = "500";
+                    form.OnValidateCommand.Execute();
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Checkboxes != null && !s.IsBusy);
+                    var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                    summary.Checkboxes.Single(x => x.Checkbox.IsRequired).IsChecked = true;
+                    summary.OnValidateCommand.Execute();
+                    await EnterPassword("Ble2026!");
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext == contracts && !summary.IsBusy);
+                    contracts.IsRefreshing = true;
+                    contracts.RefreshCommand.Execute();
+                    await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
+                    await OpenContractSheet("Colza", 2002, contracts);
+                    var delete = AppSession.Descendants(await Sheet()).OfType<StackLayout>().Single(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(x => x.CommandParameter is Model.Entities.Base.BaseObjectifEntity));
+                    Assert.True(delete.IsVisible);
+                    Assert.Equal("Prix objectif : 500,00 €/t - 20 t", SheetItem(await Sheet()).Objectifs.Single().Label);
+                    await PopupNavigation.Instance.PopAllAsync();
+
+                    await OpenContractSheet("Blé tendre", 2001, contracts);
                     Assert.True(SheetItem(await Sheet()).CanDeleteObjectif);
                     Tap(await Sheet(), x => x.CommandParameter is Model.Entities.Base.BaseObjectifEntity o && o.CalnorexId == 7002);
                     await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Item != null && !s.IsBusy);
-                    var summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                    summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
                     Assert.Equal("Objectif 235 €/t - 100 t", summary.Item.FirstLabel);
                     Assert.Single(contract["objectifsPrix"].AsArray());
                     summary.OnValidateCommand.Execute();
@@ -328,17 +357,19 @@ namespace Calnorex.Dorvenia.Tests
                     contracts.IsRefreshing = true;
                     contracts.RefreshCommand.Execute();
                     await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
-                    await OpenContract2001Sheet(contracts);
+                    await OpenContractSheet("Blé tendre", 2001, contracts);
                     Assert.Empty(SheetItem(await Sheet()).Objectifs);
                 }
                 finally
                 {
-                    contract["objectifsPrix"] = objectives;
-                    contract["dateMaj"] = updated;
+                    lock (state)
+                    {
+                        state.Data["contrats"] = System.Text.Json.Nodes.JsonNode.Parse(saved);
+                    }
                     await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadContracts(2026, true);
                     await PopupNavigation.Instance.PopAllAsync();
                 }
-            }, 120);
+            }, 180);
         }
 
         /// <summary>
@@ -355,16 +386,16 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// Opens the contracts from the menu (or takes <paramref name="contracts"/>), expands blé tendre and opens contract 2001's bottom sheet.
+        /// Opens the contracts from the menu (or takes <paramref name="contracts"/>), expands <paramref name="culture"/> and opens contract <paramref name="id"/>'s bottom sheet.
         /// </summary>
-        private static async Task<ContractAgriViewModel> OpenContract2001Sheet(ContractAgriViewModel contracts = null)
+        private static async Task<ContractAgriViewModel> OpenContractSheet(string culture, long id, ContractAgriViewModel contracts = null)
         {
             contracts ??= await OpenContracts();
-            var ble = contracts.Contracts.First(x => x.Key.Title == "Blé tendre");
-            if (ble.Key.IsCollapsed)
-                contracts.OnSelectedItemCommand.Execute(ble);
-            await AppSession.Until(() => ble.Count > 0 && !contracts.IsBusy);
-            contracts.ManageContractCommand.Execute(ble.First(x => x.Label == "Contrat n°2001"));
+            var group = contracts.Contracts.First(x => x.Key.Title == culture);
+            if (group.Key.IsCollapsed)
+                contracts.OnSelectedItemCommand.Execute(group);
+            await AppSession.Until(() => group.Count > 0 && !contracts.IsBusy);
+            contracts.ManageContractCommand.Execute(group.First(x => x.Label == "Contrat n°" + id));
             await Sheet();
             return contracts;
         }

@@ -148,10 +148,10 @@ namespace Calnorex.Dorvenia.Tests
                 var app = await AppSession.LogIn("mmartin", "Tc2026!");
                 var tabs = (TabbedPage)((NavigationPage)app.MainPage).RootPage;
                 await AppSession.Until(() => tabs.Children.Any(x => x.BindingContext is FoldersViewModel));
-                // The home's generic cards of all the trader's clients, each in its own place.
+                // The home's generic cards of all the trader's clients, each in its own place; no offers card.
                 var home = (HomePageViewModel)tabs.Children[0].BindingContext;
-                await AppSession.Until(() => home.GenericList.Count == 4);
-                Assert.Equal(new[] { "Offres en cours", "Blé tendre livré", "Contrats colza", "Blé tendre soldé" }, home.GenericList.Select(x => x.Title));
+                await AppSession.Until(() => home.GenericList.Count == 3);
+                Assert.Equal(new[] { "Blé tendre livré", "Contrats colza", "Blé tendre soldé" }, home.GenericList.Select(x => x.Title));
                 tabs.CurrentPage = tabs.Children.First(x => x.BindingContext is FoldersViewModel);
                 var folders = (FoldersViewModel)tabs.CurrentPage.BindingContext;
                 await AppSession.Until(() => folders.Companies.Count == 3 && !folders.IsBusy);
