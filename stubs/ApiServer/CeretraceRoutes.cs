@@ -69,7 +69,7 @@ namespace Calnorex.ApiServer
         }
 
         /// <summary>400 listing the required properties of the form left empty in the answers, and the numbers out of their property's range.</summary>
-        private static void CheckRequired(JsonArray form, JsonArray answers)
+        private static void CheckAnswers(JsonArray form, JsonArray answers)
         {
             var errors = new Dictionary<string, string>();
             foreach (var property in form)
@@ -104,15 +104,15 @@ namespace Calnorex.ApiServer
             _ = c.Societes;
             if (step == 1)
             {
-                CheckRequired(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
+                CheckAnswers(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
                 return Form(c, year, "etape2");
             }
             if (step != 2)
             {
                 throw new ApiError(400, "etape", "Étape inconnue : " + step);
             }
-            CheckRequired(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
-            CheckRequired(c.State.Data["ceretrace"]["etape2"].AsArray(), answers);
+            CheckAnswers(c.State.Data["ceretrace"]["etape1"].AsArray(), answers);
+            CheckAnswers(c.State.Data["ceretrace"]["etape2"].AsArray(), answers);
 
             // Parcels typed on the device (a choice without id, its value the JSON {name, id of the commune})
             // become parcels of the user's first company.
@@ -144,7 +144,7 @@ namespace Calnorex.ApiServer
         {
             _ = c.Societes;
             var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
-            CheckRequired(c.State.Data["ceretraceUser"]["listeProprietes"].AsArray(), answers);
+            CheckAnswers(c.State.Data["ceretraceUser"]["listeProprietes"].AsArray(), answers);
             var mail = answers.Select(a => (string)a["valeur"]).FirstOrDefault(v => v?.Contains('@') == true);
             if (c.State.CeretraceUsers.Any(u => u["proprietes"].AsArray().Any(a => mail != null && (string)a["valeur"] == mail)))
             {
