@@ -157,8 +157,8 @@ namespace Calnorex.ApiServer
                 ["generique"] = new JsonObject
                 {
                     ["titre"] = (string)generic["titre"],
-                    // The offers card opens the offers in agri mode only: a trader's home doesn't get it.
-                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(x => c.InScope(x) && !(c.IsTC && (string)x["type"] == "offres")).Select(x => x.DeepClone()).ToArray())
+                    // The offers card opens the offers in agri mode only: a trader's own home (no client folder's companies asked) doesn't get it.
+                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(x => c.InScope(x) && !(c.IsTC && c.Q("societes") == null && (string)x["type"] == "offres")).Select(x => x.DeepClone()).ToArray())
                 }
             };
         }

@@ -27,13 +27,16 @@ namespace Calnorex.ApiServer
         private static object List(ApiCall c)
         {
             var cultures = new List<JsonNode>();
-            foreach (var culture in c.State.Data["offres"]["cultures"].AsArray().Where(c.InYear).OrderBy(x => (int)x["ordre"]))
+            var year = c.State.Data["offres"]["cultures"].AsArray().Where(c.InYear).OrderBy(x => (int)x["ordre"]).ToList();
+            // The app deletes no objective that an update leaves out: one removed since its last update comes with a full reload.
+            var full = c.DateMaj == null || year.SelectMany(x => x["groupes"].AsArray()).SelectMany(g => g["items"].AsArray()).Any(i => c.InScope(i) && c.IsNewer(i, "dateSuppressionObjectif"));
+            foreach (var culture in year)
             {
                 var copy = culture.DeepClone().AsObject();
                 var groups = new JsonArray();
                 foreach (var group in culture["groupes"].AsArray())
                 {
-                    var items = group["items"].AsArray().Where(i => c.InScope(i) && c.IsNewer(i)).Select(i => i.DeepClone()).ToArray();
+                    var items = group["items"].AsArray().Where(i => c.InScope(i) && (full || c.IsNewer(i))).Select(i => i.DeepClone()).ToArray();
                     if (items.Length > 0)
                     {
                         var g = group.DeepClone().AsObject();
@@ -50,7 +53,7 @@ namespace Calnorex.ApiServer
             var page = cultures.Skip((c.Page - 1) * c.Limite).Take(c.Limite).ToArray();
             return new JsonObject
             {
-                ["truncate"] = c.Truncate,
+                ["truncate"] = full && c.Page == 1,
                 ["afficherSens"] = (bool?)c.State.Data["offres"]["afficherSens"] ?? false,
                 ["cultures"] = new JsonArray(page),
                 ["limite"] = c.Limite
@@ -271,6 +274,7 @@ namespace Calnorex.ApiServer
                     {
                         list.Remove(objective);
                         holder["dateMaj"] = ApiState.Format(s.Now);
+                        holder["dateSuppressionObjectif"] = ApiState.Format(s.Now);
                     }
                 }
             }

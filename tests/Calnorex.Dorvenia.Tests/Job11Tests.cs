@@ -307,13 +307,14 @@ namespace Calnorex.Dorvenia.Tests
 
         /// <summary>
         /// J17: an objective just set on contract 2002 shows its delete icon; contract 2001's
-        /// objective is removed from the bottom sheet after the password.
+        /// objective, then offer 1001's, is removed from the bottom sheet after the password.
         /// </summary>
         [Fact]
         public void J17RemoveAPriceObjectiveFromTheBottomSheet()
         {
             var state = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server);
             var saved = state.Data["contrats"].ToJsonString();
+            var savedOffers = state.Data["offres"].ToJsonString();
             var contract = state.List("contrats").Single(x => (long)x["item"]["id"] == 2001)["item"];
             AppSession.Run(async () =>
             {
@@ -359,14 +360,32 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => !contracts.IsRefreshing && !contracts.IsBusy);
                     await OpenContractSheet("Blé tendre", 2001, contracts);
                     Assert.Empty(SheetItem(await Sheet()).Objectifs);
+                    await PopupNavigation.Instance.PopAllAsync();
+
+                    // From an offer: the sync that follows the removal leaves its sheet without the objective, with no pull.
+                    await ((NavigationPage)Application.Current.MainPage).PopToRootAsync();
+                    var offers = await OpenOffers("Blé tendre");
+                    Tap(await TapOffer(offers, 1001), x => x.CommandParameter is Model.Entities.Base.BaseObjectifEntity o && o.CalnorexId == 7001);
+                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
+                    var picker = PopupNavigation.Instance.PopupStack.Last();
+                    TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == 101));
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Item != null && !s.IsBusy);
+                    summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
+                    summary.OnValidateCommand.Execute();
+                    await EnterPassword("Ble2026!");
+                    await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OffersViewModel { IsBusy: false } && !summary.IsBusy);
+                    await AppSession.PreviousAppQuiet();
+                    Assert.Empty(SheetItem(await TapOffer(await OpenOffers("Blé tendre"), 1001)).Objectifs);
                 }
                 finally
                 {
                     lock (state)
                     {
                         state.Data["contrats"] = System.Text.Json.Nodes.JsonNode.Parse(saved);
+                        state.Data["offres"] = System.Text.Json.Nodes.JsonNode.Parse(savedOffers);
                     }
                     await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadContracts(2026, true);
+                    await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadOffers(2026, true);
                     await PopupNavigation.Instance.PopAllAsync();
                 }
             }, 180);

@@ -183,6 +183,10 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => AppSession.Printed.Last().EndsWith("createTab=MyData&createTab=OffersPage&selectedTab=HomePage"), 40);
                 var preferences = Preferences(app);
                 Assert.Equal((true, 101L, "101-102"), (preferences.IsModeAgri, preferences.SelectedFolderId, preferences.UserCompanyIds));
+                // The folder's home shows its companies' cards and, in agri mode, the offers card.
+                var cards = AppSession.CurrentPage.FindByName<FlexLayout>("CollectionGeneric");
+                await AppSession.Until(() => cards.Children.Count == 3);
+                Assert.Equal(new[] { "Offres en cours", "Blé tendre livré", "Contrats colza" }, cards.Children.Select(x => AppSession.Descendants(x).OfType<Label>().First().Text));
 
                 ((ViewModelBase)AppSession.CurrentPage.BindingContext).OnBackTCCommand.Execute();
                 await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is FoldersViewModel, 40);
