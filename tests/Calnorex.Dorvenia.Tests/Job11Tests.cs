@@ -366,9 +366,7 @@ namespace Calnorex.Dorvenia.Tests
                     await ((NavigationPage)Application.Current.MainPage).PopToRootAsync();
                     var offers = await OpenOffers("Blé tendre");
                     Tap(await TapOffer(offers, 1001), x => x.CommandParameter is Model.Entities.Base.BaseObjectifEntity o && o.CalnorexId == 7001);
-                    await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
-                    var picker = PopupNavigation.Instance.PopupStack.Last();
-                    TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == 101));
+                    await ChooseFarm(101);
                     await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionSummaryViewModel s && s.Item != null && !s.IsBusy);
                     summary = (OfferSubscriptionSummaryViewModel)AppSession.CurrentPage.BindingContext;
                     summary.OnValidateCommand.Execute();
@@ -436,11 +434,19 @@ namespace Calnorex.Dorvenia.Tests
         internal static async Task<OfferSubscriptionViewModel> OpenSubscription(long offerId, long companyId)
         {
             Tap(await TapOffer(await OpenOffers("Blé tendre"), offerId), x => Equals(x.CommandParameter, 1L));
+            await ChooseFarm(companyId);
+            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
+            return (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
+        }
+
+        /// <summary>
+        /// Waits for the farm picker and taps <paramref name="companyId"/>.
+        /// </summary>
+        private static async Task ChooseFarm(long companyId)
+        {
             await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.PickerListDialog);
             var picker = PopupNavigation.Instance.PopupStack.Last();
             TapItem(picker, Items<Model.CustomObjects.PickerListItem>(picker).Single(x => x.Id == companyId));
-            await AppSession.Until(() => AppSession.CurrentPage?.BindingContext is OfferSubscriptionViewModel vm && vm.Item != null && !vm.IsBusy);
-            return (OfferSubscriptionViewModel)AppSession.CurrentPage.BindingContext;
         }
 
         /// <summary>
