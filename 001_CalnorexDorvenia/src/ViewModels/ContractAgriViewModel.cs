@@ -55,12 +55,13 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task InitializeAsync(INavigationParameters parameters)
         {
+            // Busy from the start, so the page's appearing does not read the list beside this load.
             // Cultures are loaded before anything else because Refresh returns early while they
             // are null, and GetCulture relies on them.
+            IsBusy = true;
             _cultures = await DatabaseService.GetCultures();
             try
             {
-                IsBusy = true;
                 // With a navigation contract id, data is synced first and the matching group is
                 // then expanded and its contract opened. Otherwise the base initialization runs.
                 if (!string.IsNullOrEmpty(_selectedContractId))

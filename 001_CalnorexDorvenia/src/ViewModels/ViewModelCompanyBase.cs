@@ -125,8 +125,10 @@ namespace Calnorex.Dorvenia.ViewModels
         /// </summary>
         public override async void OnAppearing()
         {
-            // Data is loaded before the base appearing logic runs.
-            await GetSource();
+            // Data is loaded before the base appearing logic runs, unless a load is running: it
+            // ends with its own GetSource, and a read begun beside it could end last, stale.
+            if (!IsBusy)
+                await GetSource();
 
             base.OnAppearing();
         }
