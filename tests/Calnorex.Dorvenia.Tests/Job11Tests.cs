@@ -382,8 +382,9 @@ namespace Calnorex.Dorvenia.Tests
                         state.Data["contrats"] = System.Text.Json.Nodes.JsonNode.Parse(saved);
                         state.Data["offres"] = System.Text.Json.Nodes.JsonNode.Parse(savedOffers);
                     }
-                    await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadContracts(2026, true);
-                    await ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>().LoadOffers(2026, true);
+                    var sync = ((App)Application.Current).Container.Resolve<Services.Interfaces.ISyncService>();
+                    await sync.LoadContracts(2026, true);
+                    await sync.LoadOffers(2026, true);
                     await PopupNavigation.Instance.PopAllAsync();
                 }
             }, 180);
