@@ -15,8 +15,7 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
     /// <summary>
     /// Draws the price history of the bound quotations as a stroked line over a translucent filled
     /// area, with a bubble at the point nearest to XInsert. The series, point count, scale and
-    /// touch position are static fields, so every ChartView instance shares the last values set on
-    /// any of them.
+    /// touch position are held per ChartView instance.
     /// </summary>
     public class ChartView : ContentView
     {
@@ -27,19 +26,19 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
             set { SetValue(XInsertProperty, value); }
         }
         /// <summary>
-        /// The new touch position is stored in the shared static field before the redraw, because
-        /// GetPositionAndValue reads the field and not this instance's property.
+        /// The new touch position is stored in the view's field before the redraw, because
+        /// GetPositionAndValue reads the field and not the property.
         /// </summary>
         private static void XInsertPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var view = bindable as ChartView;
             if (view != null)
             {
-                _xInsert = (float)newValue;
+                view._xInsert = (float)newValue;
                 view.ReDrawAll();
             }
         }
-        private static List<QuotationDetailHistoryEntity> _listValues;
+        private List<QuotationDetailHistoryEntity> _listValues;
         private StackLayout _principalLayout;
 
         public static BindableProperty QuotationDetailsProperty = BindableProperty.Create("QuotationDetails", typeof(ObservableCollection<QuotationDetailHistoryEntity>), typeof(ChartView), null, BindingMode.TwoWay, propertyChanged: QuotationDetailsPropertyChanged);
@@ -52,25 +51,25 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
         {
             var view = bindable as ChartView;
 
-            // A null or empty collection leaves the previous static series in place and skips the
+            // A null or empty collection leaves the previous series in place and skips the
             // redraw, so the chart keeps showing the old data.
             if (view?.QuotationDetails?.Any() == true)
             {
-                _nbPoints = view.QuotationDetails.Count();
-                _listValues = view.QuotationDetails.ToList();
+                view._nbPoints = view.QuotationDetails.Count();
+                view._listValues = view.QuotationDetails.ToList();
                 // The vertical scale adds 200 to the highest value so the peak sits below the top
                 // edge. For example, a maximum of 250 gives a scale of 450, and the peak is drawn
                 // at about 44% of the height from the top, plus the 25 pixel offset.
-                _totalValue = view.QuotationDetails.Max(x => x.Value) + 200;
+                view._totalValue = view.QuotationDetails.Max(x => x.Value) + 200;
                 view.ReDrawAll();
 
             }
         }
-        private static int _nbPoints;
-        private static double _totalValue;
+        private int _nbPoints;
+        private double _totalValue;
         private const float _margin = 80;
-        private static float _xInsert;
-        private static float _endMargin;
+        private float _xInsert;
+        private float _endMargin;
 
 
         public ChartView()
@@ -101,7 +100,7 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
         }
         /// <summary>
         /// The canvas is rebuilt rather than invalidated: the old LineView is removed and a new one
-        /// is created from the current static list.
+        /// is created from the current list.
         /// </summary>
         public void ReDrawAll()
         {
@@ -395,11 +394,12 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
 
             }
 
-            if (x == 0 && Y == 0)
+            var marketClosed = _listValues.FirstOrDefault(v => v.IsMarketClosed);
+            if (x == 0 && Y == 0 && marketClosed != null)
             {
-                var indexTMP = _listValues.IndexOf(_listValues.FirstOrDefault(v => v.IsMarketClosed));
+                var indexTMP = _listValues.IndexOf(marketClosed);
 
-                posXDate = (float)_listValues.FirstOrDefault(v => v.IsMarketClosed).Value;
+                posXDate = (float)marketClosed.Value;
                 posX = path[indexTMP].X;
                 posY = path[indexTMP].Y;
             }
