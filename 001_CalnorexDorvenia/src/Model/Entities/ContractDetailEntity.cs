@@ -50,8 +50,8 @@ namespace Calnorex.Dorvenia.Model.Entities
             // Action ids are stored as one comma-separated column because SQLite-net ignores the
             // collection; null or empty input gives an empty string, e.g. { 3, 7 } becomes "3,7".
             Actions = actionIds != null && actionIds.Any() ? string.Join(",", actionIds) : string.Empty;
-            // ContractCompanies is marked Ignore and is not copied into ContractCompanyIds here,
-            // so the company ids are held in memory only and are not written by this constructor.
+            // ContractCompanies is marked Ignore; its setter stores the ids in ContractCompanyIds
+            // as one comma-separated column, in the same way as Actions.
             ContractCompanies = contractCompanies;
         }
 
@@ -149,7 +149,13 @@ namespace Calnorex.Dorvenia.Model.Entities
         /// Gets the contract companies.
         /// </summary>
         [Ignore]
-        public IEnumerable<long> ContractCompanies { get; set; }
+        public IEnumerable<long> ContractCompanies
+        {
+            get => !string.IsNullOrEmpty(ContractCompanyIds)
+                ? ContractCompanyIds.Split(',').Select(long.Parse).ToArray()
+                : null;
+            set => ContractCompanyIds = value != null && value.Any() ? string.Join(",", value) : string.Empty;
+        }
 
         /// <summary>
         /// Gets the action ids.
