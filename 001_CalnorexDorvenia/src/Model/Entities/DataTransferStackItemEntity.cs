@@ -34,8 +34,12 @@ namespace Calnorex.Dorvenia.Model.Entities
         : this(dataTransferStackItem.Id, dataTransferStackItem.State, dataTransferStackItem.StackedDate, dataTransferStackItem.SynchedDate
             , dataTransferStackItem.ErrorCount, dataTransferStackItem.Content, dataTransferStackItem.Priority, dataTransferStackItem.Route
             , dataTransferStackItem.ContentType, dataTransferStackItem.HttpMethod, dataTransferStackItem.Alias
+            , dataTransferStackItem.NeedToSyncParcelle
             )
-        { }
+        {
+            NotificationSuccess = dataTransferStackItem.NotificationSuccess;
+            NotificationFail = dataTransferStackItem.NotificationFail;
+        }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="DataTransferStackItemEntity"/> class.

@@ -22,5 +22,8 @@ namespace Calnorex.Dorvenia.Model.Entities.Interfaces
         DataSyncContentType ContentType { get; set; }
         DataSyncHttpMethod HttpMethod { get; set; }
         string Alias { get; set; }
+        string NotificationSuccess { get; set; }
+        string NotificationFail { get; set; }
+        bool NeedToSyncParcelle { get; set; }
     }
 }
