@@ -36,8 +36,8 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
 
         /// <summary>
         /// Splits the semicolon separated row-three label into three columns. Nothing is set when
-        /// the label is null or empty. A label with fewer than two semicolons throws
-        /// IndexOutOfRangeException, and extra segments are ignored. For example, "a;b;c;d" gives
+        /// the label is null or empty. A label with fewer than two semicolons leaves the missing
+        /// columns null, and extra segments are ignored. For example, "a;b;c;d" gives
         /// "a", "b" and "c".
         /// </summary>
         private void GetColumnForRow3(ContractEntity item)
@@ -46,8 +46,8 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             {
                 var columns = item.LabelAgriRow3.Split(';');
                 Row3Column1 = columns[0];
-                Row3Column2 = columns[1];
-                Row3Column3 = columns[2];
+                Row3Column2 = columns.Length > 1 ? columns[1] : null;
+                Row3Column3 = columns.Length > 2 ? columns[2] : null;
             }
         }
 
