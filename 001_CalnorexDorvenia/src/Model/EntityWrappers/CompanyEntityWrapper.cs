@@ -45,8 +45,8 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             Sites = sites?.Select(x => x.ShortInvertedAddress);
             Cities = string.Join(" ", sites?.Select(x => x.City) ?? Enumerable.Empty<string>());
             // Contacts are empty when the list is null or holds only null entries. Otherwise all
-            // entries are joined, and a null entry in a mixed list throws.
-            Contacts = contacts?.Any(x => x != null) != true ? string.Empty : string.Join(", ", contacts.Select(x => x.FormattedName));
+            // non-null entries are joined.
+            Contacts = contacts?.Any(x => x != null) != true ? string.Empty : string.Join(", ", contacts.Where(x => x != null).Select(x => x.FormattedName));
             StringToSearch = ClientNumber + " " + CompanyName + " " + (Sites?.Any() == true ? string.Join(" ", Sites) : string.Empty) + " " + Contacts;
             IsSelected = CompanyId == Preferences.Get("SelectedFarmId", default(long));
             Scoring = 0;
