@@ -40,9 +40,8 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             PotentialAverageValue = dto.PotentialAverage;
             CaSecureLabel = dto.CaSecuredLabel;
             PotentialAverageLabel = dto.PotentialAverageLabel;
-            // The id is the sum of the four quantities, so two cards with the same total share an
-            // id. long.Parse throws if the sum has a fractional part, e.g. 10.5.
-            Id = long.Parse((Delivered + ToDeliver + ToSell + Deposit).ToString());
+            // The id is the display order, as in the entity constructor.
+            Id = dto.Order;
             Url = "ble";
             IsOpen = false;
             Order = dto.Order;
@@ -72,7 +71,7 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             PotentialAverageValue = entity.PotentialAverage;
             CaSecureLabel = entity.CaSecuredLabel;
             PotentialAverageLabel = entity.PotentialAverageLabel;
-            // Unlike the DTO constructor, the id here is the display order.
+            // As in the DTO constructor, the id here is the display order.
             Id = entity.Order;
             Url = "ble";
             Order = entity.Order;
