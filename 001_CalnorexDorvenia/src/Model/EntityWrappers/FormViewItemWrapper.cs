@@ -30,12 +30,12 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             Value = value;
             Position = position;
             IsSecondary = isSecondary;
+            _canChangeSecondaryStatus = true;
             IsSelected = isSelected;
             IsVisible = true;
             // Only items built through this constructor get the current time as date and may have
             // their secondary flag cleared; the other public constructors leave both unset.
             Date = DateTime.Now;
-            _canChangeSecondaryStatus = true;
         }
 
         /// <summary>
@@ -110,6 +110,7 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             // Parcel items stay secondary even when selected. The explicit isSelected argument
             // replaces the default computed by the chained constructor.
             _canChangeSecondaryStatus = false;
+            IsSecondary = true;
             CultureId = item.CultureId;
             IsSelected = isSelected;
         }
