@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Calnorex.Dorvenia.Model.Entities;
 using ReactiveUI;
@@ -113,9 +114,9 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
                 {
                     if (this.IsSurfaceMissing)
                         this.IsSurfaceMissing = false;
-                    // This parse does not swap "." for "," as GetQuantity does, so under a
-                    // comma-decimal culture the converted value and the label can disagree.
-                    if (double.TryParse(this._surface, out var val))
+                    // The comma is read as a decimal separator, so the parse does not depend on
+                    // the current culture.
+                    if (double.TryParse(this._surface.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out var val))
                         this.ConvertedSurface = val;
                 }
             }
@@ -211,9 +212,9 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
                         x.BasePriceMini = (x.Entity.BasePriceMini ?? x.Entity.BasePrice) + this.OptionValues;
                     if (x.Entity.BasePriceMaxi.HasValue)
                         x.BasePriceMaxi = (x.Entity.BasePriceMaxi ?? x.Entity.BasePrice) + this.OptionValues;
-                    // The dot is replaced by a comma before parsing, so the result depends on the
-                    // current culture's decimal separator.
-                    if (!string.IsNullOrEmpty(this.Quantity) && double.TryParse(this.Quantity?.Replace(".", ","), out var result))
+                    // The comma is replaced by a dot before parsing, so the result does not depend
+                    // on the current culture's decimal separator.
+                    if (!string.IsNullOrEmpty(this.Quantity) && double.TryParse(this.Quantity?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out var result))
                         x.FormattedFinalePriceLabel = x.Entity.FinalePriceLabel.Replace("%QTE%", string.Format("{0}", ((x.Entity.Percent ?? 100) / 100) * result));
                     return x;
                 })
@@ -230,12 +231,12 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
             // With surface/yield, quantity = surface × yield; for example, 12 × 7.5 = 90.
             if (this.Details.HaveSurfaceRendement)
             {
-                if (double.TryParse(this.Surface?.Replace(".", ","), out var nSurface) && double.TryParse(this.Yield?.Replace(".", ","), out var nYield))
+                if (double.TryParse(this.Surface?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out var nSurface) && double.TryParse(this.Yield?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out var nYield))
                     quantity = nSurface * nYield;
             }
             else
             {
-                if (double.TryParse(this.Quantity?.Replace(".", ","), out var nQuantity))
+                if (double.TryParse(this.Quantity?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out var nQuantity))
                     quantity = nQuantity;
             }
             return quantity;
