@@ -1,5 +1,6 @@
 using Calnorex.Dorvenia.Model.Entities;
 using ReactiveUI;
+using System.Globalization;
 
 namespace Calnorex.Dorvenia.Model.EntityWrappers
 {
@@ -37,7 +38,7 @@ namespace Calnorex.Dorvenia.Model.EntityWrappers
                 this.RaiseAndSetIfChanged(ref this._finalPrice, value, nameof(FinalPrice));
                 // ConvertedFinalPrice keeps its last value when the text is empty or does not
                 // parse.
-                if (!string.IsNullOrEmpty(this._finalPrice) && double.TryParse(this._finalPrice.Replace(".", ","), out double val))
+                if (!string.IsNullOrEmpty(this._finalPrice) && double.TryParse(this._finalPrice.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double val))
                     this.ConvertedFinalPrice = val;
             }
         }
