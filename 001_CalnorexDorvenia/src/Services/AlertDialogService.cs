@@ -43,9 +43,10 @@ namespace Calnorex.Dorvenia.Services
                 var result = await tcs.Task.ConfigureAwait(true);
                 return result;
             }
-            // When a CeretraceDialog is already on the popup stack, a second call returns OK at
-            // once instead of the user's answer to the open dialog.
-            return CeretraceDialogResult.OK;
+            // When a CeretraceDialog is already on the popup stack, a second call resolves to
+            // Cancel, as a duplicate ConfirmAsync resolves to false: only the open dialog's caller
+            // acts on the user's answer.
+            return CeretraceDialogResult.Cancel;
         }
 
         /// <summary>
@@ -102,12 +103,13 @@ namespace Calnorex.Dorvenia.Services
             if (PopupNavigation.Instance.PopupStack?.Count > 0)
                 await PopupNavigation.Instance.PopAllAsync(true);
 
-            await PopupNavigation.Instance.PushAsync(new MessageToast(message));
+            var toast = new MessageToast(message);
+            await PopupNavigation.Instance.PushAsync(toast);
             // The toast stays visible for 2000 ms (2 seconds) before being removed.
             await Task.Delay(2000);
-            // This closes every popup on the stack, not only the toast, so a dialog pushed during
-            // the 2-second wait is closed as well.
-            await PopupNavigation.Instance.PopAllAsync(true);
+            // Only the toast is removed, so a dialog pushed during the 2-second wait stays open.
+            if (PopupNavigation.Instance.PopupStack.Contains(toast))
+                await PopupNavigation.Instance.RemovePageAsync(toast, true);
         }
 
         /// <summary>
