@@ -147,10 +147,8 @@ namespace Calnorex.Dorvenia.Services
                 // only.
                 int order = 0;
 
-                // Form sections are written only when the slip row is stored and the old sections
-                // of this slip and type delete at least one row; if nothing was deleted, as for a
-                // slip with no sections yet, no sections or items are written and the method still
-                // returns true.
+                // Form sections are written only when the slip row is stored; the old sections
+                // of this slip and type are deleted first, even when there are none yet.
                 if ((
                         await _ceretraceRepository.InsertOrReplaceItemAsync(
                             new CeretraceEntity(
@@ -255,7 +253,7 @@ namespace Calnorex.Dorvenia.Services
                                 cesTreatmentOutsideAgent: ceretrace.TreatmentOutsideAgent
 
                             )))
-                    && (await _ceretraceRepository.DeleteCeretraceFormElementEntity(ceretrace.Id, ceretrace.BlIntermedOrOperatorType)) > 0)
+                    && (await _ceretraceRepository.DeleteCeretraceFormElementEntity(ceretrace.Id, ceretrace.BlIntermedOrOperatorType)) >= 0)
                 {
 
                     // Type CERFORM_IARI reads its template from CeretraceFormViewWrapperOut, every
@@ -270,11 +268,10 @@ namespace Calnorex.Dorvenia.Services
                         foreach (var item3 in fieldsetsToIntBylanguageIdVie3.Values)
                         {
 
-                            // Old items of this section are deleted before new ones go in; when
-                            // that delete removes no rows the section keeps its element row but
-                            // gets no items and does not advance orderElement.
+                            // Old items of this section are deleted before new ones go in, even
+                            // when there are none yet.
                             if (await SetCeretraceFormElement(item: item3, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType, orderElement: orderElement) is CeretraceFormElementEntity item3_2
-                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item3_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) > 0)
+                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item3_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) >= 0)
                             {
 
                                 // Item positions start over for each section, so two sections each
@@ -315,7 +312,7 @@ namespace Calnorex.Dorvenia.Services
                         {
 
                             if (await SetCeretraceFormElement(item: item2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType, orderElement: orderElement) is CeretraceFormElementEntity item2_2
-                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item2_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) > 0)
+                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item2_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) >= 0)
                             {
 
                                 // Same per-section restart as in the View3 group; orderElement
@@ -349,7 +346,7 @@ namespace Calnorex.Dorvenia.Services
                         {
 
                             if (await SetCeretraceFormElement(item: item1, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType, orderElement: orderElement) is CeretraceFormElementEntity item1_2
-                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item1_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) > 0)
+                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item1_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) >= 0)
                             {
 
                                 order = 0;
@@ -380,7 +377,7 @@ namespace Calnorex.Dorvenia.Services
                         foreach (var item in fieldsetsToString.Values)
                         {
                             if (await SetCeretraceFormElement(item: item, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType, orderElement: orderElement) is CeretraceFormElementEntity item_2
-                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) > 0)
+                                    && (await _ceretraceRepository.DeleteCeretraceFormElementItemEntity(elementEntity: item_2, ceretraceId: ceretrace.Id, ceretraceType: ceretrace.BlIntermedOrOperatorType)) >= 0)
                             {
 
                                 order = 0;
