@@ -62,7 +62,7 @@ namespace Calnorex.Dorvenia.Services
                             // The stored default for a product field is a JSON array of items;
                             // each one links to a form element item by FormElementItemId and
                             // carries its own JSON value. It is parsed again for every item.
-                            var defaultValues = JsonConvert.DeserializeObject<IEnumerable<BLPropertyItemUpDto>>(element.DefaultValue);
+                            var defaultValues = (element.DefaultValue == null ? null : JsonConvert.DeserializeObject<IEnumerable<BLPropertyItemUpDto>>(element.DefaultValue)) ?? Enumerable.Empty<BLPropertyItemUpDto>();
                             var defaultVal = defaultValues.FirstOrDefault(x => x.FormElementItemId == item.CalnorexId);
                             if (defaultVal != null)
                             {
