@@ -192,10 +192,9 @@ namespace Calnorex.Dorvenia.Services
 					_puxLogger.Info($"Cartes (Mes données) insérées ou mises à jour : {cards.Count()}");
 
 					// Items are rebuilt from the card entities, so the lambda at the card
-					// projection runs again; each card's Items must be non-null here or SelectMany
-					// throws and the method returns false.
-					if (!await _cardItemRepository.InsertOrReplaceItemsAsync(cards.SelectMany(x => x.Items.Select(item => new CardItemEntity(x.Id, item))))) return false;
-					_puxLogger.Info($"Cartes (Mes données) (items) insérées ou mises à jour : {cards.SelectMany(x => x.Items).Count()}");
+					// projection runs again; cards whose Items are null are skipped here.
+					if (!await _cardItemRepository.InsertOrReplaceItemsAsync(cards.Where(x => x.Items != null).SelectMany(x => x.Items.Select(item => new CardItemEntity(x.Id, item))))) return false;
+					_puxLogger.Info($"Cartes (Mes données) (items) insérées ou mises à jour : {cards.Where(x => x.Items != null).SelectMany(x => x.Items).Count()}");
 				}
 
 				// Suppression des cartes ayant l'indicateur à supprimer à true, ou périmées...
