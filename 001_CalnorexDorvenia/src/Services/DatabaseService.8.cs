@@ -363,10 +363,9 @@ namespace Calnorex.Dorvenia.Services
                     var references = await _referenceQuotationRepository.GetItemsAsync(x => x.UserId == _preferencesHelper.UserId);
                     // Each detail takes its market name from the current user's reference
                     // quotations, matched by MarketCode. When no reference matches, FirstOrDefault
-                    // gives null, reading MarketName throws, and the catch makes the method return
-                    // false.
+                    // gives null and the market name is left null.
                     var quotationItems = dto.Markets.SelectMany(market => market.Details.Select(x =>
-                        new QuotationDetailEntity(quotations.Id, references.FirstOrDefault(reference => reference.MarketCode == x.MarketCode).MarketName, market.IsClosed, market.Date, x)));
+                        new QuotationDetailEntity(quotations.Id, references.FirstOrDefault(reference => reference.MarketCode == x.MarketCode)?.MarketName, market.IsClosed, market.Date, x)));
 
                     // quotationItems is a lazy query, so it is evaluated again by Count() in the
                     // log line below.
