@@ -91,17 +91,22 @@ namespace Calnorex.Dorvenia.Services
                 if (!_isProcessing)
                 {
                     _isProcessing = true;
-                    var notifications = await _databaseService.GetNotifications();
-                    // The loop continues until storage returns no pending notifications, so
-                    // SyncFromNotification must clear what it handles or the loop never ends.
-                    while (notifications is {} &&  notifications.Any())
+                    try
                     {
-                        await _syncService.SyncFromNotification(notifications);
-                        notifications = await _databaseService.GetNotifications();
+                        var notifications = await _databaseService.GetNotifications();
+                        // The loop continues until storage returns no pending notifications, so
+                        // SyncFromNotification must clear what it handles or the loop never ends.
+                        while (notifications is {} &&  notifications.Any())
+                        {
+                            await _syncService.SyncFromNotification(notifications);
+                            notifications = await _databaseService.GetNotifications();
+                        }
                     }
-                    
-                    // If a sync call throws, this flag stays set and blocks later syncs.
-                    _isProcessing = false;
+                    finally
+                    {
+                        // The flag is cleared even when a sync call throws.
+                        _isProcessing = false;
+                    }
                 }
             }
         }
