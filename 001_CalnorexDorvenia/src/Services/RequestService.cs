@@ -122,8 +122,8 @@ namespace Calnorex.Dorvenia.Services
         {
             try
             {
-                // The identifier is appended to the query string as it is, with no encoding.
-                var result = await _dataConnectionHelper.SendClientWithoutTokenAsync<dynamic>("/api/Auth/ResetPassword" + "?identifiant=" + parameter.Mail, "ReinitLogin", DataSyncHttpMethod.Get);
+                // The identifier is URL-encoded before being appended to the query string.
+                var result = await _dataConnectionHelper.SendClientWithoutTokenAsync<dynamic>("/api/Auth/ResetPassword" + "?identifiant=" + Uri.EscapeDataString(parameter.Mail ?? string.Empty), "ReinitLogin", DataSyncHttpMethod.Get);
 
                 // A null response counts as a failure, just like a non-success ApiResult.
                 if (result == null)
@@ -142,7 +142,7 @@ namespace Calnorex.Dorvenia.Services
         {
             try
             {
-                var result = await _dataConnectionHelper.SendClientWithoutTokenAsync<dynamic>("/api/Auth/ResetPassword" + "?identifiant=" + parameter.Mail, "ReinitLogin", DataSyncHttpMethod.Get);
+                var result = await _dataConnectionHelper.SendClientWithoutTokenAsync<dynamic>("/api/Auth/ResetPassword" + "?identifiant=" + Uri.EscapeDataString(parameter.Mail ?? string.Empty), "ReinitLogin", DataSyncHttpMethod.Get);
 
                 if (result == null)
                     return false;
