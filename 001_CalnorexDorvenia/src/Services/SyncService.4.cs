@@ -171,9 +171,10 @@ namespace Calnorex.Dorvenia.Services
                     {
                         await DatabaseService.SetReferences(type, result.Result);
                         // Returned items are marked IsSecondary in place before being collected.
-                        // If References is null, res is null and the AddRange call below throws.
+                        // If References is null, res is null and nothing is added.
                         var res = result.Result?.References?.Select(x => { x.IsSecondary = true; return x; })?.ToList();
-                        references.AddRange(res);
+                        if (res != null)
+                            references.AddRange(res);
                         // The paging rule matches LoadReferences: it stops on the first page that
                         // comes back shorter than Limit.
                         loopNext = res?.Any() == true && result.Result.Limit <= result.Result.References.Count();
