@@ -108,6 +108,8 @@ namespace Calnorex.Dorvenia.Services
 
                 do
                 {
+                    haveMoreResults = false;
+
                     SetBusyMessage($"Chargement des variétés ({page})...");
 
                     DataResult<ReferencesDownDto> referenceResult = await _requestService.GetVarietes(page, searchText, idCulture, idSousFiliere);
@@ -126,6 +128,9 @@ namespace Calnorex.Dorvenia.Services
                                 }).ToList();
                                 references.AddRange(referenceResult.Result.References);
                             }
+
+                            haveMoreResults = referenceResult.Result.References?.Any() == true
+                                                && referenceResult.Result.Limit <= referenceResult.Result.References.Count();
                         }
                     }
 
@@ -264,6 +269,8 @@ namespace Calnorex.Dorvenia.Services
 
                 do
                 {
+                    haveMoreResults = false;
+
                     SetBusyMessage($"Chargement du référentiel des associations ({page})...");
 
                     DataResult<CompaniesDownDto> referenceResult = await _requestService.GetCompanies(page, lastUpDate);
@@ -276,8 +283,8 @@ namespace Calnorex.Dorvenia.Services
                             await DatabaseService.SetCompanies(referenceResult.Result);
 
                             // The loop repeats only when this page's company list is non-empty and
-                            // holds at least Limit entries. A failed API check leaves the flag as
-                            // set by the previous pass.
+                            // holds at least Limit entries. A failed API check leaves the flag
+                            // cleared, which ends the loop.
                             haveMoreResults = referenceResult.Result.Companies?.Any() == true
                                                 && referenceResult.Result.Limit <= referenceResult.Result.Companies.Count();
                         }
