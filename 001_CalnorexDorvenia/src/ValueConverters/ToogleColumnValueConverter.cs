@@ -34,13 +34,14 @@ namespace Calnorex.Dorvenia.ValueConverters
                     return new FlexBasis(.5f, true);
                 }
 
-                // Odd counts not divisible by three, such as 5 or 7, fall through and the
-                // collection itself is returned, not a FlexBasis.
+                // Odd counts not divisible by three, such as 5 or 7, fall through and also
+                // get a third of the width.
                 if (items.Count() % 3 == 0)
                 {
                     return new FlexBasis(.33f, true);
                 }
 
+                return new FlexBasis(.33f, true);
             }
 
             return value;
