@@ -290,7 +290,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         {
             // Associations must be loaded before Refresh, otherwise RefreshAssociations finds none
             // and leaves every child enabled.
-            _associations = await DatabaseService.GetChildAssociations().ConfigureAwait(false);
+            _associations = await DatabaseService.GetChildAssociations().ConfigureAwait(true);
 
             await Refresh();
         }
