@@ -49,10 +49,11 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         public DelegateCommand<object[]> RemoveItemPickerCommand { get; private set; }
         private async Task ExecuteRemoveItemPickerCommand(object[] param)
         {
+            if (IsBusy) return;
             try
             {
-                // The IsBusy guard drops taps made while another command runs. Every command's
-                // finally clears IsBusy, including a call rejected by the guard.
+                // The IsBusy guard drops taps made while another command runs. A call rejected by
+                // the guard returns before its finally, so only the running command clears IsBusy.
                 if (!IsBusy)
                 {
                     IsBusy = true;
@@ -85,6 +86,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         public DelegateCommand<object[]> OpenPickerCommand { get; private set; }
         protected virtual async Task ExecuteOpenPickerCommand(object[] param)
         {
+            if (IsBusy) return;
             try
             {
                 if (!IsBusy)
@@ -184,6 +186,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         public DelegateCommand<object[]> SelectedToogleCommand { get; private set; }
         public virtual async Task ExecuteSelectedToogleCommand(object[] param)
         {
+            if (IsBusy) return;
             try
             {
                 if (!IsBusy)
@@ -227,6 +230,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
         public DelegateCommand<FormViewWrapper> SeeMoreToogleCommand { get; private set; }
         public async Task ExecuteSeeMoreToogleCommand(FormViewWrapper param)
         {
+            if (IsBusy) return;
             try
             {
                 if (!IsBusy)
