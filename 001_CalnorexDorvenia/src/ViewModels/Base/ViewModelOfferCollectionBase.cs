@@ -166,6 +166,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                 default:
                 {
                     var result = await _syncService.LoadOfferDetails(item.Id, item.TypeId, actionId, item.CompanyId);
+                    IsBusy = false;
                     // A response with no result is reported through CheckForApiResult and stops
                     // here. A null response still goes on when the details are already stored in
                     // the local database.
@@ -201,6 +202,8 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                     break;
                 }
             }
+
+            IsBusy = false;
         }
 
         /// <summary>
@@ -216,6 +219,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                 new Model.Entities.OfferDetailsEntity(objectif.OfferId, item.TypeId), null, null);
             var result = await _requestService.SendOfferPostValidation(wrapper, null, item.ActionDeleteObjectifId.Value,
                 objectif.CalnorexId);
+            IsBusy = false;
             // A failed API result has already been reported, so just stop.
             if (!await this.CheckForApiResult(result))
                 return;
