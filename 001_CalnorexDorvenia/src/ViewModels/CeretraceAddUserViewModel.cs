@@ -106,10 +106,11 @@ namespace Calnorex.Dorvenia.ViewModels
        
         private async Task ExecuteOnCancelCommand()
         {
+            if (IsBusy) return;
+
             try
             {
-                // The finally block resets IsBusy even when this guard skipped navigation, which
-                // can clear a busy state set by another command.
+                // The finally block resets IsBusy only when this call got past the busy check.
                 if (!IsBusy)
                 {
                     IsBusy = true;
@@ -129,10 +130,12 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteOnValidateCommand()
         {
+            if (IsBusy) return;
+
             try
             {
-                // IsBusy guards against double taps. The finally block clears it even when this
-                // call did not set it.
+                // IsBusy guards against double taps. The finally block clears it only when this
+                // call set it.
                 if (!IsBusy)
                 {
                     IsBusy = true;
@@ -180,10 +183,9 @@ namespace Calnorex.Dorvenia.ViewModels
                                 }
                                 else
                                 {
-                                    // result?.Result may be null here, and StartsWith on a null
-                                    // message throws; the outer catch then logs it and clears
-                                    // IsBusy.
-                                    var message = result?.Result;
+                                    // result?.Result may be null here, so an empty message is
+                                    // used instead.
+                                    var message = result?.Result ?? string.Empty;
 
                                     // The surrounding double quotes are stripped one at a time, so
                                     // a message like "\"Erreur\"" is shown as Erreur.
