@@ -241,7 +241,7 @@ namespace Calnorex.Dorvenia.ViewModels
             // in place.
             if (_deliveryEntities?.Any(x => x.LibelleObsQualiteEnteteList?.Any() == true) == true)
             {
-                var headers = _deliveryEntities.First(x => x.LibelleObsQualiteEnteteList.Any()).LibelleObsQualiteEnteteList;
+                var headers = _deliveryEntities.First(x => x.LibelleObsQualiteEnteteList?.Any() == true).LibelleObsQualiteEnteteList;
                 var tempHeaders = new List<DeliveryQualityItem>();
 
                 for (int i = 0; i < headers.Count(); i++)
