@@ -153,6 +153,8 @@ namespace Calnorex.Dorvenia.ViewModels
                         .Select(x => new DeliverySummaryEntityWrapper(x,
                             _cultures?.FirstOrDefault(c => c.ReferenceId == x.IdCulture))));
 
+            IsDepositVisible = _cache.Items.Any(x => x.Deposit > 0);
+
             await base.Refresh();
         }
     }
