@@ -160,8 +160,8 @@ namespace Calnorex.Dorvenia.ViewModels
             // Attention aux performances
             if (DeviceInfo.Platform == DevicePlatform.iOS)
             {
-                // Only iOS marshals change sets to the main thread before Bind, so the bound
-                // collection is updated on the UI thread there.
+                // Change sets are marshalled to the main thread before Bind, so the bound
+                // collection is updated on the UI thread.
                 _companiesCache
                     .Connect()
                     .Filter(searchPredicate)
@@ -180,6 +180,7 @@ namespace Calnorex.Dorvenia.ViewModels
                     .Filter(searchPredicate)
                     .Sort(sorter, SortOptimisations.None, 100)
                     .TreatMovesAsRemoveAdd()
+                    .ObserveOn(RxApp.MainThreadScheduler)
                     .Bind(out _groups, 25)
                     .Transform(x => { x.IsSelected = PreferencesHelper.SelectedCompanyId == x.CompanyId; return x.IsSelected; })
                     .DisposeMany()
