@@ -105,10 +105,9 @@ namespace Calnorex.Dorvenia.ViewModels
                     if (sender == "HomeRefresh")
                     {
                         IsBusy = true;
-                        // The reloads run later on the main thread. The finally block below clears
-                        // IsBusy before this work has finished, and exceptions thrown in here
-                        // never reach the catch.
-                        Device.BeginInvokeOnMainThread(async () => {
+                        // The reloads run on the main thread and are awaited, so IsBusy stays set
+                        // until they finish and exceptions thrown in here reach the catch.
+                        await Device.InvokeOnMainThreadAsync(async () => {
                             await this.GetCarouselCards();                            
                             await GetQuotations();
                             await GetGenerics();
@@ -138,8 +137,8 @@ namespace Calnorex.Dorvenia.ViewModels
                     if (sender == "HomeResume")
                     {
                         IsBusy = true;
-                        // As with the refresh message, IsBusy is cleared before TryToUpdate
-                        // finishes. Failures inside TryToUpdate are logged within that method.
+                        // IsBusy is cleared before TryToUpdate finishes. Failures inside
+                        // TryToUpdate are logged within that method.
                         Device.BeginInvokeOnMainThread(async () => {
                             await TryToUpdate();
                         });
@@ -294,9 +293,10 @@ namespace Calnorex.Dorvenia.ViewModels
                     if (result?.Result != null)
                     {
                        
-                        // This dereference is not null-guarded. If Quotations is null, the
-                        // exception is logged and the local reload below still runs.
-                        DiffTime = result?.Result.Quotations.DateCloture;
+                        // DiffTime is taken from the response only when it carries a quotation
+                        // section.
+                        if (result.Result.Quotations != null)
+                            DiffTime = result.Result.Quotations.DateCloture;
                         await DatabaseService.SetHomePage(result.Result);
                         var carousel = result.Result.Carousel;
                         // Collects image ids only from cards that are not marked ToDelete.
@@ -338,7 +338,8 @@ namespace Calnorex.Dorvenia.ViewModels
                 {
                     if (result?.Result != null)
                     {
-                        DiffTime = result?.Result.Quotations.DateCloture;
+                        if (result.Result.Quotations != null)
+                            DiffTime = result.Result.Quotations.DateCloture;
                         await DatabaseService.SetHomePage(result.Result);
                         var carousel = result.Result.Carousel;
                         if (carousel?.Cards?.Any(x => x.ImageId.HasValue) == true)
@@ -432,14 +433,16 @@ namespace Calnorex.Dorvenia.ViewModels
         async Task GetQuotations()
         {
             var quotationEntities = await DatabaseService.GetQuotations();
-            // Quotation entries are only added or updated. Entries removed from the database stay
-            // in the list.
+            // The list is replaced with the database content, so entries removed from the
+            // database leave the list.
             if (quotationEntities?.Any() == true)
             {
                 DiffTime = await DatabaseService.GetQuotationsDiffTime(); 
                 if (quotationEntities?.Any() == true)
-                    _quotationModels.AddOrUpdate(quotationEntities);
+                    _quotationModels.Edit(inner => { inner.Clear(); inner.AddOrUpdate(quotationEntities); });
             }
+            else
+                _quotationModels.Clear();
 
             // The quotation section is shown only when the database holds at least one quotation.
             IsCotationPermission = quotationEntities?.Any() == true;
@@ -451,8 +454,10 @@ namespace Calnorex.Dorvenia.ViewModels
             {
                 // The list title comes from the first entity returned.
                 GenericTitle = entities.First().ListTitle;
-                _genericModels.AddOrUpdate(entities);
+                _genericModels.Edit(inner => { inner.Clear(); inner.AddOrUpdate(entities); });
             }
+            else
+                _genericModels.Clear();
         }
         async Task GetCarouselCards()
         {
@@ -461,11 +466,15 @@ namespace Calnorex.Dorvenia.ViewModels
             // A card whose image has not been stored yet gets a null path. A card with no image
             // gets an empty string. In both cases "default_img" is passed as the fallback.
             var cards = cardEntities?.Select(x => new CardEntityWrapper(x, x.Items, x.ImageId.HasValue ? imageEntites?.FirstOrDefault(img => x.ImageId == img.Id)?.Path : string.Empty, "default_img"));
-            if (cards?.Any() == true)
-                _cardsModels.AddOrUpdate(cards);
+            _cardsModels.Edit(inner =>
+            {
+                inner.Clear();
+                if (cards?.Any() == true)
+                    inner.AddOrUpdate(cards);
+            });
 
             // The carousel is shown only when at least one card exists. Like the other lists,
-            // cards are never removed here.
+            // cards removed from the database are removed here too.
             IsCarouselPermission = cards?.Any() == true;
         }
         #endregion
