@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Calnorex.Dorvenia.Model;
@@ -223,11 +224,11 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnValidateCommand { get; private set; }
         async Task ExecuteOnValidateCommand()
         {
+            if (IsBusy) return;
             try
             {
                 // Each early return below still goes through the finally block, which clears
                 // IsBusy and lets the user correct the entries and try again.
-                if (IsBusy) return;
                 IsBusy = true;
                 // The order matters. The completeness check runs first, so the format and quantity
                 // checks below never see an empty Quantity, Surface or Yield. IsFormatValide also
@@ -374,21 +375,21 @@ namespace Calnorex.Dorvenia.ViewModels
             Item.IsQuantityMissing = Item.IsSurfaceMissing = Item.IsYieldMissing = false;
             if (Item.Details.HaveSurfaceRendement)
             {
-                // Dots are turned into commas before parsing, so "2.5" and "2,5" go through the
-                // same parse. The parse uses the current culture.
-                if (!double.TryParse(Item.Surface?.Replace(".",","), out double surface))
+                // Commas are turned into dots before parsing, so "2.5" and "2,5" go through the
+                // same parse, whatever the current culture.
+                if (!double.TryParse(Item.Surface?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double surface))
                 {
                     Item.IsSurfaceMissing = true;
                     isFormatValide = false;
                 }
-                if (!double.TryParse(Item.Yield?.Replace(".", ","), out double yield))
+                if (!double.TryParse(Item.Yield?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double yield))
                 {
                     Item.IsYieldMissing = true;
                     isFormatValide = false;
                 }
             }else
             {
-                if (!double.TryParse(Item.Quantity.Replace(".", ","), out double quantity))
+                if (!double.TryParse(Item.Quantity.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double quantity))
                 {
                     Item.IsQuantityMissing = true;
                     isFormatValide = false;
@@ -397,7 +398,7 @@ namespace Calnorex.Dorvenia.ViewModels
             Item.Prices?.Where(x => x.Entity.BasePrice.HasValue).Select(x =>
             {
                 x.IsFinalPriceMissing = false;
-                if (!double.TryParse(x.FinalPrice.Replace(".", ","), out double prix))
+                if (!double.TryParse(x.FinalPrice.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double prix))
                 {
                     x.IsFinalPriceMissing = true;
                     isFormatValide = false;
@@ -416,12 +417,12 @@ namespace Calnorex.Dorvenia.ViewModels
                 // In surface/yield mode the quantity is derived, for example surface "2.5" and
                 // yield "4" give 2.5 * 4 = 10. If either one fails to parse, the quantity falls
                 // back to 0 and is rejected by the zero check below.
-                quantity = double.TryParse(Item.Surface?.Replace(".", ","), out double surface) && 
-                           double.TryParse(Item.Yield?.Replace(".", ","), out double yield) ? surface * yield : 0d;
+                quantity = double.TryParse(Item.Surface?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double surface) && 
+                           double.TryParse(Item.Yield?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out double yield) ? surface * yield : 0d;
             }
             else
             {
-                if (!double.TryParse(Item.Quantity.Replace(".", ","), out quantity))
+                if (!double.TryParse(Item.Quantity.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out quantity))
                 {
                     await AlertDialogService.AlertError("Erreur", "Le format de la quantité est incorrect.", true);
                     return false;
@@ -458,7 +459,7 @@ namespace Calnorex.Dorvenia.ViewModels
                     double parsedValue;
                     // A final price that does not parse skips the range checks here. Only parsed
                     // values are compared with the minimum and maximum.
-                    if (double.TryParse(price.FinalPrice, out parsedValue))
+                    if (double.TryParse(price.FinalPrice?.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out parsedValue))
                     {
                         // A bound that is not set is not checked, so a price with only a minimum
                         // has no upper limit.
