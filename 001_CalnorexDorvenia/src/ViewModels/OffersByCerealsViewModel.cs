@@ -69,7 +69,6 @@ namespace Calnorex.Dorvenia.ViewModels
                     .Sort(SortExpressionComparer<Grouping<OfferGroupEntityWrapper, 
                         OfferGroupItemEntityWrapper>>.Ascending(x => x.Key.Position))
                     .ObserveOn(RxApp.MainThreadScheduler)
-                    .Throttle(new TimeSpan(250))
                     .Bind(out var offers, 100).Subscribe();
 
                 Offers = offers;
