@@ -101,6 +101,8 @@ namespace Calnorex.Dorvenia.ViewModels
                 // never been fetched, so a sync is run instead of showing an empty list.
                 if (_offerWrappers?.Any(x => x.HarvestYear == Year) == true)
                 {
+                    IsDirectionVisible = _offerWrappers.FirstOrDefault(x => x.HarvestYear == Year)?.IsOfferDirectionVisible ?? false;
+                    OfferMessage = _offerWrappers.FirstOrDefault(x => x.HarvestYear == Year)?.OfferMessage;
                     await Refresh();
                 }
                 else
