@@ -103,7 +103,7 @@ namespace Calnorex.Dorvenia.ViewModels
                     return false;
                 }
             }
-            catch (JsonReaderException) {
+            catch (JsonException) {
                 await AlertDialogService.AlertError("Environnement", "Le format du QR code n'est pas valide", true);
                 return false;
             }
