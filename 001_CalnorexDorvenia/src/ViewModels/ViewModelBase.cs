@@ -135,7 +135,7 @@ namespace Calnorex.Dorvenia.ViewModels
             // mode is always treated as multi-farming.
             if (!PreferencesHelper.IsUserTC || PreferencesHelper.IsModeAgri)
             {
-                IEnumerable<CompanyEntityWrapper> companies = PreferencesHelper.SelectedFolderId != 0 ? await DatabaseService.GetCompanies(PreferencesHelper.SelectedFolderId.Value) : await DatabaseService.GetCompanies();
+                IEnumerable<CompanyEntityWrapper> companies = PreferencesHelper.SelectedFolderId.GetValueOrDefault() != 0 ? await DatabaseService.GetCompanies(PreferencesHelper.SelectedFolderId.Value) : await DatabaseService.GetCompanies();
 
                 // A null list or one with at most one company counts as single farming. With more
                 // than one company, a synthetic "all farms" entry with id 0 is appended to the
