@@ -312,48 +312,55 @@ namespace Calnorex.Dorvenia.ViewModels
                     return;
 
                 IsBusy = true;
-                PreferencesHelper.IsModeAgri = true;
-                // A child company opens its parent's folder; a company without a parent is its own
-                // folder.
-                var folderId = parentId ?? companyId;
-                PreferencesHelper.SelectedFolderId = folderId;
-                var selectedCompanies = await DatabaseService.GetCompanies(folderId);
-                if (selectedCompanies?.Any() == true)
+                try
                 {
-                    // The company itself becomes the selection only when the folder holds exactly
-                    // one company.
-                    if (selectedCompanies?.Count() == 1)
+                    PreferencesHelper.IsModeAgri = true;
+                    // A child company opens its parent's folder; a company without a parent is its own
+                    // folder.
+                    var folderId = parentId ?? companyId;
+                    PreferencesHelper.SelectedFolderId = folderId;
+                    var selectedCompanies = await DatabaseService.GetCompanies(folderId);
+                    if (selectedCompanies?.Any() == true)
                     {
-                        PreferencesHelper.SelectedCompanyId = companyId;
-                        PreferencesHelper.SelectedCompanyName = companyName;
-                    }
+                        // The company itself becomes the selection only when the folder holds exactly
+                        // one company.
+                        if (selectedCompanies?.Count() == 1)
+                        {
+                            PreferencesHelper.SelectedCompanyId = companyId;
+                            PreferencesHelper.SelectedCompanyName = companyName;
+                        }
 
-                    // Every company id in the folder is stored joined with "-", for example
-                    // 12-15-40.
-                    PreferencesHelper.UserCompanyIds =
-                        string.Join("-",selectedCompanies.Select(x => x.CompanyId));
-                }
+                        // Every company id in the folder is stored joined with "-", for example
+                        // 12-15-40.
+                        PreferencesHelper.UserCompanyIds =
+                            string.Join("-",selectedCompanies.Select(x => x.CompanyId));
+                    }
                 
-                // Without internet, the folder opens only when local data is available; otherwise
-                // an error is shown and SetTC is called.
-                if (Connectivity.NetworkAccess != NetworkAccess.Internet && !await DatabaseService.IsFolderAvailable())
-                {
-                    await AlertDialogService.AlertError("Connexion à internet obligatoire",
-                        "Aucune donnée n'est disponible pour ce dossier et votre connexion au réseau internet ne vous permet pas de récupérer les données.",
-                        true);
-                    PreferencesHelper.SetTC();
-                }
-                else
-                {
-                    ThemeManager.ApplyAgriTheme();
-                    // Busy is cleared before navigating, since the absolute "/LoadingPage" route
-                    // resets the navigation stack.
-                    IsBusy = false;
-                    var navigationParams = new NavigationParameters
+                    // Without internet, the folder opens only when local data is available; otherwise
+                    // an error is shown and SetTC is called.
+                    if (Connectivity.NetworkAccess != NetworkAccess.Internet && !await DatabaseService.IsFolderAvailable())
                     {
-                        {"syncAgri", true}
-                    };
-                    await NavigationService.NavigateAsync("/LoadingPage", navigationParams); 
+                        await AlertDialogService.AlertError("Connexion à internet obligatoire",
+                            "Aucune donnée n'est disponible pour ce dossier et votre connexion au réseau internet ne vous permet pas de récupérer les données.",
+                            true);
+                        PreferencesHelper.SetTC();
+                    }
+                    else
+                    {
+                        ThemeManager.ApplyAgriTheme();
+                        // Busy is cleared before navigating, since the absolute "/LoadingPage" route
+                        // resets the navigation stack.
+                        IsBusy = false;
+                        var navigationParams = new NavigationParameters
+                        {
+                            {"syncAgri", true}
+                        };
+                        await NavigationService.NavigateAsync("/LoadingPage", navigationParams); 
+                    }
+                }
+                finally
+                {
+                    IsBusy = false;
                 }
 
                
