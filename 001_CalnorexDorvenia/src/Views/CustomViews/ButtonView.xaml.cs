@@ -60,7 +60,11 @@ namespace Calnorex.Dorvenia.Views.CustomViews
                                                                string.Empty,
                                                                propertyChanged: TintedImageSourcePropertyChanged);
 
-        public  string TintedImageSource { get; set; }
+        public  string TintedImageSource
+        {
+            get { return (string)GetValue(TintedImageSourceProperty); }
+            set { SetValue(TintedImageSourceProperty, value); }
+        }
 
         static void TintedImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
@@ -84,7 +88,11 @@ namespace Calnorex.Dorvenia.Views.CustomViews
                                       default(string),
                                       propertyChanged: TextPropertyChanged);
 
-        public string Text { get; set; }
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
 
         static void TextPropertyChanged(BindableObject bindable,
             object oldValue,
