@@ -53,7 +53,11 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Buttons
         public static BindableProperty TintedImageSourceProperty =
          BindableProperty.Create("TintedImageSource", typeof(string), typeof(ButtonStartAlignementView), "", propertyChanged: TintedImageSourcePropertyChanged);
 
-        public string TintedImageSource { get; set; }
+        public string TintedImageSource
+        {
+            get { return (string)GetValue(TintedImageSourceProperty); }
+            set { SetValue(TintedImageSourceProperty, value); }
+        }
 
         /// <summary>
         /// A null or empty name hides the icon. Any other value is loaded as an image file and
@@ -74,14 +78,18 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Buttons
         public static readonly BindableProperty TextProperty =
             BindableProperty.Create("Text", typeof(string), typeof(ButtonStartAlignementView), propertyChanged: TextPropertyChanged);
 
-        public string Text { get; set; }
+        public string Text
+        {
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
+        }
         /// <summary>
         /// The label text is set only here.
         /// </summary>
         private static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
             var buttonStartAlignementView = (ButtonStartAlignementView)bindable;
-            buttonStartAlignementView.Label.Text = newValue.ToString();
+            buttonStartAlignementView.Label.Text = newValue?.ToString();
         }
     }
 }
