@@ -9,14 +9,14 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Buttons
     {
         
         /// <summary>
-        /// Bound under the name "State" and owned by SwitchTextView. propertyChanged is null, so a
-        /// value set through a binding never updates which pill is visible. Only a tap refreshes
-        /// the visuals.
+        /// Bound under the name "State" and owned by SwitchTextView. Any change of value, from a
+        /// binding, from code or from a tap, refreshes which pill is visible.
         /// </summary>
         public static readonly BindableProperty IsBuyProperty =
             BindableProperty.Create("State",
                 typeof(ExtandedSwitchViewEnum),
-                typeof(SwitchTextView), propertyChanged: null);
+                typeof(SwitchTextView), propertyChanged: (bindable, oldValue, newValue) =>
+                    (bindable as ExtandedSwitchTextView)?.UpdateSegments());
 
         public ExtandedSwitchViewEnum State
         {
@@ -51,6 +51,10 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Buttons
         {
             var enumtype = ((TappedEventArgs)e).Parameter;
                 State = (ExtandedSwitchViewEnum)int.Parse(enumtype.ToString());
+        }
+
+        private void UpdateSegments()
+        {
             // Exactly one pill grid is shown per state, and its plain label is hidden, so each
             // segment appears only once.
             switch (State)
