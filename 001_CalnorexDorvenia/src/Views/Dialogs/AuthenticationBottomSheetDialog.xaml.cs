@@ -38,6 +38,12 @@ namespace Calnorex.Dorvenia.Views.Dialogs
             ImageFingerprint.IsVisible = await CrossFingerprint.Current.IsAvailableAsync(false);
         }
 
+        protected override bool OnBackButtonPressed()
+        {
+            _tcs.TrySetResult(null);
+            return base.OnBackButtonPressed();
+        }
+
         private void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
             // TrySetResult keeps a second gesture from throwing after the task already completed.
