@@ -51,7 +51,7 @@ namespace Calnorex.Dorvenia.Views.Dialogs
         private async void AcceptButton_OnClicked(object sender, System.EventArgs e)
         {
             await PopupNavigation.Instance.PopAsync();
-            _tcs.TrySetResult(_selectedItem.Id);
+            _tcs.TrySetResult(_selectedItem?.Id);
         }
     }
 }
