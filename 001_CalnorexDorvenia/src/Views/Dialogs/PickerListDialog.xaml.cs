@@ -224,12 +224,12 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 												  .LoadReferences(referenceEnumValue, _searchText);
 							if (responses?.Any() == true)
                             {
-                                // _newItems is replaced on each search. It holds only the
+                                // _newItems grows with each search. Each search adds only the
                                 // responses whose id is not already in the list, compared by
                                 // ReferenceId here and by CalnorexId in the other branches.
-                                _newItems = new List<object>(responses
+                                _newItems = new List<object>((_newItems ?? new List<object>()).Concat(responses
                                     .Where(x => !_initialitems.Select(y => y.Id)
-                                    .Contains(x.ReferenceId)));
+                                    .Contains(x.ReferenceId))));
 
                                 var selected = responses
                                     .Where(x => !_initialitems.Select(y => y.Id).Contains(x.ReferenceId))?
@@ -254,9 +254,9 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 													  .LoadAgriReferences(referenceAgriEnumValue, _searchText);
 								if (responses?.Any() == true)
 								{
-									_newItems = new List<object>(responses
+									_newItems = new List<object>((_newItems ?? new List<object>()).Concat(responses
 										.Where(x => !_initialitems.Select(y => y.Id)
-										.Contains(x.CalnorexId)));
+										.Contains(x.CalnorexId))));
 
 									var selected = responses
 										.Where(x => !_initialitems.Select(y => y.Id).Contains(x.CalnorexId))?
@@ -277,9 +277,9 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 														  .LoadAgriParcelleReferences(_searchText);
 									if (responses?.Any() == true)
 									{
-										_newItems = new List<object>(responses
+										_newItems = new List<object>((_newItems ?? new List<object>()).Concat(responses
 											.Where(x => !_initialitems.Select(y => y.Id)
-											.Contains(x.CalnorexId)));
+											.Contains(x.CalnorexId))));
 
 										var selected = responses
 											.Where(x => !_initialitems.Select(y => y.Id).Contains(x.CalnorexId))?
@@ -299,9 +299,9 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 														  .LoadVarietes(_searchText, _idCulture, _idSousFiliere);
 									if (responses?.Any() == true)
 									{
-										_newItems = new List<object>(responses
+										_newItems = new List<object>((_newItems ?? new List<object>()).Concat(responses
 											.Where(x => !_initialitems.Select(y => y.Id)
-											.Contains(x.ReferenceId)));
+											.Contains(x.ReferenceId))));
 
 										var selected = responses
 											.Where(x => !_initialitems.Select(y => y.Id).Contains(x.ReferenceId))?
