@@ -28,7 +28,7 @@ namespace Calnorex.Dorvenia.Droid.CustomRenderers
             else
                 Control.Background.SetColorFilter(new BlendModeColorFilter(Color.White, BlendMode.SrcIn));
 
-            Control.InputType = Android.Text.InputTypes.TextFlagCapCharacters | Android.Text.InputTypes.TextFlagMultiLine;
+            Control.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagCapCharacters | Android.Text.InputTypes.TextFlagMultiLine;
         }
     }
 }
