@@ -23,7 +23,11 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Labels
             BindingMode.TwoWay,
             propertyChanged: TintedImageSourcePropertyChanged);
 
-        public string TintedImageSource { get; set; }
+        public string TintedImageSource
+        {
+            get { return (string)GetValue(TintedImageSourceProperty); }
+            set { SetValue(TintedImageSourceProperty, value); }
+        }
 
         private static void TintedImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
