@@ -179,10 +179,10 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnValidateCommand { get; private set; }
         private async Task ExecuteOnValidateCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 IsBusy = true;
 
                 //check if global mandatory checkbox are checked

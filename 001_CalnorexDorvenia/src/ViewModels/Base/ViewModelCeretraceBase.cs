@@ -246,13 +246,13 @@ namespace Calnorex.Dorvenia.ViewModels.Base
 
         public async Task ExecuteOnValidateCommand(string isConfirmation)
         {
+            // A "true" argument marks the re-entry from GetMessages after the user confirms;
+            // it arrives while IsBusy is still set by the outer validation, so the busy check
+            // is skipped for it. A tap dropped here returns before the finally, so it leaves
+            // the running validation's IsBusy set.
+            if (IsBusy && isConfirmation != "true") return;
             try
             {
-                // A "true" argument marks the re-entry from GetMessages after the user confirms;
-                // it arrives while IsBusy is still set by the outer validation, so the busy check
-                // is skipped for it.
-                if (IsBusy && isConfirmation != "true") return;
-
                 // On step 2 the user must have scrolled to the bottom, which sets CanValidate,
                 // before validation is allowed.
                 if (_stepNumber == 2 && !CanValidate)
