@@ -71,12 +71,12 @@ namespace Calnorex.Dorvenia.Services
 
                     // Card items are saved after their cards so that each item row can carry the
                     // card Id it belongs to.
-                    var saveHomeCardItemSuccess = await _cardItemRepository.InsertOrReplaceItemsAsync(cards.SelectMany(x => x.Items.Select(item => new CardItemEntity(x.Id, item))));
+                    var saveHomeCardItemSuccess = await _cardItemRepository.InsertOrReplaceItemsAsync(cards.Where(x => x.Items != null).SelectMany(x => x.Items.Select(item => new CardItemEntity(x.Id, item))));
                     if (!saveHomeCardItemSuccess)
                     {
                         return false;
                     }
-                    _puxLogger.Info($"Cartes (Accueil) (items) insérées ou mises à jour : {cards.SelectMany(x => x.Items).Count()}");
+                    _puxLogger.Info($"Cartes (Accueil) (items) insérées ou mises à jour : {cards.Where(x => x.Items != null).SelectMany(x => x.Items).Count()}");
                 }
 
                 // Runs even when no cards came in, so obsolete cards are removed on every call.
