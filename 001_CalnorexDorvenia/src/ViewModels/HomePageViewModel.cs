@@ -137,9 +137,9 @@ namespace Calnorex.Dorvenia.ViewModels
                     if (sender == "HomeResume")
                     {
                         IsBusy = true;
-                        // IsBusy is cleared before TryToUpdate finishes. Failures inside
-                        // TryToUpdate are logged within that method.
-                        Device.BeginInvokeOnMainThread(async () => {
+                        // As for the refresh message, the update is awaited, so IsBusy stays
+                        // set until it finishes and exceptions thrown in it reach the catch.
+                        await Device.InvokeOnMainThreadAsync(async () => {
                             await TryToUpdate();
                         });
                     }
