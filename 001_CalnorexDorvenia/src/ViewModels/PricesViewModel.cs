@@ -60,9 +60,9 @@ namespace Calnorex.Dorvenia.ViewModels {
                     if (sender == "PricesResume") {
                         IsBusy              = true;
 
-                        // The update is queued to the main thread and not awaited, so the finally
-                        // block clears IsBusy before the update has run.
-                        Device.BeginInvokeOnMainThread(async () => {
+                        // The update runs on the main thread and is awaited, so IsBusy stays set
+                        // until it finishes and exceptions thrown in it reach the catch.
+                        await Device.InvokeOnMainThreadAsync(async () => {
                             await TryToUpdate();
                         });
                     }

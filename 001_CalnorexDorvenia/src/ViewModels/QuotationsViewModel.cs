@@ -55,9 +55,9 @@ namespace Calnorex.Dorvenia.ViewModels
                     if (sender == "QuotationResume")
                     {
                         IsBusy = true;
-                        // The update is queued on the main thread without being awaited, so the
-                        // finally block clears IsBusy before TryToUpdate has run.
-                        Device.BeginInvokeOnMainThread(async () =>
+                        // The update runs on the main thread and is awaited, so IsBusy stays set
+                        // until it finishes and exceptions thrown in it reach the catch.
+                        await Device.InvokeOnMainThreadAsync(async () =>
                         {
                             await TryToUpdate();
                         });
