@@ -40,6 +40,11 @@ namespace Calnorex.Dorvenia.Tests
                 vm.Year = 2025;
                 await AppSession.Until(() => vm.Contracts.Count == 1 && !vm.IsBusy);
                 Assert.Equal("Orge d'hiver", vm.Contracts[0].Key.Title);
+                // A contract with a single row-3 label is listed with that label.
+                var orge = vm.Contracts[0];
+                vm.OnSelectedItemCommand.Execute(orge);
+                await AppSession.Until(() => orge.Count > 0);
+                Assert.Contains(orge, x => x.Label == "Contrat n°2003" && x.Row3Column1 == "Livré 80 t");
                 vm.Year = 2026;
                 await AppSession.Until(() => vm.Contracts.Count == 2 && !vm.IsBusy);
                 await PopupNavigation.Instance.PopAllAsync();
@@ -287,6 +292,9 @@ namespace Calnorex.Dorvenia.Tests
                 form.OnValidateCommand.Execute();
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("La quantité ne peut pas être inférieure à 20.")) && !form.IsBusy);
                 await PopupNavigation.Instance.PopAllAsync();
+                // A decimal surface reads the same with a dot or a comma, whatever the device's culture.
+                form.Item.Surface = "2.5";
+                Assert.Equal("Soit une quantité de 20T", form.Item.SurfaceYieldLabel);
             }, 120);
         }
 
