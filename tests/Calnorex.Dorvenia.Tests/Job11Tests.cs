@@ -167,7 +167,7 @@ namespace Calnorex.Dorvenia.Tests
                     DeviceInfo.Platform = DevicePlatform.iOS;
                     contracts.ManageContractCommand.Execute(contracts.Contracts[0].First(x => x.Label == "Contrat n°2001"));
                     Tap(await Sheet(), x => Equals(x.CommandParameter, 3L));
-                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is PdfReaderViewModel);
+                    await AppSession.Until(() => AppSession.CurrentPage.BindingContext is PdfReaderViewModel r && r.FilePath != null);
                     var reader = (PdfReaderViewModel)AppSession.CurrentPage.BindingContext;
                     Assert.EndsWith("Contrat2001.pdf", reader.FilePath);
                     reader.ShareCommand.Execute();
