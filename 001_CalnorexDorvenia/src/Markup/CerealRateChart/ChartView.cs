@@ -131,8 +131,7 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
                 // The fill uses the line colour with alpha 50 out of 255, which makes the area
                 // under the curve translucent.
                 var fillColor = Xamarin.Forms.Color.FromRgba(colorChart.R, colorChart.G, colorChart.B, 50).ToSKColor();
-                var kpiKecos = sender is LineView ? ((LineView)sender).Values.OrderBy(x => x.Date) : null;
-                var kpis = kpiKecos;
+                var kpis = sender is LineView ? ((LineView)sender).Values.OrderBy(x => x.Date) : null;
                 float xPos = 0, yPos = 0;
 
                 var path = new SKPath();
@@ -341,15 +340,15 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
             var x = _xInsert / (float)Application.Current.MainPage.Width * totalWidth;
             float differenceS1 = 0;
             float differenceS2 = 0;
-            var percentageS1 = 0f;
-            var percentageS2 = 0f;
+            var priceS1 = 0f;
+            var priceS2 = 0f;
             float posY1 = 0;
             float posY2 = 0;
             float posX1 = 0;
             float posX2 = 0;
             float posY = 0;
             float posX = 0;
-            float? posXDate = 0;
+            float? price = 0;
             for (int i = 0; i + 1 < path.Points.Count(); i++)
             {
                 posX1 = path.Points[i].X;
@@ -363,27 +362,27 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
                     differenceS2 = Math.Abs(x - posX2);
                     posY1 = path.Points[i].Y;
                     posY2 = path.Points[i + 1].Y;
-                    percentageS1 = (float)_listValues[i].Value;
-                    percentageS2 = (float)_listValues[i + 1].Value;
+                    priceS1 = (float)_listValues[i].Value;
+                    priceS2 = (float)_listValues[i + 1].Value;
                     if (differenceS1 < differenceS2)
                     {
                         posY = posY1;
                         posX = posX1;
-                        posXDate = percentageS1;
+                        price = priceS1;
                         kpi = _listValues[i];
                     }
                     else if (differenceS2 < differenceS1)
                     {
                         posY = posY2;
                         posX = posX2;
-                        posXDate = percentageS2;
+                        price = priceS2;
                         kpi = _listValues[i + 1];
                     }
                     else if (differenceS1 == differenceS2)
                     {
                         posY = posY2;
                         posX = posX2;
-                        posXDate = percentageS2;
+                        price = priceS2;
                         kpi = _listValues[i + 1];
 
                     }
@@ -397,11 +396,11 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
             var marketClosed = _listValues.FirstOrDefault(v => v.IsMarketClosed);
             if (x == 0 && Y == 0 && marketClosed != null)
             {
-                var indexTMP = _listValues.IndexOf(marketClosed);
+                var closedIndex = _listValues.IndexOf(marketClosed);
 
-                posXDate = (float)marketClosed.Value;
-                posX = path[indexTMP].X;
-                posY = path[indexTMP].Y;
+                price = (float)marketClosed.Value;
+                posX = path[closedIndex].X;
+                posY = path[closedIndex].Y;
             }
 
             // The margin checks run last and override any match, returning an end point of the
@@ -410,20 +409,20 @@ namespace Calnorex.Dorvenia.Markup.CerealRateChart
             {
                 posX = path.LastPoint.X;
                 posY = path.LastPoint.Y;
-                posXDate = null;
+                price = null;
             }
 
             if (x <= _margin)
             {
                 posX = path.Points.First().X;
                 posY = path.Points.First().Y;
-                posXDate = null;
+                price = null;
             }
 
 
             result.Add(new Tuple<float?, QuotationDetailHistoryEntity>(posX, default));
             result.Add(new Tuple<float?, QuotationDetailHistoryEntity>(posY, default));
-            result.Add(new Tuple<float?, QuotationDetailHistoryEntity>(posXDate, kpi));
+            result.Add(new Tuple<float?, QuotationDetailHistoryEntity>(price, kpi));
 
 
             return result;
