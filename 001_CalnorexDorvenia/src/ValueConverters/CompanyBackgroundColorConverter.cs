@@ -23,8 +23,7 @@ namespace Calnorex.Dorvenia.ValueConverters
                 // Null is treated like false and gives the very light colour.
                 case null: return primaryTextColorVeryLight;
                 case bool b:
-                    var res = b ? primaryColor : primaryTextColorVeryLight;
-                    return res;
+                    return b ? primaryColor : primaryTextColorVeryLight;
             }
 
             // Any non-null, non-bool value counts as true and gets the primary colour.

@@ -15,16 +15,15 @@ namespace Calnorex.Dorvenia.ValueConverters
             // Both keys are looked up on every call, so a missing or non-Color resource throws
             // whatever the value is.
             var primaryColor = (Color)Application.Current.Resources["PrimaryColorDark"];
-            var primaryTextColorVeryLight = (Color)Application.Current.Resources["PrimaryTextColor"];
+            var unselectedColor = (Color)Application.Current.Resources["PrimaryTextColor"];
 
             switch (value)
             {
                 // Null behaves like false; only a true bool or a non-bool, non-null value gets the
                 // dark primary colour.
-                case null: return primaryTextColorVeryLight;
+                case null: return unselectedColor;
                 case bool b:
-                    var res = b ? primaryColor : primaryTextColorVeryLight;
-                    return res;
+                    return b ? primaryColor : unselectedColor;
             }
 
             // Non-bool values such as strings or numbers fall through to the primary colour.

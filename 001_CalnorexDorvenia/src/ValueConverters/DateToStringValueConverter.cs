@@ -15,13 +15,11 @@ namespace Calnorex.Dorvenia.ValueConverters
             // Only DateTime input is formatted; any other type, including null, returns null.
             try
             {
-                if (value is DateTime)
+                if (value is DateTime date)
                 {
-                    var asNumber = (DateTime)value;
                     // The format string uses the current culture, so the "/" separator can change
                     // with the device locale, e.g. "05.03.2024 14:30" on some cultures.
-                    var res = asNumber.ToString("dd/MM/yyyy HH:mm");
-                    return res;
+                    return date.ToString("dd/MM/yyyy HH:mm");
                 }
             }
             catch (Exception ex)
@@ -38,8 +36,7 @@ namespace Calnorex.Dorvenia.ValueConverters
             {
                 // The parse uses the invariant culture, so it accepts only a literal "/" and
                 // 24-hour "HH:mm"; on failure the original string is returned unchanged.
-                var asDate = DateTime.ParseExact((string)value, "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
-                return asDate;
+                return DateTime.ParseExact((string)value, "dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture);
             }
             catch (Exception ex)
             {

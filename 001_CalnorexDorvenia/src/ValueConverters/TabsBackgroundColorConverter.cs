@@ -13,21 +13,17 @@ namespace Calnorex.Dorvenia.ValueConverters
         {
             // Both resource lookups run on every call and throw if either key is missing, even for
             // null input.
-            var primaryColorLightResKey = (Color) Application.Current.Resources["PrimaryColorLight"];
-            var backgroundColorResKey = (Color) Application.Current.Resources["BackgroundColor"];
-            var isSelected = default(bool);
+            var selectedColor = (Color) Application.Current.Resources["PrimaryColorLight"];
+            var unselectedColor = (Color) Application.Current.Resources["BackgroundColor"];
 
             if (value == null )
-                return backgroundColorResKey;
+                return unselectedColor;
             
-            if ( value is bool)
-            {
-                isSelected = (bool) value;
-                return isSelected ? primaryColorLightResKey : backgroundColorResKey;
-            }
+            if ( value is bool isSelected)
+                return isSelected ? selectedColor : unselectedColor;
 
             // A non-null value that is not a bool is treated like a selected tab.
-            return primaryColorLightResKey;
+            return selectedColor;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -8,24 +8,19 @@ namespace Calnorex.Dorvenia.ValueConverters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Despite the variable name, this reads PrimaryColorDark, which is the selected-tab
-            // text colour.
-            var primaryColorLightResKey = (Color) Application.Current.Resources["PrimaryColorDark"];
-            var primaryTextColorLight = (Color) Application.Current.Resources["PrimaryTextColorLight"];
-            var isSelected = default(bool);
+            // PrimaryColorDark is the selected-tab text colour.
+            var selectedColor = (Color) Application.Current.Resources["PrimaryColorDark"];
+            var unselectedColor = (Color) Application.Current.Resources["PrimaryTextColorLight"];
 
             if (value == null )
-                return primaryTextColorLight;
+                return unselectedColor;
 
-            if ( value is bool)
-            {
-                isSelected = (bool) value;
-                return isSelected ? primaryColorLightResKey : primaryTextColorLight;
-            }
+            if ( value is bool isSelected)
+                return isSelected ? selectedColor : unselectedColor;
 
             // A non-null value that is not a bool gets the selected-tab colour, not the unselected
             // one.
-            return primaryColorLightResKey;
+            return selectedColor;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
