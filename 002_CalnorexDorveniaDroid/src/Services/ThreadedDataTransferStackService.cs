@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Commons;
 using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Helpers;
 using Calnorex.Dorvenia.Helpers.Interfaces;
@@ -25,7 +26,7 @@ namespace Calnorex.Dorvenia.Droid.Services
         private static bool _isBusy = false;
         private static IDataTransferStackItemRepository _dataTransferStackItemRepository;
         protected IPuxLogger _loggerService;
-        private static IDataConnectionHelper _dataTransferClientHelper;
+        private static IDataConnectionHelper _dataConnectionHelper;
         private static Thread _stackThread;
 
         private readonly ISyncService _syncService;
@@ -35,7 +36,7 @@ namespace Calnorex.Dorvenia.Droid.Services
         {
             _dataTransferStackItemRepository = dataTransferStackItemRepository;
             _loggerService = logger;
-            _dataTransferClientHelper = new DataConnectionHelper(_loggerService, clientHandlerService, deviceHelper, preferencesHelper);
+            _dataConnectionHelper = new DataConnectionHelper(_loggerService, clientHandlerService, deviceHelper, preferencesHelper);
             _syncService = syncService;
         }
 
@@ -76,8 +77,8 @@ namespace Calnorex.Dorvenia.Droid.Services
 
                 var errorsItemsToDelete = await _dataTransferStackItemRepository.GetItemsAsync(x =>
                     x.State == DataSyncState.Error &&
-                    x.StackedDate.Value.AddHours(1) < DateTime.Now ||
-                    x.ErrorCount >= 10).ConfigureAwait(false);
+                    x.StackedDate.Value.AddHours(Settings.HoursToKeepElementInStack) < DateTime.Now ||
+                    x.ErrorCount >= Settings.MaxStackErrorCount).ConfigureAwait(false);
                 if (errorsItemsToDelete?.Any() == true)
                 {
                     foreach (var item in errorsItemsToDelete)
@@ -148,7 +149,7 @@ namespace Calnorex.Dorvenia.Droid.Services
                             _loggerService?.Info(
                                 "Connexion indisponible. Nouvelle tentative dans 30 secondes.");
                             // When offline, it waits 30 seconds before checking the network again.
-                            Thread.Sleep(TimeSpan.FromSeconds(30));
+                            Thread.Sleep(TimeSpan.FromSeconds(Settings.SecondsIntervalBetweenStackRequest));
                         }
                     }
                 }
@@ -173,7 +174,7 @@ namespace Calnorex.Dorvenia.Droid.Services
 
                 foreach (var dataStackItemToTransfer in dataStackToTransferList)
                 {
-                    DataResult<string> dataResult = await _dataTransferClientHelper.SendClientAsync(dataStackItemToTransfer.Route,
+                    DataResult<string> dataResult = await _dataConnectionHelper.SendClientAsync(dataStackItemToTransfer.Route,
                         dataStackItemToTransfer.Alias,
                         dataStackItemToTransfer.HttpMethod, dataStackItemToTransfer.Content).ConfigureAwait(false);
 
@@ -219,7 +220,7 @@ namespace Calnorex.Dorvenia.Droid.Services
                         dataStackItemToTransfer.State = DataSyncState.Error;
                         dataStackItemToTransfer.Priority = DataSyncRequestPriority.Low;
                         dataStackItemToTransfer.ErrorCount++;
-                        await Task.Delay(TimeSpan.FromSeconds(30)).ConfigureAwait(false);
+                        await Task.Delay(TimeSpan.FromSeconds(Settings.SecondsIntervalBetweenStackRequest)).ConfigureAwait(false);
                     }
 
                     // Each item is saved as soon as it is handled, so a crash mid-loop keeps
