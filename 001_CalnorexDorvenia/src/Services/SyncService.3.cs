@@ -39,10 +39,10 @@ namespace Calnorex.Dorvenia.Services
                             // loadFunction stays null for any type the switch does not match, and
                             // for types skipped for the current role. Such entries are ignored.
                             Func<Task> loadFunction = null;
-                            // Despite its name, this holds the truncate step for the local table.
-                            // It is handed to LoadIfNeeded together with the loader so that stale
-                            // rows can be cleared before a reload.
-                            Func<Task> loadFunctionIfNeeded = null;
+                            // The truncate step for the local table. It is handed to LoadIfNeeded
+                            // together with the loader so that stale rows can be cleared before a
+                            // reload.
+                            Func<Task> truncateFunction = null;
                             var type = lastUpdate.Type;
                             var lastDate = lastUpdate.UpdatedAt;
                             // Server type names are matched case-insensitively against the
@@ -54,37 +54,37 @@ namespace Calnorex.Dorvenia.Services
                             {
                                 case "societe":
                                     currentDateTime = await DatabaseService.GetCompaniesLastUpdateDate();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateCompanies();
+                                    truncateFunction = () => DatabaseService.TruncateCompanies();
                                     loadFunction = () => LoadCompanies(); ;
                                     break;
                                 case "referencecotation":
                                     currentDateTime = await DatabaseService.GetReferencesQuotationLastUpdateDate();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferencesQuotation();
+                                    truncateFunction = () => DatabaseService.TruncateReferencesQuotation();
                                     loadFunction = () => LoadReferencesCotation();
                                     break;
                                 case "culture":
                                     currentDateTime = await DatabaseService.GetReferencesLastUpdateDate(ReferenceType.Culture);
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferences(ReferenceType.Culture);
+                                    truncateFunction = () => DatabaseService.TruncateReferences(ReferenceType.Culture);
                                     loadFunction = () => LoadReferences(ReferenceType.Culture);
                                     break;
                                 case "action":
                                     currentDateTime = await DatabaseService.GetReferencesLastUpdateDate(ReferenceType.Action);
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferences(ReferenceType.Action);
+                                    truncateFunction = () => DatabaseService.TruncateReferences(ReferenceType.Action);
                                     loadFunction = () => LoadReferences(ReferenceType.Action);
                                     break;
                                 case "typeproprieteoffre":
                                     currentDateTime = await DatabaseService.GetReferencesLastUpdateDate(ReferenceType.OffreProperty);
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferences(ReferenceType.OffreProperty);
+                                    truncateFunction = () => DatabaseService.TruncateReferences(ReferenceType.OffreProperty);
                                     loadFunction = () => LoadReferences(ReferenceType.OffreProperty);
                                     break;
                                 case "typeoffre":
                                     currentDateTime = await DatabaseService.GetReferencesLastUpdateDate(ReferenceType.Offre);
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferences(ReferenceType.Offre);
+                                    truncateFunction = () => DatabaseService.TruncateReferences(ReferenceType.Offre);
                                     loadFunction = () => LoadReferences(ReferenceType.Offre);
                                     break;
                                 case "typeproduit":
                                     currentDateTime = await DatabaseService.GetReferencesLastUpdateDate(ReferenceType.PhytoProduct);
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateReferences(ReferenceType.PhytoProduct);
+                                    truncateFunction = () => DatabaseService.TruncateReferences(ReferenceType.PhytoProduct);
                                     loadFunction = () => LoadReferences(ReferenceType.PhytoProduct);
                                     break;
                                 // Commune, site, filiere, parcelle, offres, operations, synthese
@@ -95,7 +95,7 @@ namespace Calnorex.Dorvenia.Services
                                     if (!_preferencesHelper.IsUserTC)
                                     {
                                         currentDateTime = await DatabaseService.GetAgriReferencesLastUpdateDate(AgriReferenceType.Commune);
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Commune);
+                                        truncateFunction = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Commune);
                                         loadFunction = () => LoadAgriReferences(AgriReferenceType.Commune);
                                     }
 
@@ -105,7 +105,7 @@ namespace Calnorex.Dorvenia.Services
                                     if (!_preferencesHelper.IsUserTC)
                                     {
                                         currentDateTime = await DatabaseService.GetAgriReferencesLastUpdateDate(AgriReferenceType.Site);
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Site);
+                                        truncateFunction = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Site);
                                         loadFunction = () => LoadAgriReferences(AgriReferenceType.Site);
                                     }
 
@@ -115,7 +115,7 @@ namespace Calnorex.Dorvenia.Services
                                     if (!_preferencesHelper.IsUserTC)
                                     {
                                         currentDateTime = await DatabaseService.GetAgriReferencesLastUpdateDate(AgriReferenceType.Filiere);
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Filiere);
+                                        truncateFunction = () => DatabaseService.TruncateAgriReferences(AgriReferenceType.Filiere);
                                         loadFunction = () => LoadAgriReferences(AgriReferenceType.Filiere);
                                     }
 
@@ -128,24 +128,24 @@ namespace Calnorex.Dorvenia.Services
                                         // rather than the generic AgriReferenceType ones used for
                                         // commune, site and filiere.
                                         currentDateTime = await DatabaseService.GetAgriParcelleReferencesLastUpdateDate();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateAgriParcelleReferences();
+                                        truncateFunction = () => DatabaseService.TruncateAgriParcelleReferences();
                                         loadFunction = () => LoadAgriParcelleReferences();
                                     }
 
                                     break;
                                 case "produit":
                                     currentDateTime = await DatabaseService.GetProductReferencesLastUpdateDate();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateProductReferences();
+                                    truncateFunction = () => DatabaseService.TruncateProductReferences();
                                     loadFunction = () => LoadProductReferences();
                                     break;
                                 case "accueil":
                                     currentDateTime = await DatabaseService.GetHomePageLastUpdateDate();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateHomePage();
+                                    truncateFunction = () => DatabaseService.TruncateHomePage();
                                     loadFunction = () => LoadHomePage();
                                     break;
                                 case "cotations":
                                     currentDateTime = await DatabaseService.GetQuotationsDetailLastUpdateDate();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateQuotationsDetail();
+                                    truncateFunction = () => DatabaseService.TruncateQuotationsDetail();
                                     loadFunction = () => LoadQuotations();
                                     break;
                                 case "contrats":
@@ -163,7 +163,7 @@ namespace Calnorex.Dorvenia.Services
 
                                         loadFunction = func;
 
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateContracts();
+                                        truncateFunction = () => DatabaseService.TruncateContracts();
                                     }
 
                                     break;
@@ -175,14 +175,14 @@ namespace Calnorex.Dorvenia.Services
                                         // User TC
                                         currentDateTime = await DatabaseService.GetDeliveriesTCLastUpdateDate();
                                         loadFunction = () => LoadDeliveriesTC();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateDeliveriesTC();
+                                        truncateFunction = () => DatabaseService.TruncateDeliveriesTC();
                                     }
                                     else
                                     {
                                         // User Agri
                                         currentDateTime = await DatabaseService.GetDeliveriesAgriLastUpdateDate(_preferencesHelper.SelectedDefaultHarvestYear);
                                         loadFunction = () => LoadAgriDeliveries();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateDeliveriesAgri();
+                                        truncateFunction = () => DatabaseService.TruncateDeliveriesAgri();
                                     }
 
                                     break;
@@ -192,7 +192,7 @@ namespace Calnorex.Dorvenia.Services
                                     {
                                         currentDateTime = await DatabaseService.GetOffersLastUpdateDate(_preferencesHelper.SelectedDefaultHarvestYear);
                                         loadFunction = () => LoadOffers();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateOffers();
+                                        truncateFunction = () => DatabaseService.TruncateOffers();
                                     }
 
                                     break;
@@ -202,7 +202,7 @@ namespace Calnorex.Dorvenia.Services
                                     {
                                         currentDateTime = await DatabaseService.GetOperationsLastUpdateDate(_preferencesHelper.SelectedDefaultHarvestYear);
                                         loadFunction = () => LoadOperations();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateOperations();
+                                        truncateFunction = () => DatabaseService.TruncateOperations();
                                     }
 
                                     break;
@@ -212,7 +212,7 @@ namespace Calnorex.Dorvenia.Services
                                     {
                                         currentDateTime = await DatabaseService.GetSummaryDeliveriesLastUpdateDate(_preferencesHelper.SelectedDefaultHarvestYear);
                                         loadFunction = () => LoadDeliverySummaries();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateSummaryDeliveries();
+                                        truncateFunction = () => DatabaseService.TruncateSummaryDeliveries();
                                     }
 
                                     break;
@@ -224,7 +224,7 @@ namespace Calnorex.Dorvenia.Services
                                     {
                                         currentDateTime = await DatabaseService.GetPricesLastUpdateDate();
                                         loadFunction = () => LoadPrices();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncatePrices();
+                                        truncateFunction = () => DatabaseService.TruncatePrices();
                                     }
 
                                     break;
@@ -234,7 +234,7 @@ namespace Calnorex.Dorvenia.Services
                                     {
                                         currentDateTime = await DatabaseService.GetMyDatasLastUpdateDate();
                                         loadFunction = () => LoadMyData();
-                                        loadFunctionIfNeeded = () => DatabaseService.TruncateMyDatas();
+                                        truncateFunction = () => DatabaseService.TruncateMyDatas();
                                     }
 
                                     break;
@@ -243,7 +243,7 @@ namespace Calnorex.Dorvenia.Services
                                 case "actus":
                                     currentDateTime = await DatabaseService.GetMarketInfosLastUpdateDate();
                                     loadFunction = () => LoadMarketInformations();
-                                    loadFunctionIfNeeded = () => DatabaseService.TruncateCards(CardTypeEnum.MarketInfo);
+                                    truncateFunction = () => DatabaseService.TruncateCards(CardTypeEnum.MarketInfo);
                                     break;
                             }
 
@@ -252,7 +252,7 @@ namespace Calnorex.Dorvenia.Services
                             // those reloads do not reach the catch below, and SyncIfNeeded can
                             // return before any reload has finished.
                             if (loadFunction != null)
-                                LoadIfNeeded(lastDate, currentDateTime, loadFunction, loadFunctionIfNeeded);
+                                LoadIfNeeded(lastDate, currentDateTime, loadFunction, truncateFunction);
                         }
                     }
                 }
