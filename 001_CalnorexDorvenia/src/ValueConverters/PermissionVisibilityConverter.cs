@@ -25,7 +25,7 @@ namespace Calnorex.Dorvenia.ValueConverters
                 var target = (PermissionCode)parameter;
                 // When several permissions share the code, only the first one decides the result.
                 return user.Permissions?.Any(x => x.Code == target) == true
-                   ? user.Permissions.First(x => x.Code == target).AccessLevel != 0
+                   ? user.Permissions.First(x => x.Code == target).AccessLevel != PermissionAccessLevel.Inaccessible
                    : false;
             }
             return false;

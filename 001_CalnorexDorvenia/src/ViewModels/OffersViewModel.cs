@@ -1,3 +1,4 @@
+using Calnorex.Dorvenia.Commons.Enums;
 using Calnorex.Dorvenia.Helpers.Interfaces;
 using Calnorex.Dorvenia.Model.EntityWrappers;
 using Calnorex.Dorvenia.Services.Interfaces;
@@ -208,11 +209,10 @@ namespace Calnorex.Dorvenia.ViewModels
 
             if (IsDirectionVisible)
             {
-                // OfferDirection is compared as an int: 0 when IsBuy is set, 1 otherwise. The
-                // filter applies only when the direction switch is visible; otherwise every offer
-                // of the year is shown.
-                if (_offerWrappers?.Any(x => x.HarvestYear == Year && (int)x.OfferDirection == (IsBuy ? 0 : 1)) == true)
-                    _cache.AddOrUpdate(_offerWrappers.Where(x => x.HarvestYear == Year && (int)x.OfferDirection == (IsBuy ? 0 : 1)));
+                // The direction is Buy when IsBuy is set, Sell otherwise. The filter applies only
+                // when the direction switch is visible; otherwise every offer of the year is shown.
+                if (_offerWrappers?.Any(x => x.HarvestYear == Year && x.OfferDirection == (IsBuy ? OfferDirection.Buy : OfferDirection.Sell)) == true)
+                    _cache.AddOrUpdate(_offerWrappers.Where(x => x.HarvestYear == Year && x.OfferDirection == (IsBuy ? OfferDirection.Buy : OfferDirection.Sell)));
             }
             else
             {
