@@ -40,8 +40,7 @@ namespace Calnorex.Dorvenia.Services
                 await PopupNavigation.Instance.PushAsync(new CeretraceDialog(infos, warnings, errors, tcs));
                 // ConfigureAwait(true) resumes on the captured context, which keeps the caller on
                 // the UI thread after the dialog answers.
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // When a CeretraceDialog is already on the popup stack, a second call resolves to
             // Cancel, as a duplicate ConfirmAsync resolves to false: only the open dialog's caller
@@ -65,8 +64,7 @@ namespace Calnorex.Dorvenia.Services
             {
                 var tcs = new TaskCompletionSource<bool>();
                 await PopupNavigation.Instance.PushAsync(new ConfirmDialog(title, subTitle, message, noText, yesText, tcs));
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // A duplicate call while a ConfirmDialog is open resolves to false, so callers read it
             // as a refusal and must not treat it as a real "no".
@@ -125,8 +123,7 @@ namespace Calnorex.Dorvenia.Services
                 // complete the task.
                 var tcs = new TaskCompletionSource<LoginRecoveryBusinessModel>();
                 await PopupNavigation.Instance.PushAsync(new LoginRecoveryDialog(tcs));
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // A null result means a LoginRecoveryDialog was already open, so callers must handle
             // null.
@@ -161,8 +158,7 @@ namespace Calnorex.Dorvenia.Services
                 await PopupNavigation.Instance.PushAsync(
                     new PickerListDialog(alertDialogService, syncService, databaseService, referentielName, tcs, title, items, isMultiSelection,
                                          isSearchable, isSearchableByApi, idCulture, idSousFiliere));
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // Null is returned when a PickerListDialog is already open; callers cannot tell this
             // apart from a dialog that completes with null.
@@ -182,8 +178,7 @@ namespace Calnorex.Dorvenia.Services
                 // duplicate-dialog check below.
                 var tcs = new TaskCompletionSource<long?>();
                 await PopupNavigation.Instance.PushAsync(new PickerCompanyDialog(tcs, items));
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // Returned when a PickerCompanyDialog is already on the stack.
             return null;
@@ -219,8 +214,7 @@ namespace Calnorex.Dorvenia.Services
             // on a user action, so an earlier caller can stay waiting.
             var tcs = new TaskCompletionSource<BottomSheetResult>();
             await PopupNavigation.Instance.PushAsync(new BottomSheetDialog(tcs, item));
-            var result = await tcs.Task.ConfigureAwait(true);
-            return result;
+            return await tcs.Task.ConfigureAwait(true);
         }
 
         /// <summary>
@@ -238,8 +232,7 @@ namespace Calnorex.Dorvenia.Services
             // kept as alias.
             var tcs = new TaskCompletionSource<Tuple<AuthenticationBottomSheetResult, string>>();
             await PopupNavigation.Instance.PushAsync(new AuthenticationBottomSheetDialog(tcs));
-            var result = await tcs.Task.ConfigureAwait(true);
-            return result;
+            return await tcs.Task.ConfigureAwait(true);
         }
 
         /// <summary>
@@ -258,8 +251,7 @@ namespace Calnorex.Dorvenia.Services
             {
                 var tcs = new TaskCompletionSource<ParcelleDialogResult>();
                 await PopupNavigation.Instance.PushAsync(new ParcelleDialog(syncService, databaseService, referentielName, alertDialogService, tcs));
-                var result = await tcs.Task.ConfigureAwait(true);
-                return result;
+                return await tcs.Task.ConfigureAwait(true);
             }
             // Callers get null rather than a ParcelleDialogResult when a ParcelleDialog is already
             // open.
