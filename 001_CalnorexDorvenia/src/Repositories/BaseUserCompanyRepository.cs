@@ -78,13 +78,11 @@ namespace Calnorex.Dorvenia.Repositories
             var companyIds = _companyIds;
             if (_selectedCompanyId != 0)
             {
-                var test = entities?.Where(x => x.Companies?.Any(y => y == _selectedCompanyId) ?? false);
-                return test;
+                return entities?.Where(x => x.Companies?.Any(y => y == _selectedCompanyId) ?? false);
             }
             else if (companyIds?.Any() ?? false)
             {
-                var result = entities?.Where(x => (x.Companies?.Any() ?? false) && x.Companies.Any(company => companyIds.Contains(company)));
-                return result;
+                return entities?.Where(x => (x.Companies?.Any() ?? false) && x.Companies.Any(company => companyIds.Contains(company)));
             }
 
             // Entities that belong to a company are hidden when no farm or companies are selected.
