@@ -182,9 +182,9 @@ namespace Calnorex.Dorvenia.ViewModels
                     await AlertDialogService.AlertError("Erreur", "Vous devez sélectionner au moins un fichier à envoyer.", true);
                 }
             }
-            catch (FeatureNotSupportedException fbsEx)
+            catch (FeatureNotSupportedException ex)
             {
-                LoggerService.Error(null, fbsEx);
+                LoggerService.Error(null, ex);
             }
             catch (Exception e)
             {

@@ -32,10 +32,10 @@ namespace Calnorex.Dorvenia.Droid.Helpers
                     return string.Empty;
                 }
 
-                RijndaelManaged rDel = GetAlgorithm(encryptionKey);
+                RijndaelManaged rijndael = GetAlgorithm(encryptionKey);
 
                 byte[] encryptedBytes;
-                using (var encryptTransform = rDel.CreateEncryptor(rDel.Key, rDel.IV))
+                using (var encryptTransform = rijndael.CreateEncryptor(rijndael.Key, rijndael.IV))
                 {
                     byte[] plainBytes = Encoding.UTF8.GetBytes(stringToEncrypt);
                     encryptedBytes = InMemoryCrypt(plainBytes, encryptTransform);
@@ -64,10 +64,10 @@ namespace Calnorex.Dorvenia.Droid.Helpers
                     return string.Empty;
                 }
 
-                RijndaelManaged rDel = GetAlgorithm(encryptionKey);
+                RijndaelManaged rijndael = GetAlgorithm(encryptionKey);
 
                 byte[] plainBytes;
-                using (var decryptTransform = rDel.CreateDecryptor(rDel.Key, rDel.IV))
+                using (var decryptTransform = rijndael.CreateDecryptor(rijndael.Key, rijndael.IV))
                 {
                     byte[] encryptedBytes = Convert.FromBase64String(stringToDecrypt);
                     plainBytes = InMemoryCrypt(encryptedBytes, decryptTransform);
@@ -115,9 +115,9 @@ namespace Calnorex.Dorvenia.Droid.Helpers
         {
             try
             {
-                var oksKey = await this.GetKey();
+                var existingKey = await this.GetKey();
 
-                if (string.IsNullOrEmpty(oksKey))
+                if (string.IsNullOrEmpty(existingKey))
                 {
                     const string Chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789";
 

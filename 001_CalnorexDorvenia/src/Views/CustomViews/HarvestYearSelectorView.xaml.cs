@@ -33,8 +33,8 @@ namespace Calnorex.Dorvenia.Views.CustomViews {
         /// holds its default 0.
         /// </summary>
         private static void PropertyChanged(BindableObject bindable, object oldvalue, object newValue) {
-            HarvestYearSelectorView p = (HarvestYearSelectorView)bindable;
-            p.LabelYear.Text = newValue.ToString();
+            HarvestYearSelectorView view = (HarvestYearSelectorView)bindable;
+            view.LabelYear.Text = newValue.ToString();
         }
 
         private void TapGestureRecognizer_Tapped_next(object sender, EventArgs e) {

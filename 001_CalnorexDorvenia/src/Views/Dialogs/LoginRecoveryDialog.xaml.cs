@@ -30,7 +30,7 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 
 		private async void AcceptButton_OnClicked(object sender, EventArgs e)
 		{
-			var lr = new LoginRecoveryBusinessModel
+			var recovery = new LoginRecoveryBusinessModel
 			{
 				Mail = MailEntry.Text
 			};
@@ -38,7 +38,7 @@ namespace Calnorex.Dorvenia.Views.Dialogs
 			// Pop first so the awaiting caller resumes only after the popup is gone; TrySetResult
 			// ignores a repeated tap.
 			await PopupNavigation.Instance.PopAsync();
-			_tcs.TrySetResult(lr);
+			_tcs.TrySetResult(recovery);
 		}
 
 		private async void RefuseButton_OnClicked(object sender, EventArgs e)

@@ -31,13 +31,13 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Labels
 
         private static void TintedImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var HorizontalImageAndBoldLabelView = (HorizontalImageAndBoldLabelView)bindable;
+            var view = (HorizontalImageAndBoldLabelView)bindable;
 
             // A null or empty value keeps the previously loaded image; only a non-empty string is
             // loaded, as a file path.
             if (!string.IsNullOrEmpty(newValue?.ToString()))
             {
-                HorizontalImageAndBoldLabelView.Image.Source
+                view.Image.Source
                     = ImageSource.FromFile(newValue.ToString());
             }
         }
@@ -54,9 +54,9 @@ namespace Calnorex.Dorvenia.Views.CustomViews.Labels
 
         private static void TextPropertyChanged(BindableObject bindable, object oldValue, object newValue)
         {
-            var HorizontalImageAndBoldLabelView = (HorizontalImageAndBoldLabelView)bindable;
+            var view = (HorizontalImageAndBoldLabelView)bindable;
             // A null value clears the label text.
-            HorizontalImageAndBoldLabelView.Label.Text = newValue?.ToString();
+            view.Label.Text = newValue?.ToString();
         }
     }
 }
