@@ -63,10 +63,10 @@ namespace Calnorex.Dorvenia.Services
                             // Each element is rebuilt under the duplicated identifier from the
                             // stored element, so the synchronised record keeps its own values
                             // untouched.
-                            var elementEtoiles =
+                            var duplicatedElement =
                                 new CeretraceFormElementEntity(calnorexIdBeforeDuplication.Value, element.StepNumber, elementFounded, element.Items);
 
-                            transactionElementsSuccess &= await _ceretraceFormElementRepository.InsertOrReplaceItemAsync(elementEtoiles);
+                            transactionElementsSuccess &= await _ceretraceFormElementRepository.InsertOrReplaceItemAsync(duplicatedElement);
 
                             if (element.Items != null && element.Items.Any())
                             {
@@ -79,7 +79,7 @@ namespace Calnorex.Dorvenia.Services
                                         // Items are inserted as new rows attached to the copied
                                         // element; the original item rows are only read, never
                                         // updated.
-                                        var itemEnregistrement = new CeretraceFormElementItemEntity(elementEtoiles.Id, elementEtoiles.CalnorexId, itemOrigine, null);
+                                        var itemEnregistrement = new CeretraceFormElementItemEntity(duplicatedElement.Id, duplicatedElement.CalnorexId, itemOrigine, null);
 
                                         itemEnregistrement.IsDefaultValue = item.IsSelected;
                                         // IsSecondary is always the opposite of IsDefaultValue, so
@@ -92,11 +92,11 @@ namespace Calnorex.Dorvenia.Services
                             }
 
                             // The default value is set after the element has been inserted, so
-                            // elementEtoiles.Id is already available to its items, and a second
+                            // duplicatedElement.Id is already available to its items, and a second
                             // write stores the value.
-                            elementEtoiles.DefaultValue = GetCeretraceElementDefaultValueToSave(element);
+                            duplicatedElement.DefaultValue = GetCeretraceElementDefaultValueToSave(element);
                             
-                            transactionElementsSuccess &= await _ceretraceFormElementRepository.UpdateItemAsync(elementEtoiles);
+                            transactionElementsSuccess &= await _ceretraceFormElementRepository.UpdateItemAsync(duplicatedElement);
                         }
                     }
                     else

@@ -415,10 +415,9 @@ namespace Calnorex.Dorvenia.ViewModels
                 // Only the last path segment is compared with the destination, so a request for
                 // the page already on screen does not push it again.
                 var current = NavigationService.GetNavigationUriPath() != null ? NavigationService.GetNavigationUriPath().Split('/').Last() : null;
-                var destination = page;
-                if (destination != null)
+                if (page != null)
                 {
-                    switch (destination)
+                    switch (page)
                     {
                         case NavigationPageEnum.Authentication:
                             break;

@@ -360,7 +360,7 @@ namespace Calnorex.Dorvenia.ViewModels.Base
                     if (_associations?.Where(x => x.ParentFormElementId == element.Id.ToString())?.Any() == true)
                     {
                         await RefreshAssociations(element.Id.ToString(),
-                            element.SelectedItems?.Where(x => x.Id != null).Select(x => (long)x.Id.Value));
+                            element.SelectedItems?.Where(x => x.Id != null).Select(x => x.Id.Value));
                     }
 
                     return element;
