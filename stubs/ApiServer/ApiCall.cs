@@ -45,18 +45,18 @@ namespace Calnorex.ApiServer
         public bool IsTC => (string)User?["profil"] == "TC";
 
         /// <summary>A query parameter (first value).</summary>
-        public string Q(string name) => Http.Request.Query[name].FirstOrDefault();
+        public string Query(string name) => Http.Request.Query[name].FirstOrDefault();
 
-        public int Page => int.TryParse(Q("page"), out var page) && page > 0 ? page : 1;
+        public int Page => int.TryParse(Query("page"), out var page) && page > 0 ? page : 1;
 
-        public int Limite => int.TryParse(Q("limite"), out var limite) && limite > 0 ? limite : ApiState.DefaultPageSize;
+        public int Limite => int.TryParse(Query("limite"), out var limite) && limite > 0 ? limite : ApiState.DefaultPageSize;
 
         /// <summary>dateMaj (yyyy-MM-dd HH:mm:ss); 400 when not a date.</summary>
         public DateTime? DateMaj
         {
             get
             {
-                var text = Q("dateMaj");
+                var text = Query("dateMaj");
                 if (string.IsNullOrWhiteSpace(text))
                 {
                     return null;
@@ -77,7 +77,7 @@ namespace Calnorex.ApiServer
         /// <summary>An optional numeric parameter; 400 when not a number.</summary>
         public long? LongParam(string name)
         {
-            var text = Q(name);
+            var text = Query(name);
             if (string.IsNullOrEmpty(text))
             {
                 return null;
@@ -137,7 +137,7 @@ namespace Calnorex.ApiServer
         /// <summary>True when no recherche is asked or one of the fields contains it (case-insensitive).</summary>
         public bool Found(JsonNode row, params string[] keys)
         {
-            var text = Q("recherche");
+            var text = Query("recherche");
             return string.IsNullOrWhiteSpace(text) || keys.Any(k => row?[k] is JsonValue v && v.ToString().Contains(text.Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
@@ -145,9 +145,9 @@ namespace Calnorex.ApiServer
         public JsonArray Paged(IEnumerable<JsonNode> rows) => new JsonArray(rows.Skip((Page - 1) * Limite).Take(Limite).Select(x => x.DeepClone()).ToArray());
 
         /// <summary>A property of the body.</summary>
-        public JsonNode B(string name) => Body?[name];
+        public JsonNode BodyField(string name) => Body?[name];
 
         /// <summary>A number written the French way (1250,5).</summary>
-        public static string Fr(double value, string format = "0.##") => value.ToString(format, CultureInfo.InvariantCulture).Replace('.', ',');
+        public static string FrenchNumber(double value, string format = "0.##") => value.ToString(format, CultureInfo.InvariantCulture).Replace('.', ',');
     }
 }

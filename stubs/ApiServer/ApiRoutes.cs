@@ -126,8 +126,8 @@ namespace Calnorex.ApiServer
 
         private static object Login(ApiCall c)
         {
-            var username = (string)c.B("username");
-            var password = (string)c.B("password");
+            var username = (string)c.BodyField("username");
+            var password = (string)c.BodyField("password");
             var user = c.State.List("utilisateurs").OfType<JsonObject>()
                 .FirstOrDefault(u => string.Equals((string)u["username"], username, StringComparison.OrdinalIgnoreCase));
             if (user == null || (string)user["password"] != password)
@@ -138,11 +138,11 @@ namespace Calnorex.ApiServer
         }
 
         private static object Refresh(ApiCall c) =>
-            c.State.Refresh((string)c.B("refreshToken")) ?? throw new ApiError(401, "refreshToken", "Jeton de renouvellement inconnu ou expiré.");
+            c.State.Refresh((string)c.BodyField("refreshToken")) ?? throw new ApiError(401, "refreshToken", "Jeton de renouvellement inconnu ou expiré.");
 
         private static object ResetPassword(ApiCall c)
         {
-            var identifiant = c.Q("identifiant")?.Trim();
+            var identifiant = c.Query("identifiant")?.Trim();
             var user = c.State.List("utilisateurs").FirstOrDefault(u => !string.IsNullOrEmpty(identifiant)
                 && (string.Equals((string)u["email"], identifiant, StringComparison.OrdinalIgnoreCase) || string.Equals((string)u["username"], identifiant, StringComparison.OrdinalIgnoreCase)));
             if (user == null)
@@ -156,9 +156,9 @@ namespace Calnorex.ApiServer
         private static object MajApp(ApiCall c)
         {
             var versions = c.State.Data["versions"];
-            if (!Version.TryParse(c.Q("version"), out var current))
+            if (!Version.TryParse(c.Query("version"), out var current))
             {
-                throw new ApiError(400, "version", "Version de l'application invalide : " + c.Q("version"));
+                throw new ApiError(400, "version", "Version de l'application invalide : " + c.Query("version"));
             }
             var minimum = Version.Parse((string)versions["minimum"]);
             var latest = Version.Parse((string)versions["derniere"]);
@@ -166,7 +166,7 @@ namespace Calnorex.ApiServer
             return new JsonObject
             {
                 ["version"] = latest.ToString(),
-                ["environnement"] = c.Q("environnement"),
+                ["environnement"] = c.Query("environnement"),
                 ["identite"] = c.User["idEntite"].ToString()
             };
         }

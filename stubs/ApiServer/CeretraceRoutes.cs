@@ -98,9 +98,9 @@ namespace Calnorex.ApiServer
 
         private static object Put(ApiCall c)
         {
-            var year = (int?)c.B("recolte") ?? throw new ApiError(400, "recolte", "La récolte est obligatoire.");
-            var step = (int?)c.B("etape");
-            var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
+            var year = (int?)c.BodyField("recolte") ?? throw new ApiError(400, "recolte", "La récolte est obligatoire.");
+            var step = (int?)c.BodyField("etape");
+            var answers = c.BodyField("proprietes") as JsonArray ?? new JsonArray();
             _ = c.Societes;
             if (step == 1)
             {
@@ -143,7 +143,7 @@ namespace Calnorex.ApiServer
         private static object PutUser(ApiCall c)
         {
             _ = c.Societes;
-            var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
+            var answers = c.BodyField("proprietes") as JsonArray ?? new JsonArray();
             CheckAnswers(c.State.Data["ceretraceUser"]["listeProprietes"].AsArray(), answers);
             var mail = answers.Select(a => (string)a["valeur"]).FirstOrDefault(v => v?.Contains('@') == true);
             if (c.State.CeretraceUsers.Any(u => u["proprietes"].AsArray().Any(a => mail != null && (string)a["valeur"] == mail)))

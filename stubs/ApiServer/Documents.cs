@@ -18,7 +18,7 @@ namespace Calnorex.ApiServer
         public static object Download(ApiCall c)
         {
             var id = c.LongParam("idDocument") ?? throw new ApiError(400, "idDocument", "Document manquant.");
-            var type = c.Q("typeDocument");
+            var type = c.Query("typeDocument");
             var document = c.State.List("documents").FirstOrDefault(d => (long)d["id"] == id && string.Equals((string)d["typeDocument"], type, StringComparison.OrdinalIgnoreCase))
                 ?? throw new ApiError(404, "idDocument", $"Document inconnu : {type} {id}");
             return (string)document["format"] == "png"

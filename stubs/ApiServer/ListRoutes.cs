@@ -70,7 +70,7 @@ namespace Calnorex.ApiServer
 
         private static object Referentiel(ApiCall c)
         {
-            var type = c.Q("typeReferentiel");
+            var type = c.Query("typeReferentiel");
             if (!_referenceTypes.Contains(type, StringComparer.OrdinalIgnoreCase))
             {
                 throw new ApiError(400, "typeReferentiel", "Type de référentiel inconnu : " + type);
@@ -106,7 +106,7 @@ namespace Calnorex.ApiServer
 
         private static object Cards(ApiCall c)
         {
-            var type = c.Q("typeCarte");
+            var type = c.Query("typeCarte");
             var rows = News(c).Where(r => (type == null || (string)r["typeCarte"] == type) && c.IsNewer(r));
             return new JsonObject { ["truncate"] = c.Truncate, ["dateMaj"] = ApiState.Format(c.State.Now), ["cartes"] = c.Paged(rows), ["limite"] = c.Limite };
         }
@@ -158,7 +158,7 @@ namespace Calnorex.ApiServer
                 {
                     ["titre"] = (string)generic["titre"],
                     // The offers card opens the offers in agri mode only: a trader's own home (no client folder's companies asked) doesn't get it.
-                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(x => c.InScope(x) && !(c.IsTC && c.Q("societes") == null && (string)x["type"] == "offres")).Select(x => x.DeepClone()).ToArray())
+                    ["liste"] = new JsonArray(generic["liste"].AsArray().Where(x => c.InScope(x) && !(c.IsTC && c.Query("societes") == null && (string)x["type"] == "offres")).Select(x => x.DeepClone()).ToArray())
                 }
             };
         }
@@ -230,8 +230,8 @@ namespace Calnorex.ApiServer
             return new JsonObject
             {
                 ["libelleTitre1"] = $"{all.Count} opération(s) à terme",
-                ["libelleTitre2"] = $"Plus-value réelle : {ApiCall.Fr(real, "0.00")} €",
-                ["libelleTitre3"] = $"Plus-value potentielle : {ApiCall.Fr(potential, "0.00")} €",
+                ["libelleTitre2"] = $"Plus-value réelle : {ApiCall.FrenchNumber(real, "0.00")} €",
+                ["libelleTitre3"] = $"Plus-value potentielle : {ApiCall.FrenchNumber(potential, "0.00")} €",
                 ["truncate"] = c.Truncate,
                 ["liste"] = c.Paged(all.Where(r => c.IsNewer(r["item"]))),
                 ["limite"] = c.Limite,

@@ -90,21 +90,21 @@ namespace Calnorex.ApiServer
             {
                 throw new ApiError(400, "body", "Souscription manquante.");
             }
-            var isValidation = (bool?)c.B("isValidation") ?? false;
-            if (c.B("idObjectif") is JsonNode objective)
+            var isValidation = (bool?)c.BodyField("isValidation") ?? false;
+            if (c.BodyField("idObjectif") is JsonNode objective)
             {
                 return RemoveObjective(c, (long)objective, isValidation);
             }
-            var detail = Find(c, (long)c.B("id"), (long?)c.B("idType"));
-            var company = (long?)c.B("idSociete") ?? (c.UserSocietes.Count == 1 ? c.UserSocietes[0] : throw new ApiError(400, "idSociete", "Veuillez choisir une exploitation."));
+            var detail = Find(c, (long)c.BodyField("id"), (long?)c.BodyField("idType"));
+            var company = (long?)c.BodyField("idSociete") ?? (c.UserSocietes.Count == 1 ? c.UserSocietes[0] : throw new ApiError(400, "idSociete", "Veuillez choisir une exploitation."));
             c.CheckSocietes(new[] { company });
 
             var errors = new Dictionary<string, string>();
-            double? quantity = (double?)c.B("quantite");
+            double? quantity = (double?)c.BodyField("quantite");
             if ((bool?)detail["surfaceRendement"] == true)
             {
-                var surface = (double?)c.B("surface");
-                var yield = (double?)c.B("rendement");
+                var surface = (double?)c.BodyField("surface");
+                var yield = (double?)c.BodyField("rendement");
                 if (surface is not > 0 || yield is not > 0)
                 {
                     errors["surface"] = "La surface et le rendement sont obligatoires.";
@@ -120,18 +120,18 @@ namespace Calnorex.ApiServer
             }
             else if (quantity < min)
             {
-                errors["quantite"] = $"La quantité minimale est de {ApiCall.Fr(min.Value)} t.";
+                errors["quantite"] = $"La quantité minimale est de {ApiCall.FrenchNumber(min.Value)} t.";
             }
             else if (quantity > max)
             {
-                errors["quantite"] = $"La quantité maximale est de {ApiCall.Fr(max.Value)} t.";
+                errors["quantite"] = $"La quantité maximale est de {ApiCall.FrenchNumber(max.Value)} t.";
             }
             else if (step > 0 && Math.Abs(Math.IEEERemainder(quantity.Value - (min ?? 0), step.Value)) > 1e-6)
             {
-                errors["quantite"] = $"La quantité doit être un multiple de {ApiCall.Fr(step.Value)} t.";
+                errors["quantite"] = $"La quantité doit être un multiple de {ApiCall.FrenchNumber(step.Value)} t.";
             }
 
-            var answers = c.B("proprietes") as JsonArray ?? new JsonArray();
+            var answers = c.BodyField("proprietes") as JsonArray ?? new JsonArray();
             foreach (var property in detail["proprietes"]?.AsArray() ?? new JsonArray())
             {
                 var answer = answers.FirstOrDefault(a => (long)a["idPropriete"] == (long)property["idPropriete"]);
@@ -143,7 +143,7 @@ namespace Calnorex.ApiServer
             }
 
             var prices = new List<string>();
-            var sent = c.B("prix") as JsonArray ?? new JsonArray();
+            var sent = c.BodyField("prix") as JsonArray ?? new JsonArray();
             foreach (var price in detail["prix"].AsArray().OrderBy(p => (int)p["ordreTri"]))
             {
                 var asked = sent.FirstOrDefault(p => (long)p["idPrix"] == (long)price["idOffre"]);
@@ -155,10 +155,10 @@ namespace Calnorex.ApiServer
                 var maxi = (double?)price["valeurPrixBaseMaxi"] + calculated - basePrice;
                 if (net < mini || net > maxi)
                 {
-                    errors["prix" + price["idOffre"]] = $"{price["libellePrixFinal"]} : le prix doit être entre {ApiCall.Fr(mini ?? 0)} et {ApiCall.Fr(maxi ?? 0)} €/t.";
+                    errors["prix" + price["idOffre"]] = $"{price["libellePrixFinal"]} : le prix doit être entre {ApiCall.FrenchNumber(mini ?? 0)} et {ApiCall.FrenchNumber(maxi ?? 0)} €/t.";
                 }
                 var final = net ?? calculated + ((double?)price["valeurVariationPrix"] ?? 0);
-                prices.Add($"{price["libellePrixFinal"]} : {ApiCall.Fr(final, "0.00")} €/t");
+                prices.Add($"{price["libellePrixFinal"]} : {ApiCall.FrenchNumber(final, "0.00")} €/t");
             }
             if (errors.Count > 0)
             {
@@ -174,7 +174,7 @@ namespace Calnorex.ApiServer
                     ["titre"] = (string)validation["titre"] ?? "Récapitulatif de votre souscription",
                     ["libelle1"] = (string)detail["libelle"],
                     ["libelle2"] = companyName,
-                    ["quantite"] = $"{ApiCall.Fr(quantity.Value)} t",
+                    ["quantite"] = $"{ApiCall.FrenchNumber(quantity.Value)} t",
                     ["prix"] = string.Join("\n", prices),
                     ["complement"] = string.Join("\n", detail["prix"].AsArray().Select(p => (string)p["libellePrixComplement"]).Where(x => !string.IsNullOrEmpty(x))),
                     ["messageInformatif"] = validation["messageInformatif"]?.DeepClone(),
@@ -186,7 +186,7 @@ namespace Calnorex.ApiServer
                 };
             }
 
-            var boxes = c.B("checkboxConfirmation") as JsonArray ?? new JsonArray();
+            var boxes = c.BodyField("checkboxConfirmation") as JsonArray ?? new JsonArray();
             foreach (var box in validation["checkboxConfirmation"]?.AsArray() ?? new JsonArray())
             {
                 if ((bool?)box["isRequired"] == true && boxes.FirstOrDefault(b => (string)b["key"] == (string)box["key"])?["checked"]?.GetValue<bool>() != true)
@@ -216,7 +216,7 @@ namespace Calnorex.ApiServer
                 }
                 objectives.Add(new JsonObject
                 {
-                    ["id"] = c.State.NewId(), ["idSociete"] = company, ["libelle"] = $"{prices.FirstOrDefault()} - {ApiCall.Fr(quantity.Value)} t",
+                    ["id"] = c.State.NewId(), ["idSociete"] = company, ["libelle"] = $"{prices.FirstOrDefault()} - {ApiCall.FrenchNumber(quantity.Value)} t",
                     ["datePeremption"] = contract["datePeremption"].DeepClone(), ["ordre"] = objectives.Count + 1
                 });
                 contract["dateMaj"] = ApiState.Format(c.State.Now);
@@ -241,19 +241,19 @@ namespace Calnorex.ApiServer
                 ["item"] = new JsonObject
                 {
                     ["id"] = id, ["idType"] = Ref(s, "typeOffre", "C") ?? (long)detail["idType"], ["idSociete"] = company,
-                    ["libellePrincipal"] = (string)detail["libelle"], ["libelleQuantite"] = $"{ApiCall.Fr(quantity)} t",
+                    ["libellePrincipal"] = (string)detail["libelle"], ["libelleQuantite"] = $"{ApiCall.FrenchNumber(quantity)} t",
                     ["libellePrix"] = price, ["libelleAlerte"] = null, ["libelleCommentaire"] = "Souscrit depuis l'application",
                     ["ordre"] = 0, ["datePeremption"] = ApiState.Format(s.Now.AddYears(1)), ["dateMaj"] = now, ["supprimer"] = false,
                     ["actionsDisponibles"] = new JsonArray(new[] { Ref(s, "action", "DOC") }.Where(x => x != null).Select(x => (JsonNode)x.Value).ToArray()), ["idListeSociete"] = new JsonArray(company), ["objectifsPrix"] = new JsonArray()
                 },
                 ["idCulture"] = culture["id"].DeepClone(), ["idSociete"] = company, ["recolte"] = culture["recolte"].DeepClone(),
                 ["qteContrat"] = quantity, ["qteLivree"] = 0, ["qteRAL"] = quantity,
-                ["libelle"] = $"Contrat n°{id}", ["libelleCouleur"] = "#2E7D32", ["libelleQteContrat"] = $"{ApiCall.Fr(quantity)} t",
+                ["libelle"] = $"Contrat n°{id}", ["libelleCouleur"] = "#2E7D32", ["libelleQteContrat"] = $"{ApiCall.FrenchNumber(quantity)} t",
                 ["libelleDate"] = "Souscrit le " + s.Now.ToString("dd/MM/yyyy"), ["libellePrix"] = price, ["libellePrixCouleur"] = "#000000",
-                ["prixRouge"] = false, ["libellesLigne3"] = new JsonArray((JsonNode)"Livré 0 t", (JsonNode)$"Reste {ApiCall.Fr(quantity)} t"),
+                ["prixRouge"] = false, ["libellesLigne3"] = new JsonArray((JsonNode)"Livré 0 t", (JsonNode)$"Reste {ApiCall.FrenchNumber(quantity)} t"),
                 ["date"] = now, ["datePeremption"] = ApiState.Format(s.Now.AddYears(1)), ["sens"] = culture["sens"].DeepClone()
             });
-            s.List("documents").Add(new JsonObject { ["id"] = id, ["typeDocument"] = "contrat", ["format"] = "pdf", ["titre"] = $"Contrat n°{id} - {detail["libelle"]} - {ApiCall.Fr(quantity)} t" });
+            s.List("documents").Add(new JsonObject { ["id"] = id, ["typeDocument"] = "contrat", ["format"] = "pdf", ["titre"] = $"Contrat n°{id} - {detail["libelle"]} - {ApiCall.FrenchNumber(quantity)} t" });
         }
 
         /// <summary>Summarizes the removal of a price objective (pre-validation), or removes it from contracts, offers and operations (confirmation).</summary>
