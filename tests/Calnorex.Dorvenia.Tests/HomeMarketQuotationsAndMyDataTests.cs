@@ -24,7 +24,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J8 home, J9 market news, J10 quotations and history chart, J11 my data, J29 charts drawn.
     /// </summary>
     [Collection("App")]
-    public class Job10Tests
+    public class HomeMarketQuotationsAndMyDataTests
     {
         [Fact]
         public void HomeShowsCarouselQuotationsAndGenericsAndItsCardsOpenTheirPages()

@@ -28,7 +28,7 @@ namespace Calnorex.Dorvenia.Tests
     /// logs, sync; and the rules they rest on.
     /// </summary>
     [Collection("App")]
-    public class Job09Tests
+    public class AuthenticationTests
     {
         private static ApiState State => ApiServerHost.StateOf(AppSession.Server);
 
@@ -135,7 +135,7 @@ namespace Calnorex.Dorvenia.Tests
                 AppSession.Run(async () =>
                 {
                     var login = await LoginPage();
-                    var logo = Job14MenuTests.Taps(AppSession.CurrentPage).First(x => x.Command == login.GoToQrCodeCommand);
+                    var logo = MenuAndSettingsTests.Taps(AppSession.CurrentPage).First(x => x.Command == login.GoToQrCodeCommand);
                     for (var i = 0; i < 5; i++)
                         logo.Command.Execute(null);
                     await AppSession.Until(() => AppSession.CurrentPage is QrcodePage);

@@ -16,7 +16,7 @@ namespace Calnorex.Dorvenia.Tests
     /// Issue 11 (J12–J17): contracts, bottom sheet, contract PDF, offers, subscription, price objective removal.
     /// </summary>
     [Collection("App")]
-    public class Job11Tests
+    public class ContractAndOfferTests
     {
         [Fact]
         public void J12ContractsOfAYearByCultureSwitchExpandAndYear()
@@ -236,7 +236,7 @@ namespace Calnorex.Dorvenia.Tests
 
                     var summary = await Summary(await OpenSubscription(1001, 101), "130");
                     var sent = state.Subscriptions.Count;
-                    var shown = Job14MenuTests.Shown();
+                    var shown = MenuAndSettingsTests.Shown();
                     state.FailNextPut = true;
                     await EnterPassword("Ble2026!");
                     await AppSession.Until(() => state.Subscriptions.Skip(sent).Any(x => (double)x["quantite"] == 130) && shown.Count > 0);

@@ -15,11 +15,11 @@ namespace Calnorex.Dorvenia.Tests
     /// J18–J19: Cérétrace step 1 and 2, add a Cérétrace user.
     /// </summary>
     [Collection("App")]
-    public class Job12Tests
+    public class CeretraceTests
     {
         private readonly ITestOutputHelper _out;
 
-        public Job12Tests(ITestOutputHelper output)
+        public CeretraceTests(ITestOutputHelper output)
         {
             _out = output;
         }
@@ -225,7 +225,7 @@ namespace Calnorex.Dorvenia.Tests
                 var step2 = (CeretraceStep2ViewModel)AppSession.CurrentPage.BindingContext;
                 await FillStep2(step2);
                 var sent = server.CeretraceForms.Count;
-                var shown = Job14MenuTests.Shown();
+                var shown = MenuAndSettingsTests.Shown();
                 try
                 {
                     server.FailNextPut = true;

@@ -17,7 +17,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J26: the data-transfer stack sends deferred offer confirmations.
     /// </summary>
     [Collection("App")]
-    public class Job14StackTests
+    public class DataTransferStackTests
     {
         private const string Ok = "Votre souscription a bien été enregistrée.";
 
@@ -37,7 +37,7 @@ namespace Calnorex.Dorvenia.Tests
                 await stack.InsertItemAsync(Item(100, 0, date, DataSyncRequestPriority.Low));
                 await stack.InsertItemAsync(Item(200, 0, date));
                 var sent = State.Subscriptions.Count;
-                var shown = Job14MenuTests.Shown();
+                var shown = MenuAndSettingsTests.Shown();
 
                 await AppSession.LogIn();
                 await Emptied(stack, 20);
@@ -59,7 +59,7 @@ namespace Calnorex.Dorvenia.Tests
                 var stack = app.Container.Resolve<IDataTransferStackItemRepository>();
                 var service = app.Container.Resolve<IDataTransferStackService>();
                 var sent = State.Subscriptions.Count;
-                var shown = Job14MenuTests.Shown();
+                var shown = MenuAndSettingsTests.Shown();
                 State.FailNextPut = true;
                 await stack.InsertItemAsync(Item(120, 9, DateTime.Now.AddMinutes(-1)));
                 await service.AddDataTransferStackItemEntity(Item(130, 0, DateTime.Now));

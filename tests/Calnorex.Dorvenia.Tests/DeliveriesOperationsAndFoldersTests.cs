@@ -16,7 +16,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J20–J24: agri deliveries and summary, futures operations, farm and year switch, the TC side.
     /// </summary>
     [Collection("App")]
-    public class Job13Tests
+    public class DeliveriesOperationsAndFoldersTests
     {
         /// <summary>
         /// Taps the row of the popup on top whose binding context satisfies <paramref name="row"/>.

@@ -17,7 +17,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J27: a push notification handed on as the platform's push receiver would.
     /// </summary>
     [Collection("App")]
-    public class Job14PushTests
+    public class PushNotificationTests
     {
         /// <summary>
         /// Normal only shows it; silent stores it and loads the named data; mix does both. The
@@ -38,7 +38,7 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => tabs.Children.All(x => !((ViewModels.ViewModelBase)x.BindingContext).IsBusy));
                     var notifications = app.Container.Resolve<INotificationService>();
                     var database = app.Container.Resolve<IDatabaseService>();
-                    var shown = Job14MenuTests.Shown();
+                    var shown = MenuAndSettingsTests.Shown();
                     var tracked = Analytics.TrackedEvents.Count;
                     Assert.DoesNotContain(2091L, (await database.GetContracts(2026)).Select(x => (long)x.CalnorexId));
 

@@ -11,7 +11,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J28: the theme follows the mode; the status bar takes its colour.
     /// </summary>
     [Collection("App")]
-    public class Job14ThemeTests
+    public class ThemeTests
     {
         /// <summary>
         /// The login page has the base theme, the agri home the agri colours and the TC home the

@@ -17,7 +17,7 @@ namespace Calnorex.Dorvenia.Tests
     /// J25: the menu by mode and rights, settings, log out.
     /// </summary>
     [Collection("App")]
-    public class Job14MenuTests
+    public class MenuAndSettingsTests
     {
         /// <summary>
         /// Each menu entry, tapped as the page binds it, opens its page; the last one logs out.
