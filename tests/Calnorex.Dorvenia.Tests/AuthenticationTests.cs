@@ -70,7 +70,7 @@ namespace Calnorex.Dorvenia.Tests
         private static void Tap(Button button) => ((IButtonController)button).SendClicked();
 
         [Fact]
-        public void J2_LogInStoresTheUserItsRightsAndTokensThenShowsTheTabs()
+        public void LogInStoresTheUserItsRightsAndTokensThenShowsTheTabs()
         {
             AppSession.Run(async () =>
             {
@@ -95,7 +95,7 @@ namespace Calnorex.Dorvenia.Tests
         /// and logs in with the stored password, which a TC user's form never shows.
         /// </summary>
         [Fact]
-        public void J3_AfterARestartTheFingerprintLogsTheStoredUserIn()
+        public void AfterARestartTheFingerprintLogsTheStoredUserIn()
         {
             AppSession.Run(async () =>
             {
@@ -124,7 +124,7 @@ namespace Calnorex.Dorvenia.Tests
         /// once confirmed, switches to them, and the next start, given no server, keeps both.
         /// </summary>
         [Fact]
-        public void J5_TheEnvironmentAQrCodeChoseStaysAtTheNextStart()
+        public void TheEnvironmentAQrCodeChoseStaysAtTheNextStart()
         {
             var serverUrl = AppSession.ServerUrl.Replace("127.0.0.1", "localhost");
             var code = new BarcodeWriterPixelData { Format = BarcodeFormat.QR_CODE, Options = { Width = 300, Height = 300 } }
@@ -158,7 +158,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J4_PasswordRecoveryTakesTheLogin()
+        public void PasswordRecoveryTakesTheLogin()
         {
             AppSession.Run(async () =>
             {
@@ -179,7 +179,7 @@ namespace Calnorex.Dorvenia.Tests
         /// next log in, the sync loads again what the server dates newer than what is stored.
         /// </summary>
         [Fact]
-        public void J7_FullSyncShowsItsProgressThenALaterLogInLoadsWhatIsNewer()
+        public void FullSyncShowsItsProgressThenALaterLogInLoadsWhatIsNewer()
         {
             var wheat = State.List("referentiels").First(x => (long)x["id"] == 1 && (string)x["type"] == "culture");
             var dated = (string)wheat["dateMaj"];
@@ -215,7 +215,7 @@ namespace Calnorex.Dorvenia.Tests
         [Theory]
         [InlineData("jdupont", "faux", "Identifiant ou mot de passe invalide.")]
         [InlineData("jdupont", "", "L'identifiant et le mot de passe sont obligatoires.")]
-        public void J2_WrongOrMissingCredentialsAreRefused(string login, string password, string message)
+        public void WrongOrMissingCredentialsAreRefused(string login, string password, string message)
         {
             AppSession.Run(async () =>
             {
@@ -230,7 +230,7 @@ namespace Calnorex.Dorvenia.Tests
         [Theory]
         [InlineData("1.2.0", "1.2.0", "Une mise à jour de l’application est nécessaire.")]
         [InlineData("1.0.0", "1.1.0", "Une nouvelle version de l’application est disponible.")]
-        public void J2_UpdateCheckBlocksWhenMandatoryAndAsksWhenOptional(string minimum, string latest, string message)
+        public void UpdateCheckBlocksWhenMandatoryAndAsksWhenOptional(string minimum, string latest, string message)
         {
             var versions = State.Data["versions"];
             versions["minimum"] = minimum;

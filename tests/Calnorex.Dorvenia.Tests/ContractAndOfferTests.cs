@@ -19,7 +19,7 @@ namespace Calnorex.Dorvenia.Tests
     public class ContractAndOfferTests
     {
         [Fact]
-        public void J12ContractsOfAYearByCultureSwitchExpandAndYear()
+        public void ContractsOfAYearByCultureSwitchExpandAndYear()
         {
             AppSession.Run(async () =>
             {
@@ -52,7 +52,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J13BottomSheetListsTheItemsActionsAndAsksForTheCompany()
+        public void BottomSheetListsTheItemsActionsAndAsksForTheCompany()
         {
             AppSession.Run(async () =>
             {
@@ -84,7 +84,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J15OffersOfAYearByCultureGroupedExpandCollapse()
+        public void OffersOfAYearByCultureGroupedExpandCollapse()
         {
             AppSession.Run(async () =>
             {
@@ -146,7 +146,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J14DocActionDownloadsAndOpensTheContractPdf()
+        public void DocActionDownloadsAndOpensTheContractPdf()
         {
             AppSession.Run(async () =>
             {
@@ -181,7 +181,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J16SubscribeToAnOfferUpToTheNewContract()
+        public void SubscribeToAnOfferUpToTheNewContract()
         {
             AppSession.Run(async () =>
             {
@@ -208,7 +208,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J16ByFingerprintTheNewContractIsListedAndAFailedConfirmationIsQueued()
+        public void ByFingerprintTheNewContractIsListedAndAFailedConfirmationIsQueued()
         {
             var state = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server);
             var contracts = state.Data["contrats"].ToJsonString();
@@ -258,7 +258,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J16QuantityPriceAndSurfaceRulesOfTheForm()
+        public void QuantityPriceAndSurfaceRulesOfTheForm()
         {
             AppSession.Run(async () =>
             {
@@ -318,7 +318,7 @@ namespace Calnorex.Dorvenia.Tests
         /// objective, then offer 1001's, is removed from the bottom sheet after the password.
         /// </summary>
         [Fact]
-        public void J17RemoveAPriceObjectiveFromTheBottomSheet()
+        public void RemoveAPriceObjectiveFromTheBottomSheet()
         {
             var state = Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server);
             var saved = state.Data["contrats"].ToJsonString();

@@ -44,7 +44,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J20_AgriDeliveriesByDateOrCultureAndSummary()
+        public void AgriDeliveriesByDateOrCultureAndSummary()
         {
             AppSession.Run(async () =>
             {
@@ -82,7 +82,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J21_FuturesOperationsPoOnlyOrAllWithBottomSheet()
+        public void FuturesOperationsPoOnlyOrAllWithBottomSheet()
         {
             AppSession.Run(async () =>
             {
@@ -112,7 +112,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J22_SwitchFarmAndHarvestYear()
+        public void SwitchFarmAndHarvestYear()
         {
             AppSession.Run(async () =>
             {
@@ -141,7 +141,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J23_TcFoldersSearchDetailsOpenAndBack()
+        public void TcFoldersSearchDetailsOpenAndBack()
         {
             AppSession.Run(async () =>
             {
@@ -214,7 +214,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         [Fact]
-        public void J24_TcPricesMarginsContractInItsFolder()
+        public void TcPricesMarginsContractInItsFolder()
         {
             AppSession.Run(async () =>
             {
