@@ -24,8 +24,8 @@ using ZXing.Net.Mobile.Forms;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// Issue 9, jobs J2–J7: log in, biometric login, login recovery, QR environment switch, e-mail
-    /// logs, sync; and the rules they rest on.
+    /// Log in, biometric login, login recovery, QR environment switch, e-mail logs, sync; and the
+    /// rules they rest on.
     /// </summary>
     [Collection("App")]
     public class AuthenticationTests

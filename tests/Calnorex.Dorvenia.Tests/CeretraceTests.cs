@@ -12,7 +12,7 @@ using Xunit.Abstractions;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J18–J19: Cérétrace step 1 and 2, add a Cérétrace user.
+    /// Cérétrace step 1 and 2, add a Cérétrace user.
     /// </summary>
     [Collection("App")]
     public class CeretraceTests
@@ -133,7 +133,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// J18: step 1 from the menu (culture picked, its varieties shown, a parcel added), an
+        /// Step 1 from the menu (culture picked, its varieties shown, a parcel added), an
         /// empty required field refused, step 2 after the scroll, stored by the server.
         /// </summary>
         [Fact]
@@ -200,7 +200,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// J18 deferred: step 2's finish failing on the server's side keeps the form, tells it will
+        /// Deferred: step 2's finish failing on the server's side keeps the form, tells it will
         /// be sent later and queues it on the data-transfer stack, which sends it and notifies the
         /// server's message.
         /// </summary>
@@ -247,7 +247,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// J19: the menu entry and step 1's add-user command reach the add-user form, which loads
+        /// The menu entry and step 1's add-user command reach the add-user form, which loads
         /// the server's fields.
         /// </summary>
         [Fact]
@@ -271,7 +271,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// J19 send: the role picker starts on the server's default and lists its choices; a wrong
+        /// Send: the role picker starts on the server's default and lists its choices; a wrong
         /// password is refused, the right one sends the user, stored by the server; with the
         /// fingerprint and a failed send, the user is queued and then sent from the stack.
         /// </summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// Issue 11 (J12–J17): contracts, bottom sheet, contract PDF, offers, subscription, price objective removal.
+    /// Contracts, bottom sheet, contract PDF, offers, subscription, price objective removal.
     /// </summary>
     [Collection("App")]
     public class ContractAndOfferTests
@@ -103,7 +103,7 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => group.Key.IsCollapsed != collapsed && !offers.IsBusy);
                 }
 
-                // A tap on the offer's row opens its bottom sheet with its actions (J13).
+                // A tap on the offer's row opens its bottom sheet with its actions.
                 Assert.Equal("Blé tendre - livraison juillet|227,00 €/t|10 à 500 t|Objectifs|Objectif 240 €/t - 50 t|Vendre|Fixer un objectif de prix", Shown(await TapOffer(offers, 1001)));
                 await PopupNavigation.Instance.PopAllAsync();
             }, 120);
@@ -314,7 +314,7 @@ namespace Calnorex.Dorvenia.Tests
         }
 
         /// <summary>
-        /// J17: an objective just set on contract 2002 shows its delete icon; contract 2001's
+        /// An objective just set on contract 2002 shows its delete icon; contract 2001's
         /// objective, then offer 1001's, is removed from the bottom sheet after the password.
         /// </summary>
         [Fact]

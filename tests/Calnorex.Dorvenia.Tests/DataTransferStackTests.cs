@@ -14,7 +14,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J26: the data-transfer stack sends deferred offer confirmations.
+    /// The data-transfer stack sends deferred offer confirmations.
     /// </summary>
     [Collection("App")]
     public class DataTransferStackTests

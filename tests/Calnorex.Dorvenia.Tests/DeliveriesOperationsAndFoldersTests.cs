@@ -13,7 +13,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J20–J24: agri deliveries and summary, futures operations, farm and year switch, the TC side.
+    /// Agri deliveries and summary, futures operations, farm and year switch, the TC side.
     /// </summary>
     [Collection("App")]
     public class DeliveriesOperationsAndFoldersTests

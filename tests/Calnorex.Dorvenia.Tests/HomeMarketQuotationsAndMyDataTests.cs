@@ -21,7 +21,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J8 home, J9 market news, J10 quotations and history chart, J11 my data, J29 charts drawn.
+    /// Home, market news, quotations and history chart, my data, charts drawn.
     /// </summary>
     [Collection("App")]
     public class HomeMarketQuotationsAndMyDataTests
@@ -155,7 +155,7 @@ namespace Calnorex.Dorvenia.Tests
                 TouchEffect.Raise((Element)view.Parent, new TouchActionEventArgs(1, TouchActionType.Moved, new TouchTrackingPoint(200, 50), true));
                 Assert.Equal(200f, view.XInsert);
 
-                // J29: the history is painted across the page: the series line, the area under it.
+                // The history is painted across the page: the series line, the area under it.
                 var line = (SKCanvasView)((Layout<View>)view.Content).Children[0];
                 HeadlessPlatform.ApplyLayout(page);
                 await AppSession.Until(() => line.LastSnapshot?.Width >= page.Width);

@@ -8,7 +8,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J2: a user logs in again after a log out.
+    /// A user logs in again after a log out.
     /// </summary>
     [Collection("App")]
     public class LoginTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J25: the menu by mode and rights, settings, log out.
+    /// The menu by mode and rights, settings, log out.
     /// </summary>
     [Collection("App")]
     public class MenuAndSettingsTests
@@ -36,7 +36,7 @@ namespace Calnorex.Dorvenia.Tests
                     var menu = await OpenMenu();
                     if (menu.Items[i].Title == "Synthèse")
                     {
-                        // Listed, not opened: its view model throws on the summary data (Double.Parse of "Reste 87,6 t"), reported to J13.
+                        // Listed, not opened: its view model throws on the summary data (Double.Parse of "Reste 87,6 t").
                         opened.Add("Synthèse");
                         continue;
                     }
@@ -77,7 +77,7 @@ namespace Calnorex.Dorvenia.Tests
                     settings.SendFcmTokenCommand.Execute();
                     await AppSession.Until(() => DeviceRecorder.Requests.Any(x => x.Kind == "Share" && x.Details.Contains("fcm-jeton-42")));
 
-                    // J6: a log file ticked and sent goes by mail with the database file.
+                    // A log file ticked and sent goes by mail with the database file.
                     await AppSession.Until(() => !settings.IsBusy);
                     var row = Taps(AppSession.CurrentPage).First(x => x.Command == settings.OnSelectItemCommand);
                     row.Command.Execute(row.CommandParameter);

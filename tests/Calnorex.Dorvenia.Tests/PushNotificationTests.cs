@@ -14,7 +14,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J27: a push notification handed on as the platform's push receiver would.
+    /// A push notification handed on as the platform's push receiver would.
     /// </summary>
     [Collection("App")]
     public class PushNotificationTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J1: the app opens on the login page.
+    /// The app opens on the login page.
     /// </summary>
     [Collection("App")]
     public class StartTests

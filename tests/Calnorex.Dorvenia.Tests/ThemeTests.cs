@@ -8,7 +8,7 @@ using Xunit;
 namespace Calnorex.Dorvenia.Tests
 {
     /// <summary>
-    /// J28: the theme follows the mode; the status bar takes its colour.
+    /// The theme follows the mode; the status bar takes its colour.
     /// </summary>
     [Collection("App")]
     public class ThemeTests
