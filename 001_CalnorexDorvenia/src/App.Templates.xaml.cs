@@ -7,7 +7,8 @@ namespace Calnorex.Dorvenia
 {
     /// <summary>
     /// Loaders of the home card templates that App.InitializeComponent registers; the quotation
-    /// card is App.3's LoadDataTemplate1, the generic card App.4's GenericHomeTemplate.
+    /// card is App.QuotationCardTemplate's LoadDataTemplate1, the generic card
+    /// App.GenericCardTemplate's GenericHomeTemplate.
     /// </summary>
     public partial class App : PrismApplication
     {
@@ -69,8 +70,8 @@ namespace Calnorex.Dorvenia
 
         /// <summary>
         /// Contract, delivery, summary, operation and margin card (CardEntityWrapper): type image,
-        /// title and the card's label rows (CreateThreeColumnRowTemplate, moved from App.2); a tap
-        /// opens the card's page.
+        /// title and the card's label rows (CreateThreeColumnRowTemplate, moved from
+        /// App.ForeignLifecycle); a tap opens the card's page.
         /// </summary>
         private sealed class SummaryContractDeliveryTemplate
         {
