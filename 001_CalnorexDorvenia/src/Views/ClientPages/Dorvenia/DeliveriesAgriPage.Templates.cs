@@ -5,8 +5,8 @@ using Xamarin.Forms.Internals;
 namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 {
     /// <summary>
-    /// What the code-built page (.2) and its row template (.6) use: the page under its name, the
-    /// quality headers, one group of deliveries and the quality values of a row.
+    /// What the code-built page (.Layout) and its row template (.DeliveryRowTemplate) use: the page
+    /// under its name, the quality headers, one group of deliveries and the quality values of a row.
     /// </summary>
     public partial class DeliveriesAgriPage
     {
