@@ -1,10 +1,11 @@
 namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
 {
     /// <summary>
-    /// What the code-built page (.2) and the template loaders (.7, .9) use: the page under its name
-    /// and the parent values in which a loader looks up names and resources. An offer group and its
-    /// rows are shown by .7's header and .11's row: .2's own offer templates bind members that no
-    /// model here has (ValueText, LongDescription, Name).
+    /// What the code-built page (.Layout) and the template loaders (.GroupHeaderTemplate,
+    /// .OfferRowLoader) use: the page under its name and the parent values in which a loader looks
+    /// up names and resources. An offer group and its rows are shown by .GroupHeaderTemplate's
+    /// header and .OfferRow's row: .Layout's own offer templates bind members that no model here has
+    /// (ValueText, LongDescription, Name).
     /// </summary>
     public partial class OffersByCerealsPage
     {
