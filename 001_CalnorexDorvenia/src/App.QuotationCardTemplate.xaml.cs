@@ -10,7 +10,7 @@ namespace Calnorex.Dorvenia
     {
         #region xaml manipulation
 
-        private DataTemplate LoadDataTemplate1() => new DataTemplate(() =>
+        private DataTemplate LoadQuotationCardTemplate() => new DataTemplate(() =>
         {
             // The frame is wrapped in a StackLayout instead of being returned directly, so its
             // margin is kept inside the list cell.

@@ -7,13 +7,13 @@ namespace Calnorex.Dorvenia
 {
     /// <summary>
     /// Loaders of the home card templates that App.InitializeComponent registers; the quotation
-    /// card is App.QuotationCardTemplate's LoadDataTemplate1, the generic card
+    /// card is App.QuotationCardTemplate's LoadQuotationCardTemplate, the generic card
     /// App.GenericCardTemplate's GenericHomeTemplate.
     /// </summary>
     public partial class App : PrismApplication
     {
         /// <summary>
-        /// Home quotation card (QuotationEntityWrapper): built by LoadDataTemplate1.
+        /// Home quotation card (QuotationEntityWrapper): built by LoadQuotationCardTemplate.
         /// </summary>
         private sealed class QuotationHomeTemplate
         {
@@ -21,7 +21,7 @@ namespace Calnorex.Dorvenia
 
             internal App root;
 
-            internal object LoadDataTemplate() => root.LoadDataTemplate1().CreateContent();
+            internal object LoadDataTemplate() => root.LoadQuotationCardTemplate().CreateContent();
         }
 
         /// <summary>

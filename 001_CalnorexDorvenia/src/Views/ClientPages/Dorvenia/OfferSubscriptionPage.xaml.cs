@@ -63,13 +63,13 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
         }
 
         /// <summary>
-        /// Final price row of Item.Prices (OfferPriceWrapper): the dl loader.
+        /// Final price row of Item.Prices (OfferPriceWrapper): the FinalPriceRowTemplate loader.
         /// </summary>
         private sealed class PriceDetailsTemplate
         {
             internal OfferSubscriptionPage root;
 
-            internal object LoadDataTemplate() => new dl().LoadDataTemplate();
+            internal object LoadDataTemplate() => new FinalPriceRowTemplate().LoadDataTemplate();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
             InitializeComponent();
         }
 
-        private sealed partial class df
+        private sealed partial class OfferRowTemplate
         {
             internal object LoadDataTemplate()
             {

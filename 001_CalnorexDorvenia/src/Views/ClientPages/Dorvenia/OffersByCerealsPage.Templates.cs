@@ -25,7 +25,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
             internal object[] parentValues;
         }
 
-        private sealed partial class df
+        private sealed partial class OfferRowTemplate
         {
             internal object[] parentValues;
         }

@@ -8,7 +8,7 @@ namespace Calnorex.Dorvenia.Views.ClientPages.Dorvenia
         /// Builds the offer row template: a read-only price label when no price entry is shown,
         /// otherwise the same label beside an editable price field with its range hint.
         /// </summary>
-        private sealed class dl
+        private sealed class FinalPriceRowTemplate
         {
             internal object LoadDataTemplate()
             {
