@@ -34,13 +34,7 @@ namespace Calnorex.Dorvenia.ValueConverters
                     return new FlexBasis(.5f, true);
                 }
 
-                // Odd counts not divisible by three, such as 5 or 7, fall through and also
-                // get a third of the width.
-                if (items.Count() % 3 == 0)
-                {
-                    return new FlexBasis(.33f, true);
-                }
-
+                // Every other count, odd and above one (3, 5, 7…), gets a third of the width.
                 return new FlexBasis(.33f, true);
             }
 

@@ -102,8 +102,7 @@ namespace Calnorex.Dorvenia.ViewModels
                 // never been fetched, so a sync is run instead of showing an empty list.
                 if (_offerWrappers?.Any(x => x.HarvestYear == Year) == true)
                 {
-                    IsDirectionVisible = _offerWrappers.FirstOrDefault(x => x.HarvestYear == Year)?.IsOfferDirectionVisible ?? false;
-                    OfferMessage = _offerWrappers.FirstOrDefault(x => x.HarvestYear == Year)?.OfferMessage;
+                    SetYearDirectionAndMessage();
                     await Refresh();
                 }
                 else
@@ -193,12 +192,20 @@ namespace Calnorex.Dorvenia.ViewModels
         protected override async Task GetSource()
         {
             _offerWrappers = await DatabaseService.GetOffers();
-            // Direction visibility and message come from the first offer of the selected year;
-            // with no offer for that year the switch is hidden and the message is null.
-            IsDirectionVisible = _offerWrappers?.FirstOrDefault(x => x.HarvestYear == Year)?.IsOfferDirectionVisible ?? false;
-            OfferMessage = _offerWrappers?.FirstOrDefault(x => x.HarvestYear == Year)?.OfferMessage;
+            SetYearDirectionAndMessage();
 
             await base.GetSource();
+        }
+
+        /// <summary>
+        /// Direction visibility and message come from the first offer of the selected year; with
+        /// no offer for that year the switch is hidden and the message is null.
+        /// </summary>
+        private void SetYearDirectionAndMessage()
+        {
+            var yearOffer = _offerWrappers?.FirstOrDefault(x => x.HarvestYear == Year);
+            IsDirectionVisible = yearOffer?.IsOfferDirectionVisible ?? false;
+            OfferMessage = yearOffer?.OfferMessage;
         }
 
         protected override async Task Refresh()
