@@ -254,6 +254,9 @@ namespace Calnorex.Dorvenia.Tests
                     await AppSession.Until(() => contracts.Contracts?.Count == 4 && !contracts.IsBusy);
                     contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
                     await AppSession.Until(() => PopupNavigation.Instance.PopupStack.Any());
+                    // A second tap while the question is open is dropped, and the page stays busy.
+                    contracts.ManageContractCommand.Execute(contracts.Contracts.First(x => x.ContractId == "2_103_2004"));
+                    Assert.True(AppSession.Descendants(AppSession.CurrentPage).OfType<Views.CustomViews.LoadingView>().Single().IsVisible);
                     ClickInPopup("Oui");
                     await AppSession.Until(() => AppSession.WasPrinted("[popup] BottomSheetDialog: Blé tendre - Contrat n°2004"), 40);
                     Assert.Contains(AppSession.Printed, x => x.EndsWith("selectedTab=MyData/AgriContractPage"));

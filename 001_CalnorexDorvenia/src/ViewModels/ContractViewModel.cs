@@ -62,12 +62,11 @@ namespace Calnorex.Dorvenia.ViewModels
 
     private async Task ExecuteManageContractCommand(ContractGroupItemEntityWrapper item)
     {
+      // Ignores taps while a previous selection is still being handled.
+      if (IsBusy)
+        return;
       try
       {
-        // Ignores taps while a previous selection is still being handled.
-        if (IsBusy)
-          return;
-
         IsBusy = true;
 
         if (item != null)
