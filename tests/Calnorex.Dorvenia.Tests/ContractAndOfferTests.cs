@@ -200,6 +200,10 @@ namespace Calnorex.Dorvenia.Tests
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Veuillez compléter")) && !summary.IsBusy);
                 summary.Checkboxes.Single(x => x.Checkbox.IsRequired).IsChecked = true;
                 summary.OnValidateCommand.Execute();
+                await AppSession.Until(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is Views.Dialogs.AuthenticationBottomSheetDialog);
+                // A second tap while the password is asked is dropped, and the page stays busy.
+                summary.OnValidateCommand.Execute();
+                Assert.True(AppSession.Descendants(AppSession.CurrentPage).OfType<Views.CustomViews.LoadingView>().Single().IsVisible);
                 await EnterPassword("Ble2026!");
                 await AppSession.Until(() => AppSession.Printed.Any(x => x.Contains("Votre souscription")));
                 Assert.Contains(Calnorex.ApiServer.ApiServerHost.StateOf(AppSession.Server).List("contrats"), x => (double)x["qteContrat"] == 100 && (long)x["idSociete"] == 101);
