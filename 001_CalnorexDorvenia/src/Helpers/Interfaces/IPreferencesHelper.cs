@@ -38,7 +38,7 @@ namespace Calnorex.Dorvenia.Helpers.Interfaces
         void SetAgri();
 
         /// <summary>
-        /// Null means nothing is selected yet.
+        /// Nothing selected reads back as 0, not null.
         /// </summary>
         long? SelectedFolderId { get; set; }
         long? SelectedCompanyId { get; set; }
