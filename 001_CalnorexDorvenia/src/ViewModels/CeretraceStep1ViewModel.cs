@@ -90,15 +90,14 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected async Task ExecuteOnYearCommand()
         {
+            // Skips the reload while the page is loading or another command runs. A year
+            // change made during that time is dropped, not queued.
+            if (IsBusy)
+            {
+                return;
+            }
             try
             {
-                // Skips the reload while the page is loading or another command runs. A year
-                // change made during that time is dropped, not queued.
-                if (IsBusy)
-                {
-                    return;
-                }
-
                 IsBusy = true;
 
                 _syncService.LoadAgriParcelleReferences(string.Empty);
@@ -117,13 +116,12 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected async Task ExecuteAddUserCommand()
         {
+            if (IsBusy)
+            {
+                return;
+            }
             try
             {
-                if (IsBusy)
-                {
-                    return;
-                }
-
                 IsBusy = true;
 
                 await NavigationService.NavigateAsync("CeretraceFormUser");

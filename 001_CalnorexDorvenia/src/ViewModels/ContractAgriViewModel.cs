@@ -102,9 +102,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnYearCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 if (await MustLoadData())
                     await TryToUpdate();
@@ -125,9 +125,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteManageContractCommand(AgriContractGroupItemEntityWrapper wrapper)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 // The early return still runs the finally block, so IsBusy is reset even for a
                 // null wrapper.
@@ -152,10 +152,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
-
                 if (!(obj is Grouping<AgriContractGroupEntityWrapper, AgriContractGroupItemEntityWrapper> group))
                     return;
 

@@ -110,12 +110,12 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnYearCommand()
         {
+            // This guard stops a year change from starting while another command is still
+            // running.
+            if (IsBusy)
+                return;
             try
             {
-                // This guard stops a year change from starting while another command is still
-                // running.
-                if (IsBusy)
-                    return;
                 IsBusy = true;
 
                 // If the local data already holds deliveries for this harvest year, the list is
@@ -137,10 +137,10 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy || !(obj is Grouping<AgriDeliveryGroupEntityWrapper, AgriDeliveryGroupItemEntityWrapper> group))
+                return;
             try
             {
-                if (IsBusy || !(obj is Grouping<AgriDeliveryGroupEntityWrapper, AgriDeliveryGroupItemEntityWrapper> group))
-                    return;
                 IsBusy = true;
 
                 // _groupedEntities is a deferred query, so this re-runs GetGroup and yields a

@@ -46,11 +46,11 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnYearCommand()
         {
+            // Taps that arrive while a load is running are dropped rather than queued.
+            if (IsBusy) 
+                return;
             try
             {
-                // Taps that arrive while a load is running are dropped rather than queued.
-                if (IsBusy) 
-                    return;
                 IsBusy = true;
                 // MustLoadData always returns true here, so the year command always syncs the year
                 // before rebuilding the cards.
@@ -71,10 +71,10 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 if (obj is not DeliverySummaryEntityWrapper item)
                     return;
                 IsBusy = true;

@@ -49,11 +49,11 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            // A selection made while a load is running is ignored.
+            if (IsBusy)
+                return;
             try
             {
-                // A selection made while a load is running is ignored.
-                if (IsBusy)
-                    return;
                 if (obj is not DeliveryEntityWrapper item)
                     return;
 

@@ -84,12 +84,11 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteOpenInfosCommand(CompanyEntityWrapper item)
         {
+            // Stops a second tap from opening another popup while one is loading.
+            if (IsBusy)
+                return;
             try
             {
-                // Stops a second tap from opening another popup while one is loading.
-                if (IsBusy)
-                    return;
-
                 IsBusy = true;
 
                 // Contacts and sites are awaited one after the other, and both must load before
@@ -114,11 +113,10 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
-
                 // Ignores any selection that is not a company.
                 if (!(obj is CompanyEntityWrapper item))
                     return;

@@ -238,10 +238,10 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand GoToMarketInformationPageCommand { get; private set; }
         async Task ExecuteGoToMarketInformationPageCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 // CarouselPosition indexes the sorted card list. With no cards this indexing
                 // throws, and the catch logs the error.
                 var selectedCard = CardList[CarouselPosition];

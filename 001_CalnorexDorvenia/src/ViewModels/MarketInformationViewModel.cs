@@ -164,6 +164,7 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy) return;
             try
             {
                 if (!IsBusy)

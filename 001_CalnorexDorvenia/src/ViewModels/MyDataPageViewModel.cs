@@ -59,10 +59,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy || SelectedItem == null) return;
             try
             {
-                // The finally block clears IsBusy even when this guard returns early.
-                if (IsBusy || SelectedItem == null) return;
                 var parameter = new NavigationParameters();
                 // Every target page gets the harvest year under this key, including the margin
                 // command, which receives no parameters.

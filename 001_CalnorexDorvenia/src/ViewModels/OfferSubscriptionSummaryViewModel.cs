@@ -105,13 +105,12 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnShowContractCommand { get; private set; }
         private async Task ExecuteOnShowContractCommand()
         {
+            // IsBusy guards each command against re-entry while another command or the
+            // initialisation is running.
+            if (IsBusy)
+                return;
             try
             {
-                // IsBusy guards each command against re-entry while another command or the
-                // initialisation is running; the flag is reset in finally even when returning
-                // early.
-                if (IsBusy)
-                    return;
                 IsBusy = true;
 
                 await DownloadAndDisplayContractFile(Commons.Enums.DocumentTypeEnum.Previsualisation);
@@ -129,10 +128,10 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnShowCGUCommand { get; private set; }
         private async Task ExecuteOnShowCGUCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 IsBusy = true;
 
                 await DownloadAndDisplayContractFile(Commons.Enums.DocumentTypeEnum.CGV);
@@ -150,10 +149,10 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnCancelCommand { get; private set; }
         private async Task ExecuteOnCancelCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 IsBusy = true;
 
                 var result = await AlertDialogService.ConfirmAsync("Annuler", string.Empty, "Êtes-vous sûr de vouloir annuler ?", "Non", "Oui");

@@ -130,12 +130,12 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnMaxQuantityCommand { get; private set; }
         async Task ExecuteOnMaxQuantityCommand()
         {
+            // The IsBusy guard drops taps while another command or the initialisation is
+            // running. Every command resets IsBusy in finally, so an exception does not leave
+            // the page locked.
+            if (IsBusy) return;
             try
             {
-                // The IsBusy guard drops taps while another command or the initialisation is
-                // running. Every command resets IsBusy in finally, so an early return or an
-                // exception does not leave the page locked.
-                if (IsBusy) return;
                 IsBusy = true;
                 Item.Quantity = $"{Item.Details.QuantityMaxi}";
             }
@@ -153,9 +153,9 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand<string> OnStepQuantityCommand { get; private set; }
         async Task ExecuteOnStepQuantityCommand(string param)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 // Value throws when ModificationStep is null. The catch below logs that, and the
                 // quantity stays unchanged.
@@ -204,9 +204,9 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand OnCancelCommand { get; private set; }
         async Task ExecuteOnCancelCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 await NavigationService.GoBackAsync();
             }

@@ -99,12 +99,11 @@ namespace Calnorex.Dorvenia.ViewModels
         private async Task ExecuteOnExpandCommand(
             Grouping<OfferGroupEntityWrapper, OfferGroupItemEntityWrapper> group)
         {
+            // Taps that arrive while another expand or collapse is running are dropped rather
+            // than queued.
+            if (IsBusy) return;
             try
             {
-                // Taps that arrive while another expand or collapse is running are dropped rather
-                // than queued.
-                if (IsBusy) return;
-
                 IsBusy = true;
 
                 // _groups holds the full item lists. The displayed grouping may hold none of them

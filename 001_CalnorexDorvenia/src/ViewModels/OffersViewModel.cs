@@ -91,11 +91,10 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnYearCommand()
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
-
                 IsBusy = true;
 
                 // Offers already held for this year only need re-filtering; otherwise the year has
@@ -123,13 +122,11 @@ namespace Calnorex.Dorvenia.ViewModels
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
             OfferCultureEntityWrapper item = null;
+            // Skips taps while busy and anything that is not an offer wrapper.
+            if (IsBusy || obj == null || (item = obj as OfferCultureEntityWrapper) == null)
+                return;
             try
             {
-                // Skips taps while busy and anything that is not an offer wrapper. The finally
-                // block still resets IsBusy even on these early returns.
-                if (IsBusy || obj == null || (item = obj as OfferCultureEntityWrapper) == null)
-                    return;
-
                 var navParams = new NavigationParameters
                 {
                     {"item", item.OfferId},

@@ -92,11 +92,11 @@ namespace Calnorex.Dorvenia.ViewModels
         }
         protected override async Task ExecuteOnYearCommand()
         {
+            // IsBusy is shared by every command here, so a year change while another command
+            // runs is dropped, not queued.
+            if (IsBusy) return;
             try
             {
-                // IsBusy is shared by every command here, so a year change while another command
-                // runs is dropped, not queued.
-                if (IsBusy) return;
                 IsBusy = true;
                 // When the database has no operations for Year, sync first; otherwise read what is
                 // stored.
@@ -120,9 +120,9 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand ExpandAllOperationCommand { get; private set; }
         private async Task ExecuteAllCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 await Refresh();
             }
@@ -138,9 +138,9 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand<OperationGroupItemEntityWrapper> ManageOperationCommand { get; private set; }
         private async Task ExecuteOnManageOperationCommand(OperationGroupItemEntityWrapper wrapper)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 // Returns after IsBusy is set; the finally block still resets it.
                 if (wrapper == null) return;
@@ -159,9 +159,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         protected override async Task ExecuteOnSelectedItemCommand(object obj)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 if (obj is Grouping<OperationGroupEntityWrapper, OperationGroupItemEntityWrapper> group)
                 {
                     IsBusy = true;

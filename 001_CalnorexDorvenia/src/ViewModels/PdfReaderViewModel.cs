@@ -40,10 +40,10 @@ namespace Calnorex.Dorvenia.ViewModels
         public DelegateCommand ShareCommand { get; private set; }
         private async Task ExecuteShareCommand()
         {
+            // Stops a second share sheet from opening while one is still pending.
+            if (IsBusy) return;
             try
             {
-                // Stops a second share sheet from opening while one is still pending.
-                if (IsBusy) return;
                 IsBusy = true;
                 var request = new ShareFileRequest
                 {

@@ -100,6 +100,7 @@ namespace Calnorex.Dorvenia.ViewModels {
         /// shows only the header.
         /// </summary>
         private async Task ExecuteOnExpandCommand(Grouping<PriceGroupWrapper, PricesEntity> group) {
+            if (IsBusy) return;
             try {
                 if (!IsBusy) {
                     IsBusy              = true;

@@ -95,9 +95,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         async Task ExecuteAllCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 await Refresh();
             }

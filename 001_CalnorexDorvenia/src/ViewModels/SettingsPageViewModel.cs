@@ -122,9 +122,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         async Task ExecuteOnSelectItemCommand(PickerListItem item)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // Selection is toggled on the item itself; a tap made while another command holds
@@ -145,9 +145,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         async Task ExecuteSendLogsCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // At least one file must be selected; otherwise the user is shown an error and no
@@ -200,9 +200,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         async Task ExecuteCleanCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // The database is cleared before the token and selections are reset; if CleanAll
@@ -234,9 +234,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         async Task ExecuteSendFcmTokenCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // The token is read from preferences only once, in the constructor, so a token

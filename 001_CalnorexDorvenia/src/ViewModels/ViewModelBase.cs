@@ -405,11 +405,11 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteOnNavigateCommand(NavigationPageEnum? page)
         {
+            // IsBusy is shared by all three commands. A tap arriving while any of them runs is
+            // dropped, not queued.
+            if (IsBusy) return;
             try
             {
-                // IsBusy is shared by all three commands. A tap arriving while any of them runs is
-                // dropped, not queued.
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // Only the last path segment is compared with the destination, so a request for
@@ -560,9 +560,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteOnSelectedCardCommand(object obj)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 switch (obj)
@@ -669,9 +669,9 @@ namespace Calnorex.Dorvenia.ViewModels
 
         private async Task ExecuteOnBackTCCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // Preferences switch back to trader mode before the theme is applied, and only

@@ -139,11 +139,11 @@ namespace Calnorex.Dorvenia.ViewModels
         /// <returns></returns>
         protected virtual async Task ExecuteOnSwitchCommand()
         {
+            // The busy check makes a toggle during a running load do nothing, so two refreshes
+            // never overlap.
+            if (IsBusy) return;
             try
             {
-                // The busy check makes a toggle during a running load do nothing, so two refreshes
-                // never overlap.
-                if (IsBusy) return;
                 IsBusy = true;
                 await Refresh();
 

@@ -138,9 +138,9 @@ namespace Calnorex.Dorvenia.ViewModels.Base
 
         async Task ExecuteOnAddParcelleCommand(FormViewWrapper param)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
                 var result = await AlertDialogService.AddParcelleDialogAsync(_syncService, DatabaseService, AgriReferenceType.Commune.ToString(), AlertDialogService);
                 if (result != null)
@@ -167,9 +167,9 @@ namespace Calnorex.Dorvenia.ViewModels.Base
 
         protected async Task ExecuteOpenProductPickerCommand(object[] param)
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // The command parameter must hold the element wrapper at index 0 and the item
@@ -221,9 +221,9 @@ namespace Calnorex.Dorvenia.ViewModels.Base
 
         async Task ExecuteOnCancelCommand()
         {
+            if (IsBusy) return;
             try
             {
-                if (IsBusy) return;
                 IsBusy = true;
 
                 // The buttons are "Non" then "Oui"; going back happens only when the result is
